@@ -1,0 +1,6 @@
+namespace Alvovio.Wizards.CommonPages
+{
+    partial class HtmlContentPage
+    {
+    }
+}

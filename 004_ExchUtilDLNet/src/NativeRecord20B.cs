@@ -1,0 +1,16 @@
+using System.Runtime.CompilerServices;
+using Microsoft.VisualC;
+using std;
+using System.Runtime;
+using System.Runtime.InteropServices;
+
+    /// <summary>
+    /// Opaque 20-byte native block sized by the attribute, not its field.
+    /// </summary>
+    [StructLayout(LayoutKind.Sequential, Size = 20)]
+    [Microsoft.VisualC.DebugInfoInPDB]
+    [NativeCppClass]
+    [Microsoft.VisualC.MiscellaneousBits(65)]
+    internal struct NativeRecord20B {
+        private int storage;
+    }

@@ -1,0 +1,17 @@
+using System.Runtime.CompilerServices;
+using Microsoft.VisualC;
+using std;
+using System.Runtime;
+using System.Runtime.InteropServices;
+
+    /// <summary>
+    /// Opaque 42-byte native block; the Size attribute, not the field, fixes its length.
+    /// </summary>
+    [StructLayout(LayoutKind.Sequential, Size = 42)]
+    [NativeCppClass]
+    [System.Runtime.CompilerServices.UnsafeValueType]
+    [Microsoft.VisualC.MiscellaneousBits(65)]
+    [Microsoft.VisualC.DebugInfoInPDB]
+    internal struct NativeRecord42 {
+        private long storage;
+    }

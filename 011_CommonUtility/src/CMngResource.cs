@@ -1,0 +1,76 @@
+using System;
+
+namespace CommonUtility
+{
+    /// class CMngResource
+    /// this class encapsulates the resource loading/management.
+    /// 
+    public class CMngResource : IDisposable
+    {
+        #region IDisposable Members
+        /// <summary>
+        /// Looks up message msgID in the loaded module, formatting it with objs; the text is
+        /// returned through msg.
+        /// </summary>
+        unsafe public int GetMessageString(int msgID, ref string msg, object[] objs)
+        {
+            int ret = CMngResourceUtil.GetMessageString(m_ModInstance, msgID, ref msg, objs); ;
+            return ret;
+        }
+
+        private void free_all_resources_()
+        {
+            ReleaseResource();
+        }
+
+        unsafe protected virtual void Dispose(bool disposing)
+        {
+            if (disposing) free_all_resources_();
+        }
+
+        public string GetModName()
+        {
+            return m_modName;
+        }
+
+        public string GetModFileName()
+        {
+            return m_modFileName;
+        }
+
+        public uint GetLocale()
+        {
+            return m_lcid;
+        }
+
+        unsafe public bool ReleaseResource()
+        {
+            bool bRetVal = false;
+
+            // The handle is cleared after release, so calling ReleaseResource or Dispose again
+            // does nothing and returns false.
+            if (m_ModInstance != null)
+            {
+                bRetVal = CMngResourceUtil.ReleaseResource(m_ModInstance);
+                m_ModInstance = (HINSTANCE__*)0;
+            }
+            return bRetVal;
+        }
+        unsafe public void Dispose()
+        {
+            Dispose(true/*disposing*/);
+            GC.SuppressFinalize(this);
+        }
+        #endregion
+        /// <summary>
+        /// Native module handle owned by this object and released by Dispose.
+        /// </summary>
+        unsafe  private HINSTANCE__* m_ModInstance;
+
+        private string m_modName;
+
+        private string m_modFileName;
+
+        uint m_lcid;
+    }
+}

@@ -1,0 +1,4 @@
+namespace SRTM
+{
+    public delegate void ConnectionEventHandler(object sender, ConnectionEventArgs e);
+}

@@ -1,0 +1,4 @@
+namespace SRTM
+{
+    public delegate void DataReady(VMData data);
+}

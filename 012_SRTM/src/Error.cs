@@ -1,0 +1,5 @@
+using System;
+namespace SRTM
+{
+    public delegate void Error(Exception ex); 
+}

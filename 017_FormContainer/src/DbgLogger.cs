@@ -1,0 +1,66 @@
+namespace FormContainer
+{
+    /// <summary>
+    /// Static wrapper that forwards every message to one shared log context. Levels run from 0
+    /// (fatal) to 3 (info), with lower numbers being more severe.
+    /// </summary>
+    internal class DbgLogger
+    {
+        private const int LogLevelFatal = 0;
+        private const int LogLevelError = 1;
+        private const int LogLevelWarning = 2;
+        private const int LogLevelInfo = 3;
+
+        /// <summary>
+        /// This is null until SetLogContext is called. Every member below dereferences it,
+        /// including IsLogInitiated, so none of them can be used before then.
+        /// </summary>
+        private static LogFrmWork.ILogContext logger;
+
+        public static void SetLogContext(LogFrmWork.ILogContext logContext)
+        {
+            // A later call replaces the context for all callers in the process.
+            logger = logContext;
+        }
+
+        public static void LogEntry(string function)
+        {
+            LogInfo(function, "Entered");
+        }
+
+        public static void LogExit(string function)
+        {
+            LogInfo(function, "Exited");
+        }
+
+        public static void LogInfo(string who, string msg)
+        {
+            // The first argument is always 0 for every level.
+            logger.LogDebugMsg(0, LogLevelInfo, who, msg);
+        }
+
+        public static void LogWarning(string who, string msg)
+        {
+            logger.LogDebugMsg(0, LogLevelWarning, who, msg);
+        }
+        public static void LogError(string who, string msg)
+        {
+            logger.LogDebugMsg(0, LogLevelError, who, msg);
+        }
+
+        public static void LogFatalError(string who, string msg)
+        {
+            logger.LogDebugMsg(0, LogLevelFatal, who, msg);
+        }
+
+        public static string GetLogFile()
+        {
+            return logger.GetLogFile();
+        }
+
+        public static bool IsLogInitiated()
+        {
+            return (logger.IsLogInitiated());
+        }
+    }
+}
