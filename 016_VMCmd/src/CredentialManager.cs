@@ -11,7 +11,7 @@ namespace VMCmd
         public static string VCENTER_CREDENTIAL = "vCenterCredential";
         public static string ESXHOST_CREDENTIAL = "ESXHostCredential";
 
-        private DtsPublicKey PublicKey;
+        private RalmedexPublicKey PublicKey;
         private string KeyPath = "";
         private string XmlFilePath = "";
 
@@ -23,7 +23,7 @@ namespace VMCmd
             this.XmlFilePath = ParameterFilePath;
 
             // Loads the public key once, so every later save encrypts with the same key.
-            DtsKeyUtil.LoadPublicKey(KeyPath, ref PublicKey);
+            RalmedexKeyUtil.LoadPublicKey(KeyPath, ref PublicKey);
             this.KeyContainerName = KeyContainerName;
         }
 
@@ -34,8 +34,8 @@ namespace VMCmd
         /// </summary>
         public void SaveVCenterCredentials(string hostName, string userId, string password)
         {
-            string userIDCipher = DtsEncryptionUtil.EncryptWithPublicKey(KeyContainerName, PublicKey, userId);
-            string passwordCipher = DtsEncryptionUtil.EncryptWithPublicKey(KeyContainerName, PublicKey, password);
+            string userIDCipher = RalmedexEncryptionUtil.EncryptWithPublicKey(KeyContainerName, PublicKey, userId);
+            string passwordCipher = RalmedexEncryptionUtil.EncryptWithPublicKey(KeyContainerName, PublicKey, password);
 
             // Passing true replaces whatever vCenter entry exists, whatever its host name.
             XmlUtil.UpdateHostElement(XmlFilePath, VCENTER_CREDENTIAL, hostName, userIDCipher, passwordCipher, true);
@@ -49,8 +49,8 @@ namespace VMCmd
         
         public void SaveESXHostCredentials(string hostIP, string userId, string password)
         {
-            string userIDCipher = DtsEncryptionUtil.EncryptWithPublicKey(KeyContainerName, PublicKey, userId);
-            string passwordCipher = DtsEncryptionUtil.EncryptWithPublicKey(KeyContainerName, PublicKey, password);
+            string userIDCipher = RalmedexEncryptionUtil.EncryptWithPublicKey(KeyContainerName, PublicKey, userId);
+            string passwordCipher = RalmedexEncryptionUtil.EncryptWithPublicKey(KeyContainerName, PublicKey, password);
 
             // Passing false replaces only the entry whose hostName equals hostIP, so other hosts
             // stay.

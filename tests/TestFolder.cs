@@ -1,0 +1,45 @@
+using System;
+using System.IO;
+using Xunit;
+
+// Several tests change the working folder, which the programs read their files from.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Tests
+{
+    /// <summary>A temporary folder that is the working folder while a test runs.</summary>
+    public sealed class TestFolder : IDisposable
+    {
+        readonly string previous = Environment.CurrentDirectory;
+        public string Path { get; } = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "vmtools-" + Guid.NewGuid().ToString("N"));
+
+        public TestFolder()
+        {
+            Directory.CreateDirectory(Path);
+            Environment.CurrentDirectory = Path;
+        }
+
+        public string File(string name) => System.IO.Path.Combine(Path, name);
+
+        public void Dispose()
+        {
+            Environment.CurrentDirectory = previous;
+            try { Directory.Delete(Path, true); } catch (IOException) { }
+        }
+    }
+
+    public static class Program
+    {
+        /// <summary>Runs a program's Main as its user runs it and returns what it printed.</summary>
+        public static string Run(string assemblyName, params string[] args)
+        {
+            var main = System.Reflection.Assembly.Load(assemblyName).EntryPoint;
+            var output = new StringWriter();
+            var console = Console.Out;
+            Console.SetOut(output);
+            try { main.Invoke(null, main.GetParameters().Length == 0 ? null : new object[] { args }); }
+            finally { Console.SetOut(console); }
+            return output.ToString();
+        }
+    }
+}
