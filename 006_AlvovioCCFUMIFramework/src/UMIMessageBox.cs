@@ -57,7 +57,7 @@ namespace Alvovio.CCF.UMIFramework
         {
 
             return DisplayMessage(parentWindow, messageName, message, caption,
-                enumMSGFLAGS.MSGFLG_OK, enumMSGDEFAULTBTN.MSGDEFBTN_1, enumMSGICON.MSGICON_NONE, false);
+                enumMSGFLAGS.MB_OK, enumMSGDEFAULTBTN.MB_DEFBUTTON1, enumMSGICON.MB_NONE, false);
         }
 
         public enumMSGResults ShowMessage(object parentWindow, string messageName, string message)
@@ -79,7 +79,7 @@ namespace Alvovio.CCF.UMIFramework
         public enumMSGResults ShowMessage(object parentWindow, string messageName, string message, string caption,
             enumMSGFLAGS msgBtn, enumMSGDEFAULTBTN msgDefaultBtn)
         {
-            return DisplayMessage(parentWindow, messageName, message, caption, msgBtn, msgDefaultBtn, enumMSGICON.MSGICON_NONE, false);
+            return DisplayMessage(parentWindow, messageName, message, caption, msgBtn, msgDefaultBtn, enumMSGICON.MB_NONE, false);
         }
 
         public enumMSGResults ShowMessage(string messageName, string message,
@@ -147,7 +147,7 @@ namespace Alvovio.CCF.UMIFramework
         {
             uint ErrorCode = 0;
             uint SeverityID = 0;
-            enumMSGICON msgIconToDisplay = enumMSGICON.MSGICON_NONE;
+            enumMSGICON msgIconToDisplay = enumMSGICON.MB_NONE;
 
             GetMsgIdSeverityAndIcon(messageName, ref ErrorCode, ref SeverityID, ref msgIconToDisplay);
 
@@ -172,7 +172,7 @@ namespace Alvovio.CCF.UMIFramework
             helplink = "";
             uint ErrorCode = 0;
             uint SeverityID = 0;
-            enumMSGICON msgIcon = enumMSGICON.MSGICON_NONE;
+            enumMSGICON msgIcon = enumMSGICON.MB_NONE;
 
             GetMsgIdSeverityAndIcon(messageName, ref ErrorCode, ref SeverityID, ref msgIcon);
 
@@ -239,18 +239,18 @@ namespace Alvovio.CCF.UMIFramework
                     if (String.Compare(strSplitArray[0], "Info", true) == 0)
                     {
                         severity = 0x01;
-                        msgIcon = enumMSGICON.MSGICON_INFORMATION;
+                        msgIcon = enumMSGICON.MB_INFORMATION;
                     }
                     else if (String.Compare(strSplitArray[0], "Warn", true) == 0)
                     {
                         severity = 0x02;
                         // Warnings are shown with the question icon, not a warning icon.
-                        msgIcon = enumMSGICON.MSGICON_QUESTION;
+                        msgIcon = enumMSGICON.MB_ICONQUESTION;
                     }
                     else if (String.Compare(strSplitArray[0], "Err", true) == 0)
                     {
                         severity = 0x03;
-                        msgIcon = enumMSGICON.MSGICON_ERROR;
+                        msgIcon = enumMSGICON.MB_ICONERROR;
                     }
 
                     // A non-numeric or out-of-range number throws, and the catch below leaves

@@ -8,6 +8,11 @@ namespace LogFrmWork
 		private ILogContext m_LogContext;
 		#endregion
 
+		public CContext(ILogContext logContext)
+		{
+			m_LogContext = logContext;
+		}
+
         #region IContext Members below
         /// <summary>
         /// Throws NullReferenceException when no log context is set or after ReleseContext, and the

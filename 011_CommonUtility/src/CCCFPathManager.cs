@@ -50,7 +50,7 @@ namespace CommonUtility
                 objValue = null;
                 rkMachine = null;
                 rkCCF = null;
-                rkMachine = RegistryKey.OpenRemoteBaseKey(RegistryHive.LocalMachine, "");
+                rkMachine = Registry.LocalMachine;
                 if (rkMachine != null)
                 {
                     rkCCF = rkMachine.OpenSubKey(@"SOFTWARE\Gardetec\Volume Manager 5.5\CCF", false);

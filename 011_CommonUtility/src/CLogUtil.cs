@@ -153,8 +153,8 @@ namespace CommonUtility
             rkLog = null;
             rkCCF = null;
             rkMachine = null;
-            // Reads the local machine hive; the empty machine name selects the local computer.
-            rkMachine = RegistryKey.OpenRemoteBaseKey(RegistryHive.LocalMachine, "");
+            // Reads the local machine hive.
+            rkMachine = Registry.LocalMachine;
             if (rkMachine != null)
             {
                 rkLog = rkMachine.OpenSubKey("SOFTWARE\\Gardetec\\Volume Manager 5.5\\CCF\\Log\\Default", false);

@@ -7,6 +7,17 @@ namespace CommonUtility
     /// 
     public class CMngResource : IDisposable
     {
+        /// <summary>
+        /// Loads the message resources of module modName for locale lcid.
+        /// </summary>
+        unsafe public CMngResource(string modName, uint lcid)
+        {
+            m_modName = modName;
+            m_modFileName = modName + "_res.dll";
+            m_lcid = lcid;
+            m_ModInstance = CMngResourceUtil.LoadResource(modName, lcid);
+        }
+
         #region IDisposable Members
         /// <summary>
         /// Looks up message msgID in the loaded module, formatting it with objs; the text is

@@ -17,7 +17,7 @@ namespace CommonUtility
         static char[] m_arrInvalidChar =
         {
             ' ', '`', '~', '!', '@', '#', '$', '^', '&', '*',
-            '(', ')', ';', '=', '+', '[', ']', '{', '{', '\\',
+            '(', ')', ';', '=', '+', '[', ']', '{', '}', '\\',
             '|', ';', '\'', '"', ',', '<', '>', '/', '?', '%'
         };
 
@@ -182,7 +182,7 @@ namespace CommonUtility
 
             string unspecifiedIP = "0.0.0.0";
             string broadcastIP = "255.255.255.255";
-            string multicastIP = "244.0.0.0";
+            string multicastIP = "224.0.0.0";
             string loopbackIP = "127.0.0.1";
 
             string periodStr = ".";

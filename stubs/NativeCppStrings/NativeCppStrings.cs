@@ -18,8 +18,13 @@ namespace std
         }
     }
 
+    /// <summary>011's names for the same shapes: its strings are used only through pointers.</summary>
+    public struct mngstring { public SAnsiString Value; }
+    public struct mngwstring { public _tstring Value; }
+    public struct SWideString { public _tstring Value; }
+
     /// <summary>A wide string: a zero-terminated UTF-16 buffer and its length.</summary>
-    public unsafe struct SWideString
+    public unsafe struct _tstring
     {
         public char* Text;
         public uint Length;
@@ -75,13 +80,13 @@ public static unsafe class Module1
     /// <summary>The address of one character of a wide string.</summary>
     public static char* agc(std.SWideString* dest, uint index)
     {
-        return (*dest)[index];
+        return dest->Value[index];
     }
 
     /// <summary>Sizes a wide string to the given length.</summary>
     public static void agd(std.SWideString* dest, uint length)
     {
-        dest->Reallocate(length);
+        dest->Value.Reallocate(length);
     }
 
     /// <summary>Allocates a native buffer of the given size.</summary>
