@@ -43,3 +43,30 @@ namespace Tests
         }
     }
 }
+
+namespace Tests
+{
+    public static class Repository
+    {
+        /// <summary>The checkout's root: the folder above the tests that holds the solution.</summary>
+        public static readonly string Root = FindRoot();
+
+        static string FindRoot()
+        {
+            var folder = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
+            while (!File.Exists(System.IO.Path.Combine(folder.FullName, "VMTools.slnx")))
+                folder = folder.Parent;
+            return folder.FullName;
+        }
+
+        public static void CopyFolder(string from, string to)
+        {
+            Directory.CreateDirectory(to);
+            foreach (string file in Directory.GetFiles(from))
+                File.Copy(file, System.IO.Path.Combine(to, System.IO.Path.GetFileName(file)));
+            foreach (string folder in Directory.GetDirectories(from))
+                if (System.IO.Path.GetFileName(folder) != "bin" && System.IO.Path.GetFileName(folder) != "obj")
+                    CopyFolder(folder, System.IO.Path.Combine(to, System.IO.Path.GetFileName(folder)));
+        }
+    }
+}

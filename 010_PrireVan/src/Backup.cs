@@ -129,7 +129,7 @@ namespace PrireVan
         {
             // Build the local path of a downloaded file and make sure it stays inside the backup folder.
             string localFile = ESXTool.sBackupPath + @"\" + fileName;
-            string basePath = System.IO.Path.GetFullPath(ESXTool.sBackupPath).TrimEnd('\\') + @"\";
+            string basePath = System.IO.Path.GetFullPath(ESXTool.sBackupPath + @"\");
             if (!System.IO.Path.GetFullPath(localFile).StartsWith(basePath, StringComparison.OrdinalIgnoreCase))
             {
                 // This is a plain Exception, so the calling try block reports it as error 6 or 7

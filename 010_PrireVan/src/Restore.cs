@@ -175,7 +175,7 @@ namespace PrireVan
             myRequest.Method = "HEAD";
             // 10000 ms is 10 seconds.
             myRequest.Timeout = 10000;
-            myRequest.GetResponse();
+            myRequest.GetResponse().Close();
         }
         
         /// <summary>
@@ -258,7 +258,7 @@ namespace PrireVan
             fileStream.Close();
             requestStream.Close();
             // An error status throws here, and the caller reports it as error 12.
-            myRequest.GetResponse();
+            myRequest.GetResponse().Close();
         }
 
         /// <summary>

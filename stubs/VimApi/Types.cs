@@ -1,0 +1,131 @@
+// Stand-in for the vSphere web-service proxy: the data object types, with the fields that the
+// callers read and write (see VimService.cs).
+using System;
+
+namespace VimApi
+{
+    public class ManagedObjectReference
+    {
+        public string type;
+        public string Value;
+    }
+
+    public class AboutInfo
+    {
+        public string name, fullName, vendor, version, build, osType, productLineId, apiType, apiVersion;
+    }
+
+    public class ServiceContent
+    {
+        public AboutInfo about;
+        public ManagedObjectReference rootFolder, propertyCollector, sessionManager, perfManager, extensionManager;
+    }
+
+    public class UserSession
+    {
+        public string key, userName, fullName;
+        public DateTime loginTime;
+    }
+
+    public class Extension
+    {
+        public string key, version;
+    }
+
+    public class DynamicProperty
+    {
+        public string name;
+        public object val;
+    }
+
+    public class ObjectContent
+    {
+        public ManagedObjectReference obj;
+        public DynamicProperty[] propSet;
+    }
+
+    public class PropertySpec
+    {
+        public string type;
+        public bool all;
+        public bool allSpecified;
+        public string[] pathSet;
+    }
+
+    public class SelectionSpec
+    {
+        public string name;
+    }
+
+    public class TraversalSpec : SelectionSpec
+    {
+        public string type;
+        public string path;
+        public bool skip;
+        public bool skipSpecified;
+        public SelectionSpec[] selectSet;
+    }
+
+    public class ObjectSpec
+    {
+        public ManagedObjectReference obj;
+        public bool skip;
+        public bool skipSpecified;
+        public SelectionSpec[] selectSet;
+    }
+
+    public class PropertyFilterSpec
+    {
+        public PropertySpec[] propSet;
+        public ObjectSpec[] objectSet;
+    }
+
+    public enum TaskInfoState { queued, running, success, error }
+
+    public class VirtualMachineSnapshotTree
+    {
+        public ManagedObjectReference snapshot, vm;
+        public string name, description;
+        public int id;
+        public DateTime createTime;
+        public VirtualMachineSnapshotTree[] childSnapshotList;
+    }
+
+    public class VirtualMachineSnapshotInfo
+    {
+        public ManagedObjectReference currentSnapshot;
+        public VirtualMachineSnapshotTree[] rootSnapshotList;
+    }
+
+    public class VirtualMachineFileLayoutDiskLayout
+    {
+        public int key;
+        public string[] diskFile;
+    }
+
+    public class VirtualMachineFileLayoutSnapshotLayout
+    {
+        public ManagedObjectReference key;
+        public string[] snapshotFile;
+    }
+
+    public class VirtualMachineFileLayout
+    {
+        public string[] configFile, logFile;
+        public VirtualMachineFileLayoutDiskLayout[] disk;
+        public VirtualMachineFileLayoutSnapshotLayout[] snapshot;
+        public string swapFile;
+    }
+
+    public class VirtualMachineFileInfo
+    {
+        public string vmPathName, snapshotDirectory, suspendDirectory, logDirectory;
+    }
+
+    public class VirtualMachineConfigInfo
+    {
+        public string name, guestFullName, version, uuid;
+        public bool template;
+        public VirtualMachineFileInfo files;
+    }
+}
