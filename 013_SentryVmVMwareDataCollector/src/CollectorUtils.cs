@@ -189,7 +189,7 @@ namespace SentryVmVMwareDataCollector
             String folderPath = null;
             try {
                 String winBasePath;
-                String outFolder = RalmedexRunParameters.GetOutFolder();
+                String outFolder = DtsRunParameters.GetOutFolder();
                 String baseDir = RalmedexWinRunEnvironment.GetBaseFolder();
                 if (baseDir == null)
                     return MakeDefaultPath();
@@ -223,12 +223,12 @@ namespace SentryVmVMwareDataCollector
 
                 } catch(ArgumentException e1) {
                     logMsg = "MakeFilePath() folderPath " + folderPath + "\r\nArgumentException:\r\n" + e1.ToString();
-                    RalmedexEventLog.WriteAppEventLog(2, logMsg);
+                    DtsEventLog.WriteAppEventLog(2, logMsg);
                     folderPath = MakeDefaultPath();
                     return folderPath;
                 } catch(Exception e2) {
                     logMsg = "MakeFilePath() folderPath " + folderPath + "\r\nException:\r\n" + e2.ToString();
-                    RalmedexEventLog.WriteAppEventLog(2, logMsg);
+                    DtsEventLog.WriteAppEventLog(2, logMsg);
                     folderPath = MakeDefaultPath();
                     return folderPath;
                 }
@@ -285,7 +285,7 @@ namespace SentryVmVMwareDataCollector
 
             } catch(Exception e) {
                 logMsg = "MakeValidPathToken() exception on string " + inBuf + "  Exception:\r\n" + e.ToString();
-                RalmedexEventLog.WriteAppEventLog(2, logMsg);
+                DtsEventLog.WriteAppEventLog(2, logMsg);
                 outBuf = null;
                 }
 
@@ -312,11 +312,11 @@ namespace SentryVmVMwareDataCollector
             return qpPath;
             } catch(IOException ioe) {
                 logMsg = "MakeDefaultPath() IO exception:\r\n" + ioe.ToString();
-                RalmedexEventLog.WriteAppEventLog(2, logMsg);
+                DtsEventLog.WriteAppEventLog(2, logMsg);
                 return null;
                 } catch(Exception  e) {
                 logMsg = "MakeDefaultPath() exception:\r\n" + e.ToString();
-                RalmedexEventLog.WriteAppEventLog(2, logMsg);
+                DtsEventLog.WriteAppEventLog(2, logMsg);
                 return null;
                 }
 

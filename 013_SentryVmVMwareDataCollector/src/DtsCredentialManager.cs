@@ -53,13 +53,13 @@ namespace SentryVmVMwareDataCollector {
 		    }
 		    aNode = node.SelectSingleNode("username", nsmgr);
 		    if (aNode != null) {
-			result.SetUserId(DtsEncryptionUtil.Decrypt(DtsRunParameters.KeyContainer, aNode.InnerText));
+			result.SetUserId(RalmedexEncryptionUtil.Decrypt(DtsRunParameters.KeyContainer, aNode.InnerText));
 		    } else {
 			throw new Exception("Missing userId for vCenterCredential");
 		    }
 		    aNode = node.SelectSingleNode("password", nsmgr);
 		    if (aNode != null)  {
-			result.SetPassword(DtsEncryptionUtil.Decrypt(DtsRunParameters.KeyContainer, aNode.InnerText));
+			result.SetPassword(RalmedexEncryptionUtil.Decrypt(DtsRunParameters.KeyContainer, aNode.InnerText));
 		    } else {
 			throw new Exception("Missing password for vCenterCredential");
 		    }
@@ -122,13 +122,13 @@ namespace SentryVmVMwareDataCollector {
 		}
 		aNode = node.SelectSingleNode("username", nsmgr);
 		if (aNode != null) {
-		    dc.SetUserId(DtsEncryptionUtil.Decrypt(DtsRunParameters.KeyContainer, aNode.InnerText));
+		    dc.SetUserId(RalmedexEncryptionUtil.Decrypt(DtsRunParameters.KeyContainer, aNode.InnerText));
 		} else {
 		    throw new Exception("Missing userId for ESXCredential for " + vName);
 		}
 		aNode = node.SelectSingleNode("password", nsmgr);
 		if (aNode != null)  {
-		    dc.SetPassword(DtsEncryptionUtil.Decrypt(DtsRunParameters.KeyContainer, aNode.InnerText));
+		    dc.SetPassword(RalmedexEncryptionUtil.Decrypt(DtsRunParameters.KeyContainer, aNode.InnerText));
 		} else {
 		    throw new Exception("Missing passwordNode for ESXCredential for " + vName);
 		}

@@ -5,11 +5,10 @@ using System.Diagnostics.PerformanceData;
 using System.Net;
 using System.Threading;
 using System.Web.Services.Protocols;
-using VimService2008;
+using VimApi;
 
 namespace SentryVmVMwareDataCollector
 {
-    using VimApi = VimService2008;
 
     internal class EsxHostDataCollector
     {
@@ -269,7 +268,7 @@ namespace SentryVmVMwareDataCollector
                         timeout = SentryVMControl.NormalizeInterval();
                     }
                     DtsDataLog.StreamSizeLimit();      // .smfdata file size limiting logic
-                    DtsTextLog.CycleLogFileStream();   // .inf file, size limiting logic
+                    RalmedexTextLog.CycleLogFileStream();   // .inf file, size limiting logic
                     // continue in the while(true) loop
                 }
             }

@@ -5,8 +5,6 @@ using VimApi;
 using System.Net;
 using System.Web.Services.Protocols;
 using System.Web;
-using DtsWinRunEnvironment;
-using Dts.Encryption;
 
 namespace SentryVmVMwareDataCollector
 {
@@ -730,7 +728,7 @@ namespace SentryVmVMwareDataCollector
 
                           // One matching address anywhere in the list is enough to count the
                           // monitoring guest as found.
-                          if (DtsWinRunEnvironment.DtsWinRunEnvironment.IsGuestIp(ipAddress))
+                          if (RalmedexWinRunEnvironment.IsGuestIp(ipAddress))
                           {
                             foundGuestIp = true;
                           }

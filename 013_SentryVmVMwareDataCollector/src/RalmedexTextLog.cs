@@ -130,7 +130,7 @@ namespace SentryVmVMwareDataCollector
 		            /// open the app text logFileStream
 		            bool rc = MakeTextLogFilePath();
 		            if (rc == false) {
-			            RalmedexEventLog.WriteAppEventLog(2, "in RealizeTextLog() no path");
+			            DtsEventLog.WriteAppEventLog(2, "in RealizeTextLog() no path");
 			            return;
 			            }
 
@@ -145,11 +145,11 @@ namespace SentryVmVMwareDataCollector
                 } catch(IOException ioe) {
 		            inLogFileError = true;
 		            logMsg = "RealizeTextLog() IO Exception:\r\n" + ioe.ToString();
-		            RalmedexEventLog.WriteAppEventLog(2, logMsg);
+		            DtsEventLog.WriteAppEventLog(2, logMsg);
                 } catch(Exception e) {
                     inLogFileError = true;
                     logMsg = "RealizeTextLog() exception:\r\n" + e.ToString();
-                    RalmedexEventLog.WriteAppEventLog(2, logMsg);
+                    DtsEventLog.WriteAppEventLog(2, logMsg);
                 }
             }
 
@@ -182,7 +182,7 @@ namespace SentryVmVMwareDataCollector
 			        DisposeLogFileNoLock();
 			        bool rc = MakeTextLogFilePath();
 			        if (rc == false) {
-				        RalmedexEventLog.WriteAppEventLog(2, "in CycleLogFileStream() no path");
+				        DtsEventLog.WriteAppEventLog(2, "in CycleLogFileStream() no path");
 				        return;
 				        }
 
@@ -216,12 +216,12 @@ namespace SentryVmVMwareDataCollector
                     // After a failure here the file may be left closed, and inLogFileError then
                     // stops all further writes.
                     logMsg = "CycleLogFileStream() got IO exception:\r\n" + ioe.ToString();
-                    RalmedexEventLog.WriteAppEventLog(2, logMsg);
+                    DtsEventLog.WriteAppEventLog(2, logMsg);
 		            inLogFileError = true;
                 } catch (Exception e) {
                     inLogFileError = true;
                     logMsg = "CycleLogFileStream() caught exception:\r\n" + e.ToString();
-                    RalmedexEventLog.WriteAppEventLog(2, logMsg);
+                    DtsEventLog.WriteAppEventLog(2, logMsg);
                     }
 		    }
 
@@ -241,12 +241,12 @@ namespace SentryVmVMwareDataCollector
 		        isLogFileOpen = true;
                 } catch(IOException ioe) {
                     logMsg = "WriteOpenBanner() got IO exception:\r\n" + ioe.ToString();
-                    RalmedexEventLog.WriteAppEventLog(2, logMsg);
+                    DtsEventLog.WriteAppEventLog(2, logMsg);
 		            inLogFileError = true;
                 } catch(Exception e) {
                     inLogFileError = true;
 		            logMsg = "WriteOpenBanner() caught exception:\r\n" + e.ToString();
-		            RalmedexEventLog.WriteAppEventLog(2, logMsg);
+		            DtsEventLog.WriteAppEventLog(2, logMsg);
 		            }
             }
 
@@ -304,12 +304,12 @@ namespace SentryVmVMwareDataCollector
                     }
                 } catch (IOException ioe) {
                     logMsg = "RalmedexTextLog.ProcessMessages() got IO exception:\r\n" + ioe.ToString();
-                    RalmedexEventLog.WriteAppEventLog(2, logMsg);
+                    DtsEventLog.WriteAppEventLog(2, logMsg);
 		            inLogFileError = true;
                 } catch (Exception e) {
                     inLogFileError = true;
                     logMsg = "RalmedexTextLog.ProcessMessages() caught exception:\r\n" + e.ToString();
-                    RalmedexEventLog.WriteAppEventLog(2, logMsg);
+                    DtsEventLog.WriteAppEventLog(2, logMsg);
                     }
             }
 
@@ -325,11 +325,11 @@ namespace SentryVmVMwareDataCollector
                     }
             } catch(IOException ioe) {
                     logMsg = "Flush() got IO exception:\r\n" + ioe.ToString();
-                    RalmedexEventLog.WriteAppEventLog(2, logMsg);
+                    DtsEventLog.WriteAppEventLog(2, logMsg);
 		            inLogFileError = true;
                 } catch(Exception e) {
                     logMsg = "Flush() got exception:\r\n" + e.ToString();
-                    RalmedexEventLog.WriteAppEventLog(2, logMsg);
+                    DtsEventLog.WriteAppEventLog(2, logMsg);
 		            inLogFileError = true;
                     }
             }
@@ -348,11 +348,11 @@ namespace SentryVmVMwareDataCollector
                     }
                 } catch(IOException ioe) {
                     logMsg = "DisposeLogFileNoLock() got IO exception:\r\n" + ioe.ToString();
-                    RalmedexEventLog.WriteAppEventLog(2, logMsg);
+                    DtsEventLog.WriteAppEventLog(2, logMsg);
 		            inLogFileError = true;
                 } catch(Exception e) {
                     logMsg = "DisposeLogFileNoLock() got exception:\r\n" + e.ToString();
-                    RalmedexEventLog.WriteAppEventLog(2, logMsg);
+                    DtsEventLog.WriteAppEventLog(2, logMsg);
 		            inLogFileError = true;
                     }
             }
@@ -374,11 +374,11 @@ namespace SentryVmVMwareDataCollector
                     }
                 } catch(IOException ioe) {
                     logMsg = "DisposeLogFile() got IO exception:\r\n" + ioe.ToString();
-                    RalmedexEventLog.WriteAppEventLog(2, logMsg);
+                    DtsEventLog.WriteAppEventLog(2, logMsg);
 		            inLogFileError = true;
                 } catch(Exception e) {
                     logMsg = "DisposeLogFile() got exception:\r\n" + e.ToString();
-                    RalmedexEventLog.WriteAppEventLog(2, logMsg);
+                    DtsEventLog.WriteAppEventLog(2, logMsg);
 		            inLogFileError = true;
                     }
             }
@@ -393,7 +393,7 @@ namespace SentryVmVMwareDataCollector
 			    folderPath = CollectorUtils.MakeFolderPath();
 			    if (folderPath == null) {
 				    inLogFileError = true;
-				    RalmedexEventLog.WriteAppEventLog(2, "MakeTextLogFilePath() path error, null path");
+				    DtsEventLog.WriteAppEventLog(2, "MakeTextLogFilePath() path error, null path");
 				    return false;
 			    }
 			    // Null until RalmedexWinRunEnvironment.WinEnvDnsInfo has run; in that case the
@@ -408,12 +408,12 @@ namespace SentryVmVMwareDataCollector
 		    } catch(IOException ioe) {
 			    inLogFileError = true;
 			    logMsg = "MakeTextLogFilePath() IO exception:\r\n" + ioe.Message.ToString();
-			    RalmedexEventLog.WriteAppEventLog(2, logMsg);
+			    DtsEventLog.WriteAppEventLog(2, logMsg);
 			    return false;
 		    } catch(Exception e) {
 			    inLogFileError = true;
 			    logMsg = "MakeTextLogFilePath() exception:\r\n" + e.Message.ToString();
-			    RalmedexEventLog.WriteAppEventLog(2, logMsg);
+			    DtsEventLog.WriteAppEventLog(2, logMsg);
 			    return false;
 			    }
             }

@@ -114,7 +114,7 @@ namespace SentryVmVMwareDataCollector
 				    + "\r\n\t\tOS Platform: " + ((object)Environment.OSVersion.Platform).ToString()
 				    + "\r\n\t\tOS Service Pack: " + Environment.OSVersion.ServicePack.ToString()
 				    + "\r\n\t\tCLR Version: " + Environment.Version.ToString() + "\r\n";
-		    log.Event(3, logstring);  RalmedexConsole.CmdConsole(logstring);
+		    log.Event(3, logstring);  DtsConsole.CmdConsole(logstring);
             }
 	    ///	<summary>
 	    ///	gets and prints processor and count values from registry
@@ -135,7 +135,7 @@ namespace SentryVmVMwareDataCollector
 						    }
 					    }
 				    logstring = logstring + "\r\n";
-				    log.Event(3, logstring); RalmedexConsole.CmdConsole(logstring);
+				    log.Event(3, logstring); DtsConsole.CmdConsole(logstring);
 				    }
 			    }
             }
@@ -164,7 +164,7 @@ namespace SentryVmVMwareDataCollector
                     }
                 logstring += "\r\n";
                 log.Event(3, logstring);
-                RalmedexConsole.CmdConsole(logstring);
+                DtsConsole.CmdConsole(logstring);
                 }
             }
 

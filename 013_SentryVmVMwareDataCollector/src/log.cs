@@ -172,7 +172,7 @@ namespace SentryVmVMwareDataCollector
 	// privates
 
 	internal static void WriteAppTextLog(String logMsg) {
-	    DtsTextLog.WriteTextLog(logMsg);
+	    RalmedexTextLog.WriteTextLog(logMsg);
 	}
 
 	internal static void WriteAppEventLog(int type, String msg) {
@@ -221,13 +221,13 @@ namespace SentryVmVMwareDataCollector
 	/// Text log first, then the event log. Queued event-log entries are not drained by this call.
 	/// </summary>
 	internal static void Dispose() {
-	    DtsTextLog.DisposeLogFileLocked();
+	    RalmedexTextLog.DisposeLogFileLocked();
 	    DtsEventLog.DisposeEventLog();
 	}
 
 	internal static void Flush() {
 	    // Flushes the text log only. Event-log writes stay asynchronous.
-	    DtsTextLog.Flush();
+	    RalmedexTextLog.Flush();
 	}
 
 	internal static String GetDuration(DateTime minuend, DateTime subtrahend) {

@@ -40,7 +40,7 @@ namespace SentryVMperfDataService
 
             // This runs whenever the installer class is created, which the install tool does for
             // uninstall as well as install.
-            SentryVmVMwareDataCollector.License_Client.Net_Dts.DtsLicense.DtsClientInstall();
+            SentryVmVMwareDataCollector.License_Client.Net_Ralmedex.RalmedexLicense.RalmedexClientInstall();
         }
 
         /// <summary>

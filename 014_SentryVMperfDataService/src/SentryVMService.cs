@@ -3,7 +3,7 @@ using System.ServiceProcess;
 using System.Diagnostics;
 using System.Configuration.Install;
 
-using SentryVmVMwareDataCollector.License_Client.Net_Dts;
+using SentryVmVMwareDataCollector.License_Client.Net_Ralmedex;
 using SentryVmVMwareDataCollector;
 using ObbeVia;
 
@@ -82,9 +82,16 @@ namespace SentryVMperfDataService
                 WriteAppLog("In OnStart()");
                 // Asks the service manager to wait 15000 ms longer, because acquiring the licence
                 // and saving the key happen before OnStart returns.
-                RequestAdditionalTime(extraTime);
+                try
+                {
+                    RequestAdditionalTime(extraTime);
+                }
+                catch (NotImplementedException)
+                {
+                    // Mono's service host has no service manager to ask.
+                }
                 // Without a licence, nothing below runs and the start fails.
-                if (DtsLicense.SentryVmAcquire()==false)
+                if (RalmedexLicense.SentryVmAcquire()==false)
                     throw new Exception("Sentry VM could not acquire license.  Shutting down.\r\n");
 
                 SavePublicKey();
@@ -116,7 +123,7 @@ namespace SentryVMperfDataService
             const string fname = "rsa_psvm.xml";
             string fullpathname = System.IO.Path.Combine(dirname, fname);
 
-            DtsKeyUtil.SavePublicKey(fullpathname, KeyContainer);
+            RalmedexKeyUtil.SavePublicKey(fullpathname, KeyContainer);
         }
 
         protected override void OnStop()

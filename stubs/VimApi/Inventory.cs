@@ -37,10 +37,10 @@ namespace VimApi
         public ManagedObjectReference RootFolder;
         public readonly Dictionary<string, string> Users = new Dictionary<string, string>();
         public readonly Dictionary<string, ManagedObject> Objects = new Dictionary<string, ManagedObject>();
-        public readonly List<XmlElement> Counters = new List<XmlElement>();
         public readonly List<PerfValues> Values = new List<PerfValues>();
         public readonly List<Extension> Extensions = new List<Extension>();
         public int Interval = 20;
+        public string PerfManager = "PerfMgr";
         int nextId = 1;
 
         /// <summary>The inventory of the file that the setting names, loaded once per process.</summary>
@@ -71,6 +71,8 @@ namespace VimApi
             RootFolder = new ManagedObjectReference { type = "Folder", Value = root.GetAttribute("rootFolder") };
             if (root.HasAttribute("interval"))
                 Interval = Int32.Parse(root.GetAttribute("interval"));
+            if (root.HasAttribute("perfManager"))
+                PerfManager = root.GetAttribute("perfManager");
             foreach (XmlElement e in root.ChildNodes.OfType<XmlElement>())
             {
                 switch (e.Name)
@@ -78,7 +80,6 @@ namespace VimApi
                     case "About": About = (AboutInfo)ReadObject(e, typeof(AboutInfo), true); break;
                     case "User": Users[e.GetAttribute("name")] = e.GetAttribute("password"); break;
                     case "Extension": Extensions.Add((Extension)ReadObject(e, typeof(Extension), true)); break;
-                    case "PerfCounter": Counters.Add(e); break;
                     case "PerfValues":
                         string[] entity = e.GetAttribute("entity").Split(':');
                         Values.Add(new PerfValues

@@ -129,3 +129,119 @@ namespace VimApi
         public VirtualMachineFileInfo files;
     }
 }
+
+namespace VimApi
+{
+    public class Description
+    {
+        public string label, summary;
+    }
+
+    public class ElementDescription : Description
+    {
+        public string key;
+    }
+
+    public enum PerfSummaryType { average, maximum, minimum, latest, summation, none }
+
+    public enum PerfStatsType { absolute, delta, rate }
+
+    public class PerfCounterInfo
+    {
+        public int key;
+        public ElementDescription nameInfo, groupInfo, unitInfo;
+        public PerfSummaryType rollupType;
+        public PerfStatsType statsType;
+        public int level;
+        public bool levelSpecified;
+    }
+
+    public class PerfMetricId
+    {
+        public int counterId;
+        public string instance;
+    }
+
+    public class PerfQuerySpec
+    {
+        public ManagedObjectReference entity;
+        public DateTime startTime, endTime;
+        public bool startTimeSpecified, endTimeSpecified;
+        public int maxSample, intervalId;
+        public bool maxSampleSpecified, intervalIdSpecified;
+        public PerfMetricId[] metricId;
+        public string format;
+    }
+
+    public class PerfSampleInfo
+    {
+        public DateTime timestamp;
+        public int interval;
+    }
+
+    public class PerfEntityMetricBase
+    {
+        public ManagedObjectReference entity;
+    }
+
+    public class PerfMetricSeries
+    {
+        public PerfMetricId id;
+    }
+
+    public class PerfMetricIntSeries : PerfMetricSeries
+    {
+        public long[] value;
+    }
+
+    public class PerfEntityMetric : PerfEntityMetricBase
+    {
+        public PerfSampleInfo[] sampleInfo;
+        public PerfMetricSeries[] value;
+    }
+
+    public class PerfMetricSeriesCSV : PerfMetricSeries
+    {
+        public string value;
+    }
+
+    public class PerfEntityMetricCSV : PerfEntityMetricBase
+    {
+        public string sampleInfoCSV;
+        public PerfMetricSeriesCSV[] value;
+    }
+
+    public class PerfProviderSummary
+    {
+        public ManagedObjectReference entity;
+        public bool currentSupported, summarySupported;
+        public int refreshRate;
+        public bool refreshRateSpecified;
+    }
+}
+
+namespace VimApi
+{
+    public class DatastoreInfo
+    {
+        public string name, url;
+        public long freeSpace, maxFileSize;
+    }
+
+    public class HostFileSystemVolume
+    {
+        public string type, name;
+        public long capacity;
+    }
+
+    public class HostVmfsVolume : HostFileSystemVolume
+    {
+        public string uuid, version;
+        public int blockSizeMb;
+    }
+
+    public class VmfsDatastoreInfo : DatastoreInfo
+    {
+        public HostVmfsVolume vmfs;
+    }
+}

@@ -48,7 +48,7 @@ namespace VimApi
                 rootFolder = Server.RootFolder,
                 propertyCollector = Mor("PropertyCollector", "propertyCollector"),
                 sessionManager = Mor("SessionManager", "SessionManager"),
-                perfManager = Mor("PerformanceManager", "PerfMgr"),
+                perfManager = Mor("PerformanceManager", Server.PerfManager),
                 extensionManager = Mor("ExtensionManager", "ExtensionManager")
             };
         }
@@ -157,6 +157,66 @@ namespace VimApi
                     Traverse(child, ts.selectSet, named, reached, seen);
                 }
             }
+        }
+
+        IEnumerable<PerfValues> ValuesOf(ManagedObjectReference entity)
+        {
+            Server.Find(entity);
+            return Server.Values.Where(v => v.Entity.Value == entity.Value);
+        }
+
+        /// <summary>Real-time statistics at the inventory's interval for every entity that has values.</summary>
+        public PerfProviderSummary QueryPerfProviderSummary(ManagedObjectReference _this, ManagedObjectReference entity)
+        {
+            CheckSession();
+            bool current = ValuesOf(entity).Any();
+            return new PerfProviderSummary { entity = entity, currentSupported = current, summarySupported = !current, refreshRate = current ? Server.Interval : -1, refreshRateSpecified = true };
+        }
+
+        public PerfMetricId[] QueryAvailablePerfMetric(ManagedObjectReference _this, ManagedObjectReference entity, DateTime beginTime, bool beginTimeSpecified, DateTime endTime, bool endTimeSpecified, int intervalId, bool intervalIdSpecified)
+        {
+            CheckSession();
+            if (intervalIdSpecified && intervalId != Server.Interval)
+                return new PerfMetricId[0];
+            return ValuesOf(entity).Select(v => new PerfMetricId { counterId = v.CounterId, instance = v.Instance }).ToArray();
+        }
+
+        /// <summary>
+        /// The newest maxSample values (all when not given) of the metrics asked ("*" any instance),
+        /// sampled at the inventory's interval up to now; in CSV text when format is "csv".
+        /// </summary>
+        public PerfEntityMetricBase[] QueryPerf(ManagedObjectReference _this, PerfQuerySpec[] querySpec)
+        {
+            CheckSession();
+            var result = new List<PerfEntityMetricBase>();
+            foreach (PerfQuerySpec spec in querySpec)
+            {
+                if (spec.intervalIdSpecified && spec.intervalId != Server.Interval)
+                    throw new VimFault("InvalidArgument", "A specified parameter was not correct: querySpec.interval");
+                var series = ValuesOf(spec.entity).Where(v => spec.metricId == null || spec.metricId.Any(m => m.counterId == v.CounterId && (m.instance == "*" || m.instance == v.Instance))).ToList();
+                int count = series.Count == 0 ? 0 : series.Max(v => v.Values.Length);
+                if (spec.maxSampleSpecified && spec.maxSample > 0)
+                    count = Math.Min(count, spec.maxSample);
+                DateTime now = DateTime.Now;
+                DateTime[] times = Enumerable.Range(0, count).Select(i => now.AddSeconds(-Server.Interval * (count - 1 - i))).ToArray();
+                Func<PerfValues, long[]> newest = v => v.Values.Skip(Math.Max(0, v.Values.Length - count)).ToArray();
+                Func<PerfValues, PerfMetricId> id = v => new PerfMetricId { counterId = v.CounterId, instance = v.Instance };
+                if (spec.format == "csv")
+                    result.Add(new PerfEntityMetricCSV
+                    {
+                        entity = spec.entity,
+                        sampleInfoCSV = String.Join(",", times.Select(t => Server.Interval + "," + t.ToString("s"))),
+                        value = series.Select(v => new PerfMetricSeriesCSV { id = id(v), value = String.Join(",", newest(v)) }).ToArray()
+                    });
+                else
+                    result.Add(new PerfEntityMetric
+                    {
+                        entity = spec.entity,
+                        sampleInfo = times.Select(t => new PerfSampleInfo { timestamp = t, interval = Server.Interval }).ToArray(),
+                        value = series.Select(v => new PerfMetricIntSeries { id = id(v), value = newest(v) }).ToArray()
+                    });
+            }
+            return result.ToArray();
         }
 
         ManagedObjectReference Task(ManagedObjectReference entity, Func<object> work)

@@ -1,0 +1,164 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using Microsoft.Win32;
+using SentryVmVMwareDataCollector;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>
+    /// The collector's folder (ImagePath of the service) for the whole run: like the service's
+    /// process, the collector opens its text log there once.
+    /// </summary>
+    public sealed class SentryVMFolderFixture : IDisposable
+    {
+        const string ServiceKey = @"SYSTEM\CurrentControlSet\Services\Performance Sentry VM";
+        public readonly string Folder = Path.Combine(Path.GetTempPath(), "sentryvm-" + Guid.NewGuid().ToString("N"));
+
+        public SentryVMFolderFixture()
+        {
+            Repository.CopyFolder(Path.Combine(Repository.Root, "stubs", "VimApi"), Folder);
+            Environment.SetEnvironmentVariable(VimApi.Inventory.Setting, Path.Combine(Folder, "SampleInventory.xml"));
+            using (RegistryKey service = Registry.LocalMachine.CreateSubKey(ServiceKey))
+                service.SetValue("ImagePath", "\"" + Folder + "\\SentryVMService.exe\"");
+        }
+
+        public void Dispose()
+        {
+            Registry.LocalMachine.DeleteSubKeyTree(ServiceKey);
+            Directory.Delete(Folder, true);
+        }
+    }
+
+    /// <summary>
+    /// The collector run from behind the licence, as the service starts it once the licence is
+    /// granted: its host is the vSphere stand-in with a copy of the sample inventory, its logins
+    /// are stored with VMCmd.
+    /// </summary>
+    public class SentryVMCollectorTests : IClassFixture<SentryVMFolderFixture>, IDisposable
+    {
+        const string Host = "esx1.lab.local";
+        readonly string folder;
+        readonly string machineList = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "SentryVMMachineList.xml");
+        readonly int logStart;
+
+        public SentryVMCollectorTests(SentryVMFolderFixture fixture)
+        {
+            folder = fixture.Folder;
+            foreach (string data in Directory.GetFiles(folder, "*.smfdata"))
+                File.Delete(data);
+            logStart = Directory.GetFiles(folder, "*.SentryVM.LOG").Length == 0 ? 0 : TextLog.Length;
+        }
+
+        public void Dispose()
+        {
+            File.Delete(machineList);
+        }
+
+        string DataFile => Directory.GetFiles(folder, "*.SentryVM.smfdata").SingleOrDefault();
+
+        /// <summary>What the text log holds since this test began.</summary>
+        string NewLog => TextLog.Substring(logStart);
+
+        string TextLog
+        {
+            get
+            {
+                string path = Directory.GetFiles(folder, "*.SentryVM.LOG").Single();
+                using (var reader = new StreamReader(new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
+                    return reader.ReadToEnd();
+            }
+        }
+
+        static void WaitFor(Func<bool> condition, int seconds = 20)
+        {
+            var watch = Stopwatch.StartNew();
+            while (!condition())
+            {
+                Assert.True(watch.Elapsed.TotalSeconds < seconds, "timed out");
+                Thread.Sleep(200);
+            }
+        }
+
+        bool HasInterval(string objectType, int interval)
+        {
+            string data = DataFile;
+            if (data == null)
+                return false;
+            using (var reader = new StreamReader(new FileStream(data, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
+                return reader.ReadToEnd().Contains("#Interval," + objectType + "," + interval + ",");
+        }
+
+        [Fact]
+        public void AnIntervalIsPublishedAsCountersAndData()
+        {
+            SentryVMServiceTests.StoreCredentials(new[] { "-addESXHostCredential", Host, "root", "vmware1!" });
+            SentryVMwareHostCollector.SentryVMProvider();
+            try
+            {
+                WaitFor(() => HasInterval("VMware.VM", 2));
+                var instances = EsxHostManager.hostCollectors[Host].getActiveInstances();
+                Assert.Equal(2500, instances["VMware.Host|cpu|esx1"].Counters[2].Value);
+                Assert.Equal(10000, instances["VMware.Host|cpu|esx1"].Counters[2 + DtsPerf.BaseOffset].Value);
+                Assert.Equal(4, instances["VMware.Host|datastore|esx1/datastore1"].Counters[173].Value);
+                Assert.Equal(900, instances["VMware.VM|cpu|a"].Counters[2].Value);
+                Assert.Equal(200, instances["VMware.VM|cpu|b"].Counters[2].Value);
+                Assert.Equal(700, instances["VMware.ResPool|cpu|esx1"].Counters[6].Value);
+            }
+            finally
+            {
+                SentryVMwareHostCollector.StopSentryVMProvider();
+            }
+            Assert.Empty(EsxHostManager.hostCollectors);
+
+            string[] data = File.ReadAllLines(DataFile);
+            Assert.Contains(data, line => line.StartsWith("#Interval,VMware.Host,1,"));
+            Assert.Contains("VMware.Host,1,cpu,Usage,2,,2500", data);
+            Assert.Contains("VMware.VM,1,a,mem,Usage,24,,2100", data);
+            Assert.Contains("VMware.ResPool,1,cpu,Usage in MHz,6,,700", data);
+            WaitFor(() => NewLog.Contains("connected to host " + Host));
+        }
+
+        [Fact]
+        public void AWrongPasswordIsAnAuthenticationFailureRetriedWithTheNewLogin()
+        {
+            SentryVMServiceTests.StoreCredentials(new[] { "-addESXHostCredential", Host, "root", "wrong" });
+            SentryVMwareHostCollector.SentryVMProvider();
+            try
+            {
+                WaitFor(() => Directory.GetFiles(folder, "*.SentryVM.LOG").Length == 1 && NewLog.Contains("authentication failed for host " + Host));
+                Assert.Null(DataFile);
+
+                SentryVMServiceTests.StoreCredentials(new[] { "-addESXHostCredential", Host, "root", "vmware1!" });
+                WaitFor(() => HasInterval("VMware.Host", 1));
+            }
+            finally
+            {
+                SentryVMwareHostCollector.StopSentryVMProvider();
+            }
+        }
+
+        [Fact]
+        public void GuestsLeftOutOfTheMachineListAreNotCollected()
+        {
+            File.WriteAllText(machineList, "<?xml version=\"1.0\"?>\n<machines>\n  <host>" + Host + "</host>\n  <guest>a</guest>\n</machines>\n");
+            SentryVMServiceTests.StoreCredentials(new[] { "-addESXHostCredential", Host, "root", "vmware1!" });
+            SentryVMwareHostCollector.SentryVMProvider();
+            try
+            {
+                WaitFor(() => HasInterval("VMware.VM", 1) && HasInterval("VMware.ResPool", 1));
+                var instances = EsxHostManager.hostCollectors[Host].getActiveInstances();
+                Assert.True(instances.ContainsKey("VMware.VM|cpu|a"));
+                Assert.False(instances.ContainsKey("VMware.VM|cpu|b"));
+            }
+            finally
+            {
+                SentryVMwareHostCollector.StopSentryVMProvider();
+            }
+            Assert.DoesNotContain(File.ReadAllLines(DataFile), line => line.StartsWith("VMware.VM,1,b,"));
+        }
+    }
+}
