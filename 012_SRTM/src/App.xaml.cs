@@ -221,9 +221,8 @@ namespace SRTM
                 IpcChannel ipcChannel = new IpcChannel(ChannelName);
                 ChannelServices.RegisterChannel(ipcChannel, false);
                 RemotingConfiguration.RegisterWellKnownServiceType(typeof(ArgPasser), "ArgPasser", WellKnownObjectMode.Singleton);
-                // The channel starts listening before base.OnStartup opens the main window, so a
-                // later launch can reach this copy.
-                ipcChannel.StartListening(null);
+                // The channel listens from its creation, before base.OnStartup opens the main
+                // window, so a later launch can reach this copy.
                 base.OnStartup(e);
             }
         }

@@ -6,7 +6,7 @@ using System.Net.Sockets;
 using System.Text.RegularExpressions;
 using System.Web.Services.Protocols;
 
-using VimApi = VimService2008;
+using VimApi;
 namespace SRTM
 {
 /// <summary>

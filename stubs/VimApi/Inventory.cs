@@ -181,6 +181,9 @@ namespace VimApi
 
         static object ReadValue(XmlElement e, Type type)
         {
+            // A field or item element may name a subtype of the declared one (as xsi:type does).
+            if (e.HasAttribute("type") && !e.HasAttribute("mor") && e.Name != "Property")
+                type = ResolveType(e.GetAttribute("type"), false);
             if (type == typeof(ManagedObjectReference))
                 return new ManagedObjectReference { type = e.GetAttribute("mor"), Value = e.InnerText.Trim() };
             if (type == typeof(string))

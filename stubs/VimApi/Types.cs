@@ -238,10 +238,77 @@ namespace VimApi
     {
         public string uuid, version;
         public int blockSizeMb;
+        public HostScsiDiskPartition[] extent;
     }
 
     public class VmfsDatastoreInfo : DatastoreInfo
     {
         public HostVmfsVolume vmfs;
+    }
+}
+
+namespace VimApi
+{
+    public enum HostSystemConnectionState { connected, notResponding, disconnected }
+
+    public enum VirtualMachineConnectionState { connected, disconnected, orphaned, inaccessible, invalid }
+
+    public enum VirtualMachinePowerState { poweredOff, poweredOn, suspended }
+
+    public class HostMountInfo
+    {
+        public string path, accessMode;
+    }
+
+    public class HostFileSystemMountInfo
+    {
+        public HostMountInfo mountInfo;
+        public HostFileSystemVolume volume;
+    }
+
+    public class HostScsiDiskPartition
+    {
+        public string diskName;
+        public int partition;
+    }
+
+    public class HostNasVolume : HostFileSystemVolume
+    {
+        public string remoteHost, remotePath;
+    }
+
+    public class ScsiLun
+    {
+        public string key, uuid, canonicalName, deviceName, lunType;
+    }
+
+    public class HostTargetTransport
+    {
+    }
+
+    public class HostFibreChannelTargetTransport : HostTargetTransport
+    {
+        public long portWorldWideName, nodeWorldWideName;
+    }
+
+    public class HostParallelScsiTargetTransport : HostTargetTransport
+    {
+    }
+
+    public class HostInternetScsiTargetTransport : HostTargetTransport
+    {
+        public string iScsiName, iScsiAlias;
+    }
+
+    public class HostMultipathInfoPath
+    {
+        public string key, name, pathState, adapter, lun;
+        public HostTargetTransport transport;
+    }
+
+    public class HostMultipathInfoLogicalUnit
+    {
+        public string key, id, lun;
+        public HostMultipathInfoPath[] path;
     }
 }

@@ -64,7 +64,6 @@ namespace VimApi
 
         public void Logout(ManagedObjectReference _this)
         {
-            CheckSession();
             session = null;
         }
 
