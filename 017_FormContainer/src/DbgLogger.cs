@@ -1,15 +1,15 @@
 namespace FormContainer
 {
     /// <summary>
-    /// Static wrapper that forwards every message to one shared log context. Levels run from 0
-    /// (fatal) to 3 (info), with lower numbers being more severe.
+    /// Static wrapper that forwards every message to one shared log context, on LogFrmWork's
+    /// LOG_LEVEL scale: fatal and error 0, warning 1, info 2; lower numbers are more severe.
     /// </summary>
     internal class DbgLogger
     {
-        private const int LogLevelFatal = 0;
-        private const int LogLevelError = 1;
-        private const int LogLevelWarning = 2;
-        private const int LogLevelInfo = 3;
+        private const int LogLevelFatal = (int)LogFrmWork.LOG_LEVEL.LOG_LEVEL_ERROR;
+        private const int LogLevelError = (int)LogFrmWork.LOG_LEVEL.LOG_LEVEL_ERROR;
+        private const int LogLevelWarning = (int)LogFrmWork.LOG_LEVEL.LOG_LEVEL_WARNING;
+        private const int LogLevelInfo = (int)LogFrmWork.LOG_LEVEL.LOG_LEVEL_INFO;
 
         /// <summary>
         /// This is null until SetLogContext is called. Every member below dereferences it,

@@ -272,7 +272,7 @@ namespace FormContainer
             object objResult = null;
             // objResult is passed by reference; a null or non-ILogContext value reaches
             // SetLogContext as null.
-            contextInfo.GetValue(enumContext.CONTEXT_LOGCONTEXT, ref objResult);
+            contextInfo.GetValue(enumContext.ctxLog, ref objResult);
             DbgLogger.SetLogContext(objResult as ILogContext);
 
             return 0;
@@ -429,7 +429,7 @@ namespace FormContainer
             enumMSGDEFAULTBTN msgDefault, enumMSGICON msgIcon, string strHelpLink, object argNameValuePair)
         {
             DbgLogger.LogEntry("ShowMessage");
-            enumMSGResults result = enumMSGResults.Cancel;
+            enumMSGResults result = enumMSGResults.MB_IDCANCEL;
             // Before the form thread has registered its form, messages go straight to MsgBox and
             // the result stays Cancel, whatever the user clicks.
             if (wizardForm == null)
@@ -451,12 +451,12 @@ namespace FormContainer
             DbgLogger.LogEntry("PerformWizardLoadOperation");
 
             object resultObject = null;
-            this.contextInfo.GetValue(enumContext.CONTEXT_WIZUISETTINGSFOLDER, ref resultObject);
+            this.contextInfo.GetValue(enumContext.ctxHelpPath, ref resultObject);
             this.helpFileFolderPath = resultObject as string;
 
             // The same ref variable is reused; GetValue is expected to overwrite it, otherwise the
             // folder path would be read as a row.
-            this.contextInfo.GetValue(enumContext.CONTEXT_SOLNROW, ref resultObject);
+            this.contextInfo.GetValue(enumContext.ctxSolnInfo, ref resultObject);
             this.solnInfoRow = resultObject as DataRow;
 
             solutionStep = currentStep.GetSolnPlugin();
@@ -901,7 +901,7 @@ namespace FormContainer
             // The cancel warning is flagged as a cancel event and offers Yes and No with No as the
             // default; the result is not returned to the caller.
             FireShowMessage(null, Messages.Warn_1000_CancelWarning, null, enumMSGFLAGS.MB_YESNO,
-                enumMSGDEFAULTBTN.BTN2, enumMSGICON.ICON_WARNING, null, true);
+                enumMSGDEFAULTBTN.MB_DEFBUTTON2, enumMSGICON.MB_ICONWARNING, null, true);
 
             return 0;
         }
@@ -962,7 +962,7 @@ namespace FormContainer
         {
             string methodName = "FireShowMessage";
             DbgLogger.LogEntry(methodName);
-            enumMSGResults result = enumMSGResults.Cancel;
+            enumMSGResults result = enumMSGResults.MB_IDCANCEL;
 
             // Taking this lock so that we can serialize the show message calls from different modules. 
             // There can call to show dialog on the same thread which is taken care of below. But

@@ -537,7 +537,7 @@ namespace FormContainer
 				//the LHS is from GUi Page ...get that string
 				if (current == "No LHS")
 				{
-                    current = (lhsGuiStepEntries[i] as IWizardPage).GetLhsString();
+                    current = (lhsGuiStepEntries[i] as IWizardStep).GetPage().GetLhsString();
 				}
 				allLhsEntries.Add(current);
 			}
@@ -619,19 +619,19 @@ namespace FormContainer
 		{
 			switch(buttonMode)
 			{
-				case FormContainerEnume.NOSHOW:
-				SetButtonAttrib(button, false, true, strCaption);
+				case (int)CCCommonInterfaces.enumButtonMode.Hide:
+				SetButtonAttrib(button, false, false, strCaption);
 						break;
 
-				case FormContainerEnume.ENABLE:
+				case (int)CCCommonInterfaces.enumButtonMode.ShowEnabled:
 				// ENABLEASFINISH shows the same way as ENABLE; the difference matters only for the
 				// Finish slot in ShowButtons.
-				case FormContainerEnume.ENABLEASFINISH:
+				case (int)CCCommonInterfaces.enumButtonMode.TreatFinishAsNext:
 				SetButtonAttrib(button, true, true, strCaption);
 						break;
 
-				case FormContainerEnume.DISABLE:
-				SetButtonAttrib(button, false, false, strCaption);
+				case (int)CCCommonInterfaces.enumButtonMode.ShowDisabled:
+				SetButtonAttrib(button, false, true, strCaption);
 						break;
 			}
 		}
@@ -665,15 +665,15 @@ namespace FormContainer
 			// carries over.
 			isFinishShown=false;
 			treatFinishAsNext=false;
-			if(buttonMode[ButtonPos.Finish]==FormContainerEnume.ENABLE
-				|| buttonMode[ButtonPos.Finish]==FormContainerEnume.ENABLEASFINISH)
+			if(buttonMode[ButtonPos.Finish]==(int)CCCommonInterfaces.enumButtonMode.ShowEnabled
+				|| buttonMode[ButtonPos.Finish]==(int)CCCommonInterfaces.enumButtonMode.TreatFinishAsNext)
 			{
 				// Finish has no button of its own; the Cancel button is reused with the Finish
 				// caption, and isFinishShown tells the closing handler which event to raise.
 				this.ShowButton(btnCancel, buttonMode[ButtonPos.Finish], Properties.Resources.Finish);
 				isFinishShown=true;
 
-				if(buttonMode[ButtonPos.Finish]==FormContainerEnume.ENABLEASFINISH)
+				if(buttonMode[ButtonPos.Finish]==(int)CCCommonInterfaces.enumButtonMode.TreatFinishAsNext)
 				{
 					treatFinishAsNext=true;
 				}
@@ -682,25 +682,32 @@ namespace FormContainer
 			// The system menu's close item follows btnCancel's final state, which includes the
 			// Finish override above, so the title-bar close box and the Cancel/Finish button stay
 			// in step.
-			IntPtr menuHandle=GetSystemMenu(this.Handle, false);
-			if(btnCancel.Enabled)
+			try
 			{
-				EnableCloseButton(menuHandle);
+				IntPtr menuHandle=GetSystemMenu(this.Handle, false);
+				if(btnCancel.Enabled)
+				{
+					EnableCloseButton(menuHandle);
+				}
+				else
+				{
+					DisableCloseButton(menuHandle);
+				}
 			}
-			else
+			catch (EntryPointNotFoundException)
 			{
-				DisableCloseButton(menuHandle);
+				// Mono's user32 has no system menu to update.
 			}
 
 			this.ShowButton(btnHelp, buttonMode[ButtonPos.Help], null);
 
 			// When Next is hidden or disabled but Finish is active, Enter must press the
 			// Cancel/Finish button; otherwise Enter stays on Next.
-			if(buttonMode[ButtonPos.Next]==FormContainerEnume.NOSHOW
-				|| buttonMode[ButtonPos.Next]==FormContainerEnume.DISABLE)
+			if(buttonMode[ButtonPos.Next]==(int)CCCommonInterfaces.enumButtonMode.Hide
+				|| buttonMode[ButtonPos.Next]==(int)CCCommonInterfaces.enumButtonMode.ShowDisabled)
 			{
-				if(buttonMode[ButtonPos.Finish]== FormContainerEnume.ENABLE
-					|| buttonMode[ButtonPos.Finish]== FormContainerEnume.ENABLEASFINISH)
+				if(buttonMode[ButtonPos.Finish]== (int)CCCommonInterfaces.enumButtonMode.ShowEnabled
+					|| buttonMode[ButtonPos.Finish]== (int)CCCommonInterfaces.enumButtonMode.TreatFinishAsNext)
 				{
 					//change the default button
 					this.AcceptButton=btnCancel;
@@ -984,15 +991,15 @@ namespace FormContainer
 
             Button btnToClick = null;
 
-            if (eventArg.btnIdentifier == CCCommonInterfaces.enumButtonPos.BTNPOSBACK)
+            if (eventArg.btnIdentifier == CCCommonInterfaces.enumButtonPos.Back)
             {
                 btnToClick = btnBack;
             }
-            else if (eventArg.btnIdentifier == CCCommonInterfaces.enumButtonPos.BTNPOSNEXT)
+            else if (eventArg.btnIdentifier == CCCommonInterfaces.enumButtonPos.Next)
             {
                 btnToClick = btnNext;
             }
-            else if (eventArg.btnIdentifier == CCCommonInterfaces.enumButtonPos.BTNPOSCANCEL)
+            else if (eventArg.btnIdentifier == CCCommonInterfaces.enumButtonPos.Cancel)
             {
                 btnToClick = btnCancel;
             }
@@ -1017,7 +1024,7 @@ namespace FormContainer
             Button btnToChangeLabel = null;
             string labelToShow = eventArg.label;
 
-            if (eventArg.btnIdentifier == CCCommonInterfaces.enumButtonPos.BTNPOSBACK)
+            if (eventArg.btnIdentifier == CCCommonInterfaces.enumButtonPos.Back)
             {
                 btnToChangeLabel = btnBack;
 
@@ -1028,7 +1035,7 @@ namespace FormContainer
                     labelToShow = Properties.Resources.Back;
                 }
             }
-            else if (eventArg.btnIdentifier == CCCommonInterfaces.enumButtonPos.BTNPOSNEXT)
+            else if (eventArg.btnIdentifier == CCCommonInterfaces.enumButtonPos.Next)
             {
                 btnToChangeLabel = btnNext;
 
@@ -1037,7 +1044,7 @@ namespace FormContainer
                     labelToShow = Properties.Resources.Next;
                 }
             }
-            else if (eventArg.btnIdentifier == CCCommonInterfaces.enumButtonPos.BTNPOSCANCEL)
+            else if (eventArg.btnIdentifier == CCCommonInterfaces.enumButtonPos.Cancel)
             {
                 btnToChangeLabel = btnCancel;
 
@@ -1092,7 +1099,7 @@ namespace FormContainer
 
 
             //notify the cancel to the wizard
-            if (eventArg.isCancelEvent && btnClick.ButtonClicked == UMIEnum.CANCEL)
+            if (eventArg.isCancelEvent && btnClick.ButtonClicked == CCCommonInterfaces.enumMSGResults.MB_IDYES)
             {
                 // Cancel is forwarded only when the caller marked the message as a cancel prompt
                 // and the user chose Cancel.

@@ -9,7 +9,7 @@ namespace FormContainer {
     [global::System.Reflection.Obfuscation(ApplyToMembers=true, Exclude=true)]
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
     [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute()]
-    [global::System.Runtime.CompilerServices.SuppressUnmanagedCodeSecurityAttribute()]
+    [global::System.Security.SuppressUnmanagedCodeSecurityAttribute()]
     class Messages {
         
         private static global::System.Resources.ResourceManager _resourceManager;
@@ -84,7 +84,7 @@ namespace FormContainer {
         [global::System.Reflection.Obfuscation(ApplyToMembers=true, Exclude=true)]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute()]
-        [global::System.Runtime.CompilerServices.SuppressUnmanagedCodeSecurityAttribute()]
+        [global::System.Security.SuppressUnmanagedCodeSecurityAttribute()]
         internal class ResourceNames {
             
             /// <summary>

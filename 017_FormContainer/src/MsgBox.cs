@@ -20,27 +20,27 @@ namespace FormContainer
             // Any button flag not matched below falls back to a single OK button.
             MessageBoxButtons msgBtns = MessageBoxButtons.OK;
 
-            if (msgBtn == CCCommonInterfaces.enumMSGFLAGS.MB_NUM_ABORTRETRYIGNORE)
+            if (msgBtn == CCCommonInterfaces.enumMSGFLAGS.MB_ABORTRETRYIGNORE)
             {
                 msgBtns = MessageBoxButtons.AbortRetryIgnore;
             }
-            else if (msgBtn == CCCommonInterfaces.enumMSGFLAGS.MB_NUM_OK)
+            else if (msgBtn == CCCommonInterfaces.enumMSGFLAGS.MB_OK)
             {
                 msgBtns = MessageBoxButtons.OK;
             }
-            else if (msgBtn == CCCommonInterfaces.enumMSGFLAGS.MB_NUM_OKCANCEL)
+            else if (msgBtn == CCCommonInterfaces.enumMSGFLAGS.MB_OKCANCEL)
             {
                 msgBtns = MessageBoxButtons.OKCancel;
             }
-            else if (msgBtn == CCCommonInterfaces.enumMSGFLAGS.MB_NUM_RETRYCANCEL)
+            else if (msgBtn == CCCommonInterfaces.enumMSGFLAGS.MB_RETRYCANCEL)
             {
                 msgBtns = MessageBoxButtons.RetryCancel;
             }
-            else if (msgBtn == CCCommonInterfaces.enumMSGFLAGS.MB_NUM_YESNO)
+            else if (msgBtn == CCCommonInterfaces.enumMSGFLAGS.MB_YESNO)
             {
                 msgBtns = MessageBoxButtons.YesNo;
             }
-            else if (msgBtn == CCCommonInterfaces.enumMSGFLAGS.MB_NUM_YESNOCANCEL)
+            else if (msgBtn == CCCommonInterfaces.enumMSGFLAGS.MB_YESNOCANCEL)
             {
                 msgBtns = MessageBoxButtons.YesNoCancel;
             }
@@ -49,40 +49,40 @@ namespace FormContainer
             // Any icon flag not matched below falls back to the question icon, not to no icon.
             MessageBoxIcon msgIcn = MessageBoxIcon.Question;
 
-            if (msgIcon == CCCommonInterfaces.enumMSGICON.MB_NUM_ICONASTERISK)
+            if (msgIcon == CCCommonInterfaces.enumMSGICON.MB_ICONASTERISK)
             {
                 msgIcn = MessageBoxIcon.Asterisk;
             }
-            else if (msgIcon == CCCommonInterfaces.enumMSGICON.MB_NUM_ICONERROR)
+            else if (msgIcon == CCCommonInterfaces.enumMSGICON.MB_ICONERROR)
             {
                 msgIcn = MessageBoxIcon.Error;
             }
-            else if (msgIcon == CCCommonInterfaces.enumMSGICON.MB_NUM_ICONEXCLAMATION)
+            else if (msgIcon == CCCommonInterfaces.enumMSGICON.MB_ICONEXCLAMATION)
             {
                 msgIcn = MessageBoxIcon.Exclamation;
             }
-            else if (msgIcon == CCCommonInterfaces.enumMSGICON.MB_NUM_ICONHAND)
+            else if (msgIcon == CCCommonInterfaces.enumMSGICON.MB_ICONHAND)
             {
                 msgIcn = MessageBoxIcon.Hand;
             }
-            else if (msgIcon == CCCommonInterfaces.enumMSGICON.MB_NUM_ICONINFORMATION)
+            else if (msgIcon == CCCommonInterfaces.enumMSGICON.MB_INFORMATION)
             {
                 msgIcn = MessageBoxIcon.Information;
             }
-            else if (msgIcon == CCCommonInterfaces.enumMSGICON.MB_NUM_ICONNONE)
+            else if (msgIcon == CCCommonInterfaces.enumMSGICON.MB_NONE)
             {
                 msgIcn = MessageBoxIcon.None;
             }
-            else if (msgIcon == CCCommonInterfaces.enumMSGICON.MB_NUM_ICONQUESTION)
+            else if (msgIcon == CCCommonInterfaces.enumMSGICON.MB_ICONQUESTION)
             {
                 msgIcn = MessageBoxIcon.Question;
             }
-            else if (msgIcon == CCCommonInterfaces.enumMSGICON.MB_NUM_ICONSTOP)
+            else if (msgIcon == CCCommonInterfaces.enumMSGICON.MB_ICONSTOP)
             {
                 // The stop icon has no separate Windows Forms value, so it shares the error icon.
                 msgIcn = MessageBoxIcon.Error;
             }
-            else if (msgIcon == CCCommonInterfaces.enumMSGICON.MB_NUM_ICONWARNING)
+            else if (msgIcon == CCCommonInterfaces.enumMSGICON.MB_ICONWARNING)
             {
                 msgIcn = MessageBoxIcon.Warning;
             }
@@ -91,22 +91,22 @@ namespace FormContainer
             // sense with a three-button layout such as YesNoCancel.
             MessageBoxDefaultButton msgDefaultBtn = MessageBoxDefaultButton.Button1;
 
-            if (msgDefault == CCCommonInterfaces.enumMSGDEFAULTBTN.MB_NUM_DEFBUTTON1)
+            if (msgDefault == CCCommonInterfaces.enumMSGDEFAULTBTN.MB_DEFBUTTON1)
             {
                 msgDefaultBtn = MessageBoxDefaultButton.Button1;
             }
-            else if (msgDefault == CCCommonInterfaces.enumMSGDEFAULTBTN.MB_NUM_DEFBUTTON2)
+            else if (msgDefault == CCCommonInterfaces.enumMSGDEFAULTBTN.MB_DEFBUTTON2)
             {
                 msgDefaultBtn = MessageBoxDefaultButton.Button2;
             }
-            else if (msgDefault == CCCommonInterfaces.enumMSGDEFAULTBTN.MB_NUM_DEFBUTTON3)
+            else if (msgDefault == CCCommonInterfaces.enumMSGDEFAULTBTN.MB_DEFBUTTON3)
             {
                 msgDefaultBtn = MessageBoxDefaultButton.Button3;
             }
 
             DialogResult res;
-            // Starts as MSGOK so that any dialog result without a branch below is reported as OK.
-            CCCommonInterfaces.enumMSGResults retVal = CCCommonInterfaces.enumMSGResults.MSGOK;
+            // Starts as MB_IDOK so that any dialog result without a branch below is reported as OK.
+            CCCommonInterfaces.enumMSGResults retVal = CCCommonInterfaces.enumMSGResults.MB_IDOK;
             // The help overload is used only for a non-empty link. Passing 0 as the options keeps
             // the plain message box behaviour.
             if (strHelpLink != null && strHelpLink.Length > 0)
@@ -124,35 +124,35 @@ namespace FormContainer
 
             if (res == DialogResult.Abort)
             {
-                retVal = CCCommonInterfaces.enumMSGResults.MSGABORT;
+                retVal = CCCommonInterfaces.enumMSGResults.MB_IDABORT;
             }
             else if (res == DialogResult.Cancel)
             {
-                retVal = CCCommonInterfaces.enumMSGResults.MSGCANCEL;
+                retVal = CCCommonInterfaces.enumMSGResults.MB_IDCANCEL;
             }
             else if (res == DialogResult.Ignore)
             {
-                retVal = CCCommonInterfaces.enumMSGResults.MSGIGNORE;
+                retVal = CCCommonInterfaces.enumMSGResults.MB_IDIGNORE;
             }
             else if (res == DialogResult.No)
             {
-                retVal = CCCommonInterfaces.enumMSGResults.MSGNO;
+                retVal = CCCommonInterfaces.enumMSGResults.MB_IDNO;
             }
             else if (res == DialogResult.None)
             {
-                retVal = CCCommonInterfaces.enumMSGResults.MSGNONE;
+                retVal = CCCommonInterfaces.enumMSGResults.MB_IDNONE;
             }
             else if (res == DialogResult.OK)
             {
-                retVal = CCCommonInterfaces.enumMSGResults.MSGOK;
+                retVal = CCCommonInterfaces.enumMSGResults.MB_IDOK;
             }
             else if (res == DialogResult.Retry)
             {
-                retVal = CCCommonInterfaces.enumMSGResults.MSGRETRY;
+                retVal = CCCommonInterfaces.enumMSGResults.MB_IDRETRY;
             }
             else if (res == DialogResult.Yes)
             {
-                retVal = CCCommonInterfaces.enumMSGResults.MSGYES;
+                retVal = CCCommonInterfaces.enumMSGResults.MB_IDYES;
             }
 
             return retVal;

@@ -18,7 +18,7 @@ public class WizardPage : System.Windows.Forms.UserControl,
     /// any page calls ClearError.
     /// </summary>
     private static ErrorProvider errorProvider  = new ErrorProvider();     // Shared across all pages
-    private Alvovio.CCF.UMIFramework.IWizardStep
+    private IWizardStep
                                 formStep       = null;                     // UMI Pkg passed in to a Form gets sent here, which user has to cast to App specific Pkg if he wants to read/write to Package
     private bool                isAdded        = false;                    // Set to true if this page has been added to the container
     private bool                isActive       = false;                    // Set to true when the page is active (i.e. being displayed in the container)
@@ -133,7 +133,7 @@ public class WizardPage : System.Windows.Forms.UserControl,
     /// <summary>
     /// returns this page's step
     /// </summary>
-    public virtual Alvovio.CCF.UMIFramework.IWizardStep GetStep()
+    public virtual IWizardStep GetStep()
     {
         return formStep;
     }
@@ -141,7 +141,7 @@ public class WizardPage : System.Windows.Forms.UserControl,
     /// <summary>
     /// called by FormContainer to set Step
     /// </summary>
-    public virtual void SetStep(Alvovio.CCF.UMIFramework.IWizardStep formStep)
+    public virtual void SetStep(IWizardStep formStep)
     {
         this.formStep = formStep;
     }
