@@ -42,6 +42,12 @@ namespace Tests
 
     public class WizardWindowTests : IDisposable
     {
+        /// <summary>
+        /// The wizard logs through process-wide loggers, from its window's thread too, so its log
+        /// folder outlives each test.
+        /// </summary>
+        public static readonly string LogFolder = Path.Combine(Path.GetTempPath(), "vmtools-wizard-logs");
+
         readonly TestFolder folder = new TestFolder();
         readonly global::FormContainer.FormContainer container = new global::FormContainer.FormContainer();
         readonly RecordingEngine engine = new RecordingEngine();
@@ -51,7 +57,7 @@ namespace Tests
 
         public WizardWindowTests()
         {
-            log = new CLogContext(52410, 194, "wizard-test", folder.Path, "wizard.log", @"SOFTWARE\VMToolsTests\NoSuchKey", "LogDir", "LogLevel", "WIZ");
+            log = new CLogContext(52410, 194, "wizard-test", LogFolder, "wizard-" + Guid.NewGuid().ToString("N") + ".log", @"SOFTWARE\VMToolsTests\NoSuchKey", "LogDir", "LogLevel", "WIZ");
             DataTable solution = new DataTable("SolnInfo");
             foreach (string column in new[] { "HelpFileName", "ResourceContext", "FeatureTitle", "GuiContainerConfiguration" })
                 solution.Columns.Add(column);

@@ -288,7 +288,7 @@ namespace Alvovio.Installer.Common
             if (!vpiProxy.allClusterNodesSelected())
             {
                 this.GetGuiContainer().ShowMessage(this, Strings.Warn_NotAllClusterNodesSelected, "",
-                            CCCommonInterfaces.enumMSGFLAGS.MSGOK, CCCommonInterfaces.enumMSGDEFAULTBTN.MSGDB1, CCCommonInterfaces.enumMSGICON.MSGWARNING,
+                            CCCommonInterfaces.enumMSGFLAGS.MB_OK, CCCommonInterfaces.enumMSGDEFAULTBTN.MB_DEFBUTTON1, CCCommonInterfaces.enumMSGICON.MB_ICONWARNING,
                             "", null);
             }
         }
@@ -333,9 +333,9 @@ namespace Alvovio.Installer.Common
             if ( msg.Length > 0)
             {
                 this.GetGuiContainer().ShowMessage(this, msg, "",
-                                    CCCommonInterfaces.enumMSGFLAGS.MSGOK,
-                                    CCCommonInterfaces.enumMSGDEFAULTBTN.MSGDB1,
-                                    CCCommonInterfaces.enumMSGICON.MSGWARNING,
+                                    CCCommonInterfaces.enumMSGFLAGS.MB_OK,
+                                    CCCommonInterfaces.enumMSGDEFAULTBTN.MB_DEFBUTTON1,
+                                    CCCommonInterfaces.enumMSGICON.MB_ICONWARNING,
                                     "", null);
             }
             }
