@@ -123,7 +123,14 @@ namespace Alvovio.CCF.Controls
 
         private void SystemBrowser_Load(object sender, EventArgs e)
         {
-            SearchImage.Image = (Bitmap)ExtractIcons.GetSysIcon((int)ExtractIcons.SysIconIndex.SearchIcon).ToBitmap();         
+            try
+            {
+                SearchImage.Image = (Bitmap)ExtractIcons.GetSysIcon((int)ExtractIcons.SysIconIndex.SearchIcon).ToBitmap();
+            }
+            catch (DllNotFoundException)
+            {
+                // No shell32 (Mono): the search image stays empty.
+            }
             SearchAvailableSystems.Clear();
             selectedClientSystems.Clear();
 

@@ -9,6 +9,12 @@ namespace Alvovio.CCF.Controls
 /// </summary>
 public class ExtractIcons
 {
+    /// <summary>Indexes of the shell32.dll icons that are used by name.</summary>
+    public enum SysIconIndex
+    {
+        SearchIcon = 22
+    }
+
 
     [DllImport("Shell32.dll", EntryPoint = "ExtractIconEx", CharSet = CharSet.Auto)]
      public static extern uint ExtractIconEx(string lpszFile, int nIconIndex, IntPtr[] phiconLarge, IntPtr[] phiconSmall, uint nIcons);

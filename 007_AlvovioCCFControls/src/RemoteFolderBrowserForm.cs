@@ -266,12 +266,20 @@ namespace Alvovio.CCF.Controls
         private void PopulateTreeControlImageListWithOSIcons()
         {
             // These are icon indexes inside shell32.dll, passed to ExtractIconEx.
-            floppyIcon = ExtractIcons.GetSysIcon(6);
-            cdIcon = ExtractIcons.GetSysIcon(11);
-            driveIcon = ExtractIcons.GetSysIcon(8);
-            systemIcon = ExtractIcons.GetSysIcon(15);
-            folderIcon = ExtractIcons.GetSysIcon(3);
-            networkDriveIcon = ExtractIcons.GetSysIcon(9);
+            try
+            {
+                floppyIcon = ExtractIcons.GetSysIcon(6);
+                cdIcon = ExtractIcons.GetSysIcon(11);
+                driveIcon = ExtractIcons.GetSysIcon(8);
+                systemIcon = ExtractIcons.GetSysIcon(15);
+                folderIcon = ExtractIcons.GetSysIcon(3);
+                networkDriveIcon = ExtractIcons.GetSysIcon(9);
+            }
+            catch (DllNotFoundException)
+            {
+                // No shell32 (Mono): the tree shows no icons.
+                return;
+            }
             try
             {
                 // The order of these adds sets the image indexes: 0 system, 1 floppy, 2 CD, 3
