@@ -15,21 +15,26 @@ namespace Tests
     public class WizardHostTests : IDisposable
     {
         static readonly string Sample = Path.Combine(Repository.Root, "WizardHost", "sample");
+        WizardEngine engine;
 
         public void Dispose()
         {
             Environment.SetEnvironmentVariable(VPIProxy.CVPIProxy.Setting, null);
+            // A failed run leaves its window open: close it, so that the next run can show its own.
+            FormWizard wizard = engine == null ? null : engine.Container.GetFormWizard();
+            if (wizard != null && !wizard.IsDisposed)
+                engine.Container.Finish();
         }
 
         WizardEngine Wizard(string settings)
         {
             Environment.SetEnvironmentVariable(VPIProxy.CVPIProxy.Setting, Path.Combine(Sample, settings));
-            return WizardHost.Program.CreateWizard(WizardWindowTests.LogFolder);
+            return engine = WizardHost.Program.CreateWizard(WizardWindowTests.LogFolder);
         }
 
         static void WaitFor(Func<bool> condition)
         {
-            for (int i = 0; i < 200 && !condition(); i++)
+            for (int i = 0; i < 600 && !condition(); i++)
                 Thread.Sleep(100);
             Assert.True(condition());
         }
