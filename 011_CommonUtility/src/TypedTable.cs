@@ -1,4 +1,6 @@
 using System;
+using System.Collections;
+using System.Collections.Generic;
 using System.Data;
 using System.Reflection;
 
@@ -8,7 +10,7 @@ namespace CommonUtility
     /// The base of the wizard parts' typed repositories: a table whose rows are TRow, indexed and
     /// counted like a generated typed DataSet's tables.
     /// </summary>
-    public class TypedTable<TRow> : DataTable where TRow : DataRow
+    public class TypedTable<TRow> : DataTable, IEnumerable<TRow> where TRow : DataRow
     {
         public TypedTable(string tableName) : base(tableName)
         {
@@ -29,6 +31,17 @@ namespace CommonUtility
         public int Count
         {
             get { return Rows.Count; }
+        }
+
+        public IEnumerator<TRow> GetEnumerator()
+        {
+            foreach (DataRow row in Rows)
+                yield return (TRow)row;
+        }
+
+        IEnumerator IEnumerable.GetEnumerator()
+        {
+            return GetEnumerator();
         }
 
         /// <summary>Adds a row of the given column values, in column order.</summary>

@@ -10,7 +10,7 @@ using System.Reflection;
 using FormContainer;
 using CCCommonInterfaces;
 using Alvovio.Installer.Common;
-using Logger;
+using LogFrmWork;
 namespace Alvovio.VCSControl
 {
     public class AppControlServerInputPage : FormContainer.WizardPageStep
@@ -343,16 +343,16 @@ namespace Alvovio.VCSControl
                     if (VCRepository.InstallMode[0].Mode != (int)INSTALL_MODE.INSTALL_DELETE_PLUGIN)
                     {
                         base.GetGuiContainer().ShowMessage(null, Strings.Error_InvalidIPUsernamePassword, "",
-                                CCCommonInterfaces.enumMSGFLAGS.MF_OK, CCCommonInterfaces.enumMSGDEFAULTBTN.MF_BTN1DEFAULT,
-                                CCCommonInterfaces.enumMSGICON.MSGICON_ERROR);
+                                CCCommonInterfaces.enumMSGFLAGS.MB_OK, CCCommonInterfaces.enumMSGDEFAULTBTN.MB_DEFBUTTON1,
+                                CCCommonInterfaces.enumMSGICON.MB_ICONERROR, "", null);
 
                         // Returns -1 without calling base.OnWizardNext.
                         return -1;
                     }                    
                     //else uninstall mode display warning msg
                     else if(base.GetGuiContainer().ShowMessage(null, Strings.Warn_Uninstall_EmptyVcenterDetails, "",
-                                CCCommonInterfaces.enumMSGFLAGS.MF_OKCANCEL, CCCommonInterfaces.enumMSGDEFAULTBTN.MF_BTN1DEFAULT,
-                                CCCommonInterfaces.enumMSGICON.MSGICON_WARNING) == CCCommonInterfaces.enumMSGResults.MR_CANCEL)
+                                CCCommonInterfaces.enumMSGFLAGS.MB_OKCANCEL, CCCommonInterfaces.enumMSGDEFAULTBTN.MB_DEFBUTTON1,
+                                CCCommonInterfaces.enumMSGICON.MB_ICONWARNING, "", null) == CCCommonInterfaces.enumMSGResults.MB_IDCANCEL)
                     {
                         return -1;
                     }

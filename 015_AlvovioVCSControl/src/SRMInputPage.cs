@@ -69,7 +69,7 @@ namespace Alvovio.VCSControl
                 if (strAppHAConsoleIp.Length == 0 || strAppHAConsoleUser.Length == 0 || strAppHAConsolePassword.Length == 0 || strAppHAConsoleUser.Split(' ').Length > 1)
                 {
                     GetGuiContainer().ShowMessage(null, Strings.Error_InvalidSRMInput, "",
-                                enumMSGFLAGS.MSG_FLAG_YESNO, enumMSGDEFAULTBTN.DEFBUTTON2, enumMSGICON.MSG_ICON_INFORMATION,
+                                enumMSGFLAGS.MB_YESNO, enumMSGDEFAULTBTN.MB_DEFBUTTON2, enumMSGICON.MB_INFORMATION,
                                 "", null);
                     return -1;
                 }

@@ -315,7 +315,7 @@ namespace Alvovio.VCSControl
                         userName.Split(' ').Length > 1)
                     {
                         GetGuiContainer().ShowMessage(null, Strings.Error_InvalidIPUsernamePassword, "",
-                                    enumMSGFLAGS.MSG_FLAG_YESNO, enumMSGDEFAULTBTN.DEFBUTTON2, enumMSGICON.MSG_ICON_INFORMATION,
+                                    enumMSGFLAGS.MB_YESNO, enumMSGDEFAULTBTN.MB_DEFBUTTON2, enumMSGICON.MB_INFORMATION,
                                     "", null);
                         // Returning -1 keeps the wizard on this page; nothing is written to the
                         // repository.

@@ -9,7 +9,7 @@ using System.Xml.XPath;
 using System.IO;
 using System.Data;
 
-using logfrmwork;
+using LogFrmWork;
 using Alvovio.Installer.Common;
 using Microsoft.Win32;
 using System.Windows.Forms;
@@ -111,9 +111,9 @@ namespace Alvovio.VCSControl
                             if (repository.InstallMode[0].Mode == UNINSTALL)
                             {
                                 if(GetGuiContainer().ShowMessage(null, Strings.Warn_Uninstall_ConnectionFailure, string.Empty,
-                                    enumMSGFLAGS.YESNO,
-                                enumMSGDEFAULTBTN.DEFBUTTON1,
-                                enumMSGICON.WARNINGICON, string.Empty, null) == enumMSGResults.IDYES)
+                                    enumMSGFLAGS.MB_YESNO,
+                                enumMSGDEFAULTBTN.MB_DEFBUTTON1,
+                                enumMSGICON.MB_ICONWARNING, string.Empty, null) == enumMSGResults.MB_IDYES)
                                 {
                                     repository.vCenterInventory[0].IsConnectSuccess = true;
                                 }
@@ -125,9 +125,9 @@ namespace Alvovio.VCSControl
                             else
                             {
                                 GetGuiContainer().ShowMessage(null, Strings.Error_CannotConnectvCenter, string.Empty,
-                                    enumMSGFLAGS.OK,
-                                    enumMSGDEFAULTBTN.DEFBUTTON1,
-                                    enumMSGICON.FATALERROR, string.Empty, null);
+                                    enumMSGFLAGS.MB_OK,
+                                    enumMSGDEFAULTBTN.MB_DEFBUTTON1,
+                                    enumMSGICON.MB_ICONERROR, string.Empty, null);
                                 repository.vCenterInventory[0].IsConnectSuccess = false;
                             }
                         }
@@ -176,9 +176,9 @@ namespace Alvovio.VCSControl
                         {
                             GetGuiContainer().UpdateProgressStatus("");
                             GetGuiContainer().ShowMessage(null, Strings.Error_VCenter_Version_Old, string.Empty,
-                                enumMSGFLAGS.OK,
-                                enumMSGDEFAULTBTN.DEFBUTTON1,
-                                enumMSGICON.FATALERROR, string.Empty, null);
+                                enumMSGFLAGS.MB_OK,
+                                enumMSGDEFAULTBTN.MB_DEFBUTTON1,
+                                enumMSGICON.MB_ICONERROR, string.Empty, null);
                             repository.vCenterInventory[0].IsConnectSuccess = false;
                         }
                         else
@@ -219,9 +219,9 @@ namespace Alvovio.VCSControl
                     GetGuiContainer().UpdateProgressStatus("");
                     if ((isRegistered == false) && (GetGuiContainer().ShowMessage(null, Strings.Warn_PluginNotRegistered,
                     string.Empty,
-                    enumMSGFLAGS.YESNO,
-                    enumMSGDEFAULTBTN.DEFBUTTON1,
-                    enumMSGICON.WARNNING, string.Empty, null) != enumMSGResults.IDYES))
+                    enumMSGFLAGS.MB_YESNO,
+                    enumMSGDEFAULTBTN.MB_DEFBUTTON1,
+                    enumMSGICON.MB_ICONWARNING, string.Empty, null) != enumMSGResults.MB_IDYES))
                     {
                         repository.vCenterInventory[0].IsPluginRegistered = false;
                     }
@@ -263,9 +263,9 @@ namespace Alvovio.VCSControl
                         {
                             GetGuiContainer().ShowMessage(null, Strings.Error_AppHAConsole_Exists,
                                 string.Empty,
-                                enumMSGFLAGS.OK,
-                                enumMSGDEFAULTBTN.DEFBUTTON1,
-                                enumMSGICON.INFORMATIONICON, string.Empty, null);
+                                enumMSGFLAGS.MB_OK,
+                                enumMSGDEFAULTBTN.MB_DEFBUTTON1,
+                                enumMSGICON.MB_INFORMATION, string.Empty, null);
                         }
                     }
                 }
@@ -352,9 +352,9 @@ namespace Alvovio.VCSControl
                 if (AuthenticateUser(userName, password, GetDomainName(userName)) == false)
                 {
                     GetGuiContainer().ShowMessage(null, Strings.Error_CannotAuthenticateUser, string.Empty,
-                        enumMSGFLAGS.OK,
-                        enumMSGDEFAULTBTN.DEFBUTTON1,
-                        enumMSGICON.FATALERROR, string.Empty, null);
+                        enumMSGFLAGS.MB_OK,
+                        enumMSGDEFAULTBTN.MB_DEFBUTTON1,
+                        enumMSGICON.MB_ICONERROR, string.Empty, null);
                     repository.PluginRegister[0].IsAuthenticationSuccess = false;
                 }
                 else
@@ -385,9 +385,9 @@ namespace Alvovio.VCSControl
                     // into nojeopardy state if it is using this central AppHA server.
                     GetGuiContainer().ShowMessage(null, Strings.Warn_RepairSfmh,
                         string.Empty,
-                        enumMSGFLAGS.OK,
-                        enumMSGDEFAULTBTN.DEFBUTTON1,
-                        enumMSGICON.WARNNING, string.Empty, null);
+                        enumMSGFLAGS.MB_OK,
+                        enumMSGDEFAULTBTN.MB_DEFBUTTON1,
+                        enumMSGICON.MB_ICONWARNING, string.Empty, null);
                 }
             }
             catch (Exception exception)
@@ -567,9 +567,9 @@ namespace Alvovio.VCSControl
                         GetGuiContainer().ShowMessage(null,
                             strOpErrorMessage + Environment.NewLine + strStdOutput,
                            string.Empty,
-                            enumMSGFLAGS.OK,
-                            enumMSGDEFAULTBTN.DEFBUTTON1,
-                            enumMSGICON.INFORMATIONICON, string.Empty, null);
+                            enumMSGFLAGS.MB_OK,
+                            enumMSGDEFAULTBTN.MB_DEFBUTTON1,
+                            enumMSGICON.MB_INFORMATION, string.Empty, null);
                     }
 
                     // stop database first
@@ -659,9 +659,9 @@ namespace Alvovio.VCSControl
                         strError = Strings.Error_CannotConfigureAT + Environment.NewLine + strError;
                         GetLogObject().LogError(MethodBase.GetCurrentMethod().Name, strError);
                         GetGuiContainer().ShowMessage(null, strError, string.Empty,
-                            enumMSGFLAGS.OK,
-                            enumMSGDEFAULTBTN.DEFBUTTON1,
-                            enumMSGICON.FATALERROR, string.Empty, null);
+                            enumMSGFLAGS.MB_OK,
+                            enumMSGDEFAULTBTN.MB_DEFBUTTON1,
+                            enumMSGICON.MB_ICONERROR, string.Empty, null);
                     }
                     else
                     {
@@ -776,9 +776,9 @@ namespace Alvovio.VCSControl
                         stdOut= stdOut.Replace("Content-Type: text/xml; charset=ISO-8859-1","");
                         GetGuiContainer().ShowMessage(null, string.Format(Strings.Error_SRMConfigureFailed, stdOut),
                             string.Empty,
-                            enumMSGFLAGS.OK,
-                            enumMSGDEFAULTBTN.DEFBUTTON1,
-                            enumMSGICON.INFORMATIONICON, string.Empty, null);
+                            enumMSGFLAGS.MB_OK,
+                            enumMSGDEFAULTBTN.MB_DEFBUTTON1,
+                            enumMSGICON.MB_INFORMATION, string.Empty, null);
                     }
                 }
             }
@@ -820,9 +820,9 @@ namespace Alvovio.VCSControl
                     {
                         GetGuiContainer().ShowMessage(null, string.Format(Strings.Error_CannotConfigureSSO, strStdOut),
                             string.Empty,
-                             enumMSGFLAGS.OK,
-                             enumMSGDEFAULTBTN.DEFBUTTON1,
-                             enumMSGICON.FATALERROR, string.Empty, null);
+                             enumMSGFLAGS.MB_OK,
+                             enumMSGDEFAULTBTN.MB_DEFBUTTON1,
+                             enumMSGICON.MB_ICONERROR, string.Empty, null);
                         GetLogObject().LogError(MethodBase.GetCurrentMethod().Name,
                             "failed to configure SSO, error code: " + lRet.ToString());
                         // The result is stored in IsConfigureSSOSuccess, and a failure shows a
@@ -875,9 +875,9 @@ namespace Alvovio.VCSControl
                 strError = Strings.Error_CannotUnconfigureAT + Environment.NewLine + strError;
                 GetLogObject().LogError(MethodBase.GetCurrentMethod().Name, strError);
                 GetGuiContainer().ShowMessage(null, strError, string.Empty,
-                    enumMSGFLAGS.OK,
-                    enumMSGDEFAULTBTN.DEFBUTTON1,
-                    enumMSGICON.FATALERROR, string.Empty, null);
+                    enumMSGFLAGS.MB_OK,
+                    enumMSGDEFAULTBTN.MB_DEFBUTTON1,
+                    enumMSGICON.MB_ICONERROR, string.Empty, null);
             }
             else
             {
@@ -893,9 +893,9 @@ namespace Alvovio.VCSControl
                 strError = Strings.Error_CannotUnconfigureTomcat + Environment.NewLine + strError;
                 GetLogObject().LogError(MethodBase.GetCurrentMethod().Name, strError);
                 GetGuiContainer().ShowMessage(null, strError, string.Empty,
-                    enumMSGFLAGS.OK,
-                    enumMSGDEFAULTBTN.DEFBUTTON1,
-                    enumMSGICON.FATALERROR, string.Empty, null);
+                    enumMSGFLAGS.MB_OK,
+                    enumMSGDEFAULTBTN.MB_DEFBUTTON1,
+                    enumMSGICON.MB_ICONERROR, string.Empty, null);
             }
             else
             {
@@ -938,9 +938,9 @@ namespace Alvovio.VCSControl
                 strError = Strings.Error_CannotConfigureAT + Environment.NewLine + strError;
                 GetLogObject().LogError(MethodBase.GetCurrentMethod().Name, strError);
                 GetGuiContainer().ShowMessage(null, strError, string.Empty,
-                    enumMSGFLAGS.OK,
-                    enumMSGDEFAULTBTN.DEFBUTTON1,
-                    enumMSGICON.FATALERROR, string.Empty, null);
+                    enumMSGFLAGS.MB_OK,
+                    enumMSGDEFAULTBTN.MB_DEFBUTTON1,
+                    enumMSGICON.MB_ICONERROR, string.Empty, null);
             }
             else
             {
@@ -973,9 +973,9 @@ namespace Alvovio.VCSControl
                 strError = Strings.Error_CannotConfigureTomcat + Environment.NewLine + strError;
                 GetLogObject().LogError(MethodBase.GetCurrentMethod().Name, strError);
                 GetGuiContainer().ShowMessage(null, strError, string.Empty,
-                    enumMSGFLAGS.OK,
-                    enumMSGDEFAULTBTN.DEFBUTTON1,
-                    enumMSGICON.FATALERROR, string.Empty, null);
+                    enumMSGFLAGS.MB_OK,
+                    enumMSGDEFAULTBTN.MB_DEFBUTTON1,
+                    enumMSGICON.MB_ICONERROR, string.Empty, null);
             }
             else
             {
@@ -990,9 +990,9 @@ namespace Alvovio.VCSControl
             {
                 GetLogObject().LogInfo(MethodBase.GetCurrentMethod().Name, "failed to  configure backup exec security.");
                 GetGuiContainer().ShowMessage(null, Strings.Error_BEConfiguration_Failed, string.Empty,
-                    enumMSGFLAGS.OK,
-                    enumMSGDEFAULTBTN.DEFBUTTON1,
-                    enumMSGICON.FATALERROR, string.Empty, null);
+                    enumMSGFLAGS.MB_OK,
+                    enumMSGDEFAULTBTN.MB_DEFBUTTON1,
+                    enumMSGICON.MB_ICONERROR, string.Empty, null);
             }
             else
             {
@@ -1116,8 +1116,8 @@ namespace Alvovio.VCSControl
                 // shows a message but does not stop the repair.
                 if (retVal != 0 && 0x4 != retVal)
                 {
-                    GetGuiContainer().ShowMessage(null, Strings.Err_NamespaceRegisterFailed, string.Empty, enumMSGFLAGS.OK,
-                        enumMSGDEFAULTBTN.DEFBUTTON1, enumMSGICON.INFORMATIONICON, string.Empty, null);
+                    GetGuiContainer().ShowMessage(null, Strings.Err_NamespaceRegisterFailed, string.Empty, enumMSGFLAGS.MB_OK,
+                        enumMSGDEFAULTBTN.MB_DEFBUTTON1, enumMSGICON.MB_INFORMATION, string.Empty, null);
                     GetLogObject().LogError(MethodBase.GetCurrentMethod().Name, "failed to register namespace in xprtld, error code: " + retVal.ToString());
                 }
                 else
@@ -1257,9 +1257,9 @@ namespace Alvovio.VCSControl
                     GetGuiContainer().ShowMessage(null,
                         strOpErrorMessage + Environment.NewLine + strStdOutput,
                         string.Empty,
-                        enumMSGFLAGS.OK,
-                        enumMSGDEFAULTBTN.DEFBUTTON1,
-                        enumMSGICON.INFORMATIONICON, string.Empty, null);
+                        enumMSGFLAGS.MB_OK,
+                        enumMSGDEFAULTBTN.MB_DEFBUTTON1,
+                        enumMSGICON.MB_INFORMATION, string.Empty, null);
                 }
             }
             catch (Exception exception)
@@ -1650,9 +1650,9 @@ namespace Alvovio.VCSControl
                if (lRet != 0)
                {
                    GetGuiContainer().ShowMessage(null, Strings.Error_DBConfigureFailed, string.Empty,
-                       enumMSGFLAGS.OK,
-                       enumMSGDEFAULTBTN.DEFBUTTON1, 
-                       enumMSGICON.FATALERROR, string.Empty, null);
+                       enumMSGFLAGS.MB_OK,
+                       enumMSGDEFAULTBTN.MB_DEFBUTTON1, 
+                       enumMSGICON.MB_ICONERROR, string.Empty, null);
                    GetLogObject().LogError(MethodBase.GetCurrentMethod().Name, "failed to configure db, error code: " + lRet.ToString());
                }
                else
@@ -1780,9 +1780,9 @@ namespace Alvovio.VCSControl
                 if (lRet != 0)
                 {
                     GetGuiContainer().ShowMessage(null, Strings.Error_DBConfigureFailed, string.Empty,
-                        enumMSGFLAGS.OK,
-                        enumMSGDEFAULTBTN.DEFBUTTON1,
-                        enumMSGICON.FATALERROR, string.Empty, null);
+                        enumMSGFLAGS.MB_OK,
+                        enumMSGDEFAULTBTN.MB_DEFBUTTON1,
+                        enumMSGICON.MB_ICONERROR, string.Empty, null);
                     GetLogObject().LogError(MethodBase.GetCurrentMethod().Name, "failed to configure db, error code: " + lRet.ToString());
                 }
                 else
@@ -1877,9 +1877,9 @@ namespace Alvovio.VCSControl
                 if (lRet != 0)
                 {
                     GetGuiContainer().ShowMessage(null, Strings.Error_DBUnconfigureFailed, string.Empty,
-                        enumMSGFLAGS.OK,
-                        enumMSGDEFAULTBTN.DEFBUTTON1,
-                        enumMSGICON.FATALERROR, string.Empty, null);
+                        enumMSGFLAGS.MB_OK,
+                        enumMSGDEFAULTBTN.MB_DEFBUTTON1,
+                        enumMSGICON.MB_ICONERROR, string.Empty, null);
                     GetLogObject().LogError(MethodBase.GetCurrentMethod().Name, "failed to configure db, error code: " + lRet.ToString());
                 }
                 else
@@ -2116,9 +2116,9 @@ namespace Alvovio.VCSControl
             if (lRet != 0)
             {
                 GetGuiContainer().ShowMessage(null, Strings.Error_CannotCopyGuestPackages, string.Empty,
-                    enumMSGFLAGS.OK,
-                        enumMSGDEFAULTBTN.DEFBUTTON1,
-            enumMSGICON.INFORMATIONICON, string.Empty, null);
+                    enumMSGFLAGS.MB_OK,
+                        enumMSGDEFAULTBTN.MB_DEFBUTTON1,
+            enumMSGICON.MB_INFORMATION, string.Empty, null);
                 GetLogObject().LogError(MethodBase.GetCurrentMethod().Name, "failed to copy guest packages, error code: " + lRet.ToString());
             }
             else

@@ -4,7 +4,7 @@ using System.Linq;
 using CCCommonInterfaces;
 using System.Reflection;
 using VimApi;
-using logfrmwork.Logger;
+using LogFrmWork;
 
 namespace Alvovio.VCSControl
 {
