@@ -24,6 +24,8 @@ namespace WizardHost
         public readonly ManualResetEvent Ended = new ManualResetEvent(false);
         public int Result = -1;
         public CStep DefaultStep;
+        /// <summary>What the engine runs after a page's Next (IStep to Func&lt;bool&gt;): false keeps the wizard on the page.</summary>
+        public readonly Hashtable AfterNext = new Hashtable();
         private readonly CCCommonInterfaces.CContext context = new CCCommonInterfaces.CContext();
         private readonly ArrayList keys = new ArrayList();
         private readonly DataTable stepInfo = new DataTable("StepInfo");
@@ -66,7 +68,7 @@ namespace WizardHost
         }
 
         /// <summary>Gives a step its step information row and key, and the context.</summary>
-        private long Prepare(IStep step, int number, int mode, string page, string lhs)
+        public long Prepare(IStep step, int number, int mode, string page, string lhs)
         {
             long key = (1L << 32) | (uint)number;
             DataRow row = stepInfo.Rows.Add(mode, page == null ? null : page + "Title", page == null ? null : page + "SubTitle", null, null, lhs, null);
@@ -132,6 +134,13 @@ namespace WizardHost
             {
                 case enumGUIEvent.Next:
                     step.OnStepComplete(step, (short)guiEvent);
+                    Func<bool> afterNext = (Func<bool>)AfterNext[step];
+                    if (afterNext != null && !afterNext())
+                    {
+                        // No step: the container shows its current page again.
+                        Container.ShowPage(null, null);
+                        break;
+                    }
                     current++;
                     Container.ShowPage((IStep)Steps[current], null);
                     if (Steps[current] is TasksPage)

@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
+using Alvovio.VCSControl;
 using CCCommonInterfaces;
 using FormContainer;
 using WizardHost;
@@ -11,7 +12,10 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>The wizard as its start (WizardHost) runs it, against the VPI stand-in's sample settings.</summary>
+    /// <summary>
+    /// The wizard as its start (WizardHost) runs it, against the VPI stand-in's sample settings and
+    /// the vSphere stand-in's vCenter inventory.
+    /// </summary>
     public class WizardHostTests : IDisposable
     {
         static readonly string Sample = Path.Combine(Repository.Root, "WizardHost", "sample");
@@ -20,16 +24,42 @@ namespace Tests
         public void Dispose()
         {
             Environment.SetEnvironmentVariable(VPIProxy.CVPIProxy.Setting, null);
+            Environment.SetEnvironmentVariable(VimApi.Inventory.Setting, null);
             // A failed run leaves its window open: close it, so that the next run can show its own.
             FormWizard wizard = engine == null ? null : engine.Container.GetFormWizard();
             if (wizard != null && !wizard.IsDisposed)
                 engine.Container.Finish();
         }
 
-        WizardEngine Wizard(string settings)
+        WizardEngine Wizard(string settings, string flow = "vcenter")
         {
             Environment.SetEnvironmentVariable(VPIProxy.CVPIProxy.Setting, Path.Combine(Sample, settings));
-            return engine = WizardHost.Program.CreateWizard(WizardWindowTests.LogFolder);
+            Environment.SetEnvironmentVariable(VimApi.Inventory.Setting, Path.Combine(Sample, "vcenter-inventory.xml"));
+            return engine = WizardHost.Program.CreateWizard(WizardWindowTests.LogFolder, flow);
+        }
+
+        static VCenterConfigRepository VCenterData(WizardEngine engine)
+        {
+            DataSet data = null;
+            Type step = Type.GetType("Alvovio.VCSControl.VCenterConfig, Alvovio.VCSControl", true);
+            ((CStep)Activator.CreateInstance(step, true)).GetDataRW(ref data);
+            return (VCenterConfigRepository)data;
+        }
+
+        /// <summary>Types into a control of a page, on the window's thread.</summary>
+        static void Enter(WizardEngine engine, int page, string control, string text)
+        {
+            Control box = ((Control)engine.Steps[page]).Controls.Find(control, true)[0];
+            engine.Container.GetFormWizard().Invoke(new Action(() => box.Text = text));
+        }
+
+        void EnterVCenter(string user, string password)
+        {
+            WaitForPage(engine, 2);
+            Enter(engine, 2, "textvCenterIP", "vc.lab.local");
+            Enter(engine, 2, "textUserName", user);
+            Enter(engine, 2, "textPassword", password);
+            engine.Container.ClickButton(enumButtonPos.Next);
         }
 
         static void WaitFor(Func<bool> condition)
@@ -42,7 +72,8 @@ namespace Tests
         static void WaitForPage(WizardEngine engine, int page)
         {
             WaitFor(() => engine.Container.GetCurrentStep() == engine.Steps[page]
-                          && engine.Container.GetFormWizard() != null && engine.Container.GetFormWizard().IsHandleCreated);
+                          && engine.Container.GetFormWizard() != null && engine.Container.GetFormWizard().IsHandleCreated
+                          && (bool)engine.Container.GetFormWizard().Invoke(new Func<bool>(() => engine.Container.GetFormWizard().Controls.Find("PagePanel", true)[0].Enabled)));
         }
 
         [Fact]
@@ -50,15 +81,29 @@ namespace Tests
         {
             WizardEngine engine = Wizard("vpi-install.xml");
             engine.Start();
-            for (int page = 0; page < 3; page++)
+            for (int page = 0; page < 2; page++)
             {
                 WaitForPage(engine, page);
-                if (page == 2)
+                engine.Container.ClickButton(enumButtonPos.Next);
+            }
+            // The vCenter details pass the connection and version checks, and the discovery lists
+            // the inventory's VMs under their hosts.
+            EnterVCenter("administrator", "vmware1!");
+            WaitForPage(engine, 3);
+            Assert.True(VCenterData(engine).vCenterInventory[0].IsConnectSuccess);
+            TreeView machines = ((Control)engine.Steps[3]).Controls.OfType<TreeView>().Single();
+            string tree = (string)engine.Container.GetFormWizard().Invoke(new Func<string>(() => string.Join(";", machines.Nodes.Cast<TreeNode>()
+                .Select(host => host.Text + ":" + string.Join(",", host.Nodes.Cast<TreeNode>().Select(vm => vm.Text + "/" + vm.ImageKey))))));
+            Assert.Equal("esx1.lab.local:web01 (10.20.0.21)/VM,db01 (10.20.0.22)/VM;esx2.lab.local:app01/VM_Bad", tree);
+            for (int page = 3; page < 5; page++)
+            {
+                WaitForPage(engine, page);
+                if (page == 4)
                     WaitFor(() => InstallTasks.Tasks.Tables["Tasks"].Select("TaskMode = 'Passed'").Length == 3);
                 engine.Container.ClickButton(enumButtonPos.Next);
             }
-            WaitForPage(engine, 3);
-            Assert.Equal(2, engine.Container.GetActivePagePointer());
+            WaitForPage(engine, 5);
+            Assert.Equal(3, engine.Container.GetActivePagePointer());
             engine.Container.ClickButton(enumButtonPos.Cancel);
             Assert.True(engine.Ended.WaitOne(20000));
             Assert.Equal((int)enumGUIEvent.Finish, engine.Result);

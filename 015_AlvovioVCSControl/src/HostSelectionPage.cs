@@ -46,7 +46,11 @@ namespace Alvovio.VCSControl
             machinesTree.Nodes.Clear();
             foreach (VCenterDiscoveryRepository.VirtualMachineRow vm in pageRepository.VirtualMachine)
             {
-                string host = string.IsNullOrEmpty(vm.HostName) ? vm.Parent : vm.HostName;
+                // The discovery's tree places each VM under its host (vCenterData: Name, Parent, Type, ReferenceValue).
+                string host = vm.Parent;
+                foreach (DataRow item in vCenterDiscoveryHelper.ds.vCenterData.Select(string.Format("ReferenceValue = '{0}'", vm.ReferenceValue)))
+                    foreach (DataRow parent in vCenterDiscoveryHelper.ds.vCenterData.Select(string.Format("ReferenceValue = '{0}'", item["Parent"])))
+                        host = (string)parent["Name"];
                 TreeNode hostNode = machinesTree.Nodes[host] ?? machinesTree.Nodes.Add(host, host, "VCenter", "VCenter");
                 string image = vm.ErrorCode != 0 ? "VM_Bad" : vm.GuestState == "running" ? "VM" : "OfflineVm";
                 string text = string.IsNullOrEmpty(vm.IP) ? vm.VMName : vm.VMName + " (" + vm.IP + ")";
