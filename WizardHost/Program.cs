@@ -50,7 +50,8 @@ namespace WizardHost
                 engine.AfterNext[engine.AddPage(WebServicePort(new AppControlServerInputPage()), 11122, "AppControlServer", "ConfigureLhs")] = new Func<bool>(() =>
                 {
                     run("CheckConnectvCenterServer");
-                    run("CheckvCenterVersion");
+                    if (repository.vCenterInventory[0].IsConnectSuccess)
+                        run("CheckvCenterVersion");
                     if (repository.vCenterInventory[0].IsConnectSuccess)
                         run("CheckPluginForAppHaConsole");
                     return repository.vCenterInventory[0].IsConnectSuccess;
@@ -67,8 +68,10 @@ namespace WizardHost
                 {
                     if (!repository.PageAttributes[0].VMSelection)
                         return true;
+                    // The version is checked only on a good connection.
                     run("CheckConnectvCenterServer");
-                    run("CheckvCenterVersion");
+                    if (repository.vCenterInventory[0].IsConnectSuccess)
+                        run("CheckvCenterVersion");
                     if (!repository.vCenterInventory[0].IsConnectSuccess)
                         return false;
                     run("DiscoverVirtualMachines");
