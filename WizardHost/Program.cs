@@ -39,23 +39,21 @@ namespace WizardHost
             // The vCenter step is loaded and its checks called by name, the way the engine runs plug-ins.
             CCCommonInterfaces.CStep vCenter = (CCCommonInterfaces.CStep)Activator.CreateInstance(
                 Type.GetType("Alvovio.VCSControl.VCenterConfig, Alvovio.VCSControl", true), true);
-            Action<string> run = name => vCenter.GetType().GetMethod(name).Invoke(vCenter, null);
             engine.Prepare(vCenter, 0, 0, null, null);
             DataSet data = null;
             vCenter.GetDataRW(ref data);
             VCenterConfigRepository repository = (VCenterConfigRepository)data;
+            // Runs one check; true while the connection stands, so a failed check stops the ones after it.
+            Func<string, bool> check = name =>
+            {
+                vCenter.GetType().GetMethod(name).Invoke(vCenter, null);
+                return repository.vCenterInventory[0].IsConnectSuccess;
+            };
             if (flow == "appcontrol")
             {
                 // Registering the plug-in: connect, check the version and look for a registered console.
                 engine.AfterNext[engine.AddPage(WebServicePort(new AppControlServerInputPage()), 11122, "AppControlServer", "ConfigureLhs")] = new Func<bool>(() =>
-                {
-                    run("CheckConnectvCenterServer");
-                    if (repository.vCenterInventory[0].IsConnectSuccess)
-                        run("CheckvCenterVersion");
-                    if (repository.vCenterInventory[0].IsConnectSuccess)
-                        run("CheckPluginForAppHaConsole");
-                    return repository.vCenterInventory[0].IsConnectSuccess;
-                });
+                    check("CheckConnectvCenterServer") && check("CheckvCenterVersion") && check("CheckPluginForAppHaConsole"));
             }
             else if (flow == "srm")
             {
@@ -65,18 +63,8 @@ namespace WizardHost
             {
                 // The VM selection page is filled by the discovery that follows a good connection.
                 engine.AfterNext[engine.AddPage(WebServicePort(new UserInputPage()), 11122, "vCenterDetails", "ConfigureLhs")] = new Func<bool>(() =>
-                {
-                    if (!repository.PageAttributes[0].VMSelection)
-                        return true;
-                    // The version is checked only on a good connection.
-                    run("CheckConnectvCenterServer");
-                    if (repository.vCenterInventory[0].IsConnectSuccess)
-                        run("CheckvCenterVersion");
-                    if (!repository.vCenterInventory[0].IsConnectSuccess)
-                        return false;
-                    run("DiscoverVirtualMachines");
-                    return true;
-                });
+                    !repository.PageAttributes[0].VMSelection
+                    || (check("CheckConnectvCenterServer") && check("CheckvCenterVersion") && check("DiscoverVirtualMachines")));
                 engine.AddPage(new HostSelectionPage(), 11122, "HostSelection", "ConfigureLhs");
             }
             engine.AddTasksPage(11122, "PreInstallTasks", "InstallLhs");
