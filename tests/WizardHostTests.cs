@@ -59,7 +59,8 @@ namespace Tests
             Enter(engine, 2, "textvCenterIP", "vc.lab.local");
             Enter(engine, 2, "textUserName", user);
             Enter(engine, 2, "textPassword", password);
-            engine.Container.ClickButton(enumButtonPos.Next);
+            // Not waited for: the page's own message holds the click until it is answered.
+            ThreadPool.QueueUserWorkItem(state => engine.Container.ClickButton(enumButtonPos.Next));
         }
 
         static void WaitFor(Func<bool> condition)
@@ -122,6 +123,66 @@ namespace Tests
             question.Invoke(new Action(() => question.DialogResult = DialogResult.Yes));
             Assert.True(engine.Ended.WaitOne(20000));
             Assert.Equal((int)enumGUIEvent.Cancel, engine.Result);
+        }
+
+        /// <summary>Answers the message box the wizard shows, and returns its caption and button texts.</summary>
+        static string Answer(WizardEngine engine, DialogResult answer)
+        {
+            FormWizard wizard = engine.Container.GetFormWizard();
+            Form message = null;
+            WaitFor(() => (message = (Form)wizard.Invoke(new Func<Form>(() => Application.OpenForms.Cast<Form>().FirstOrDefault(f => !(f is FormWizard) && f.Visible)))) != null);
+            return (string)message.Invoke(new Func<string>(() =>
+            {
+                string texts = message.Text + "|" + string.Join(" ", message.Controls.Cast<Control>().Select(c => c.Text).Where(t => t.Length > 0).OrderBy(t => t));
+                message.DialogResult = answer;
+                return texts;
+            }));
+        }
+
+        [Theory]
+        [InlineData("administrator", "wrong", "|OK")]
+        [InlineData("", "secret", "|No Yes")]
+        public void TheVCenterPageRefusesAWrongLoginOrAnEmptyField(string user, string password, string buttons)
+        {
+            WizardEngine engine = Wizard("vpi-install.xml");
+            engine.Start();
+            for (int page = 0; page < 2; page++)
+            {
+                WaitForPage(engine, page);
+                engine.Container.ClickButton(enumButtonPos.Next);
+            }
+            EnterVCenter(user, password);
+            Assert.EndsWith(buttons, Answer(engine, DialogResult.OK));
+            WaitForPage(engine, 2);
+            // A wrong login fails the connection check; an empty field is refused before anything is saved.
+            if (user.Length > 0)
+                Assert.False(VCenterData(engine).vCenterInventory[0].IsConnectSuccess);
+            else
+                Assert.NotEqual(password, VCenterData(engine).vCenterDetails[0].Password);
+        }
+
+        [Theory]
+        [InlineData("srm", "textBoxAppHAConsoleIP=console.lab.local;textBoxAppHAConsoleUser=admin;textBoxAppHAConsolePassword=pw", "SRMDetails", "AppHaConsoleIP", "console.lab.local")]
+        [InlineData("appcontrol", "textvCenterIP=vcenter.lab.local;textvCenterPort=443;textUserName=administrator;textPassword=vmware1!", "vCenterDetails", "appControlServerIP", "10.20.0.5")]
+        public void TheFlowsPageSavesWhereVCenterConfigReadsIt(string flow, string entries, string table, string column, string saved)
+        {
+            WizardEngine engine = Wizard("vpi-install.xml", flow);
+            engine.Start();
+            for (int page = 0; page < 2; page++)
+            {
+                WaitForPage(engine, page);
+                engine.Container.ClickButton(enumButtonPos.Next);
+            }
+            WaitForPage(engine, 2);
+            foreach (string entry in entries.Split(';'))
+                Enter(engine, 2, entry.Split('=')[0], entry.Split('=')[1]);
+            // The console address list comes from WMI on Windows: the test gives it this machine's address.
+            Control[] addresses = ((Control)engine.Steps[2]).Controls.Find("comboLocalIpList", true);
+            if (addresses.Length > 0)
+                engine.Container.GetFormWizard().Invoke(new Action(() => ((ComboBox)addresses[0]).SelectedIndex = ((ComboBox)addresses[0]).Items.Add(saved)));
+            engine.Container.ClickButton(enumButtonPos.Next);
+            WaitForPage(engine, 3);
+            Assert.Equal(saved, VCenterData(engine).Tables[table].Rows[0][column]);
         }
 
         [Theory]
