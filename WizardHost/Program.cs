@@ -64,6 +64,8 @@ namespace WizardHost
                 // The VM selection page is filled by the discovery that follows a good connection.
                 engine.AfterNext[engine.AddPage(WebServicePort(new UserInputPage()), 11122, "vCenterDetails", "ConfigureLhs")] = new Func<bool>(() =>
                     !repository.PageAttributes[0].VMSelection
+                    // The discovery closes the connection: unchanged details keep the machines already listed.
+                    || (!repository.PageAttributes[0].vCenterDetailsUpdated && repository.vCenterInventory[0].IsDiscoveryComplete)
                     || (check("CheckConnectvCenterServer") && check("CheckvCenterVersion") && check("DiscoverVirtualMachines")));
                 engine.AddPage(new HostSelectionPage(), 11122, "HostSelection", "ConfigureLhs");
             }

@@ -96,6 +96,10 @@ namespace Tests
             string tree = (string)engine.Container.GetFormWizard().Invoke(new Func<string>(() => string.Join(";", machines.Nodes.Cast<TreeNode>()
                 .Select(host => host.Text + ":" + string.Join(",", host.Nodes.Cast<TreeNode>().Select(vm => vm.Text + "/" + vm.ImageKey))))));
             Assert.Equal("esx1.lab.local:web01 (10.20.0.21)/VM,db01 (10.20.0.22)/VM;esx2.lab.local:app01/VM_Bad", tree);
+            // Back and Next again with the same details keep the listed machines.
+            engine.Container.ClickButton(enumButtonPos.Back);
+            WaitForPage(engine, 2);
+            engine.Container.ClickButton(enumButtonPos.Next);
             for (int page = 3; page < 5; page++)
             {
                 WaitForPage(engine, page);
