@@ -77,16 +77,22 @@ namespace Tests
                           && (bool)engine.Container.GetFormWizard().Invoke(new Func<bool>(() => engine.Container.GetFormWizard().Controls.Find("PagePanel", true)[0].Enabled)));
         }
 
-        [Fact]
-        public void TheWizardRunsFromWelcomeToFinish()
+        /// <summary>Starts the wizard and goes Next past the welcome and licence pages.</summary>
+        static void PastTheLicence(WizardEngine engine)
         {
-            WizardEngine engine = Wizard("vpi-install.xml");
             engine.Start();
             for (int page = 0; page < 2; page++)
             {
                 WaitForPage(engine, page);
                 engine.Container.ClickButton(enumButtonPos.Next);
             }
+        }
+
+        [Fact]
+        public void TheWizardRunsFromWelcomeToFinish()
+        {
+            WizardEngine engine = Wizard("vpi-install.xml");
+            PastTheLicence(engine);
             // The vCenter details pass the connection and version checks, and the discovery lists
             // the inventory's VMs under their hosts.
             EnterVCenter("administrator", "vmware1!");
@@ -149,12 +155,7 @@ namespace Tests
         public void TheVCenterPageRefusesAWrongLoginOrAnEmptyField(string user, string password, string buttons)
         {
             WizardEngine engine = Wizard("vpi-install.xml");
-            engine.Start();
-            for (int page = 0; page < 2; page++)
-            {
-                WaitForPage(engine, page);
-                engine.Container.ClickButton(enumButtonPos.Next);
-            }
+            PastTheLicence(engine);
             EnterVCenter(user, password);
             Assert.EndsWith(buttons, Answer(engine, DialogResult.OK));
             WaitForPage(engine, 2);
@@ -171,12 +172,7 @@ namespace Tests
         public void TheFlowsPageSavesWhereVCenterConfigReadsIt(string flow, string entries, string table, string column, string saved)
         {
             WizardEngine engine = Wizard("vpi-install.xml", flow);
-            engine.Start();
-            for (int page = 0; page < 2; page++)
-            {
-                WaitForPage(engine, page);
-                engine.Container.ClickButton(enumButtonPos.Next);
-            }
+            PastTheLicence(engine);
             WaitForPage(engine, 2);
             foreach (string entry in entries.Split(';'))
                 Enter(engine, 2, entry.Split('=')[0], entry.Split('=')[1]);
