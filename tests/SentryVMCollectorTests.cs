@@ -1,11 +1,10 @@
 using System;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Threading;
 using Microsoft.Win32;
 using SentryVmVMwareDataCollector;
 using Xunit;
+using static Tests.Waiting;
 
 namespace Tests
 {
@@ -73,16 +72,6 @@ namespace Tests
             }
         }
 
-        static void WaitFor(Func<bool> condition, int seconds = 20)
-        {
-            var watch = Stopwatch.StartNew();
-            while (!condition())
-            {
-                Assert.True(watch.Elapsed.TotalSeconds < seconds, "timed out");
-                Thread.Sleep(200);
-            }
-        }
-
         bool HasInterval(string objectType, int interval)
         {
             string data = DataFile;
@@ -99,7 +88,7 @@ namespace Tests
             SentryVMwareHostCollector.SentryVMProvider();
             try
             {
-                WaitFor(() => HasInterval("VMware.VM", 2));
+                WaitFor(() => HasInterval("VMware.VM", 2), 20);
                 var instances = EsxHostManager.hostCollectors[Host].getActiveInstances();
                 Assert.Equal(2500, instances["VMware.Host|cpu|esx1"].Counters[2].Value);
                 Assert.Equal(10000, instances["VMware.Host|cpu|esx1"].Counters[2 + DtsPerf.BaseOffset].Value);
@@ -119,7 +108,7 @@ namespace Tests
             Assert.Contains("VMware.Host,1,cpu,Usage,2,,2500", data);
             Assert.Contains("VMware.VM,1,a,mem,Usage,24,,2100", data);
             Assert.Contains("VMware.ResPool,1,cpu,Usage in MHz,6,,700", data);
-            WaitFor(() => NewLog.Contains("connected to host " + Host));
+            WaitFor(() => NewLog.Contains("connected to host " + Host), 20);
         }
 
         [Fact]
@@ -129,11 +118,11 @@ namespace Tests
             SentryVMwareHostCollector.SentryVMProvider();
             try
             {
-                WaitFor(() => Directory.GetFiles(folder, "*.SentryVM.LOG").Length == 1 && NewLog.Contains("authentication failed for host " + Host));
+                WaitFor(() => Directory.GetFiles(folder, "*.SentryVM.LOG").Length == 1 && NewLog.Contains("authentication failed for host " + Host), 20);
                 Assert.Null(DataFile);
 
                 SentryVMServiceTests.StoreCredentials(new[] { "-addESXHostCredential", Host, "root", "vmware1!" });
-                WaitFor(() => HasInterval("VMware.Host", 1));
+                WaitFor(() => HasInterval("VMware.Host", 1), 20);
             }
             finally
             {
@@ -149,7 +138,7 @@ namespace Tests
             SentryVMwareHostCollector.SentryVMProvider();
             try
             {
-                WaitFor(() => HasInterval("VMware.VM", 1) && HasInterval("VMware.ResPool", 1));
+                WaitFor(() => HasInterval("VMware.VM", 1) && HasInterval("VMware.ResPool", 1), 20);
                 var instances = EsxHostManager.hostCollectors[Host].getActiveInstances();
                 Assert.True(instances.ContainsKey("VMware.VM|cpu|a"));
                 Assert.False(instances.ContainsKey("VMware.VM|cpu|b"));

@@ -1,5 +1,7 @@
 using System;
+using System.Diagnostics;
 using System.IO;
+using System.Threading;
 using Xunit;
 
 // Several tests change the working folder, which the programs read their files from.
@@ -25,6 +27,20 @@ namespace Tests
         {
             Environment.CurrentDirectory = previous;
             try { Directory.Delete(Path, true); } catch (IOException) { }
+        }
+    }
+
+    public static class Waiting
+    {
+        /// <summary>Waits until the condition holds; fails when it still does not after the given seconds.</summary>
+        public static void WaitFor(Func<bool> condition, int seconds = 60)
+        {
+            var watch = Stopwatch.StartNew();
+            while (!condition())
+            {
+                Assert.True(watch.Elapsed.TotalSeconds < seconds, "timed out");
+                Thread.Sleep(100);
+            }
         }
     }
 

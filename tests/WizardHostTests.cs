@@ -9,6 +9,7 @@ using CCCommonInterfaces;
 using FormContainer;
 using WizardHost;
 using Xunit;
+using static Tests.Waiting;
 
 namespace Tests
 {
@@ -61,13 +62,6 @@ namespace Tests
             Enter(engine, 2, "textPassword", password);
             // Not waited for: the page's own message holds the click until it is answered.
             ThreadPool.QueueUserWorkItem(state => engine.Container.ClickButton(enumButtonPos.Next));
-        }
-
-        static void WaitFor(Func<bool> condition)
-        {
-            for (int i = 0; i < 600 && !condition(); i++)
-                Thread.Sleep(100);
-            Assert.True(condition());
         }
 
         static void WaitForPage(WizardEngine engine, int page)
@@ -127,10 +121,7 @@ namespace Tests
             engine.Start();
             WaitForPage(engine, 0);
             engine.Container.ClickButton(enumButtonPos.Cancel);
-            FormWizard wizard = engine.Container.GetFormWizard();
-            Form question = null;
-            WaitFor(() => (question = (Form)wizard.Invoke(new Func<Form>(() => Application.OpenForms.Cast<Form>().FirstOrDefault(f => !(f is FormWizard))))) != null);
-            question.Invoke(new Action(() => question.DialogResult = DialogResult.Yes));
+            Answer(engine, DialogResult.Yes);
             Assert.True(engine.Ended.WaitOne(20000));
             Assert.Equal((int)enumGUIEvent.Cancel, engine.Result);
         }

@@ -11,6 +11,7 @@ using CCCommonInterfaces;
 using FormContainer;
 using LogFrmWork;
 using Xunit;
+using static Tests.Waiting;
 
 namespace Tests.WizardSolution
 {
@@ -107,13 +108,6 @@ namespace Tests
             Assert.True(engine.Done.WaitOne(20000), "the engine was not called");
             lock (engine.Events)
                 return engine.Events.Last().Value;
-        }
-
-        static void WaitFor(Func<bool> condition)
-        {
-            for (int i = 0; i < 600 && !condition(); i++)
-                Thread.Sleep(100);
-            Assert.True(condition());
         }
 
         T OnWindow<T>(Func<FormWizard, T> read)
