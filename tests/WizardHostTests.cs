@@ -26,10 +26,8 @@ namespace Tests
         {
             Environment.SetEnvironmentVariable(VPIProxy.CVPIProxy.Setting, null);
             Environment.SetEnvironmentVariable(VimApi.Inventory.Setting, null);
-            // A failed run leaves its window open: close it, so that the next run can show its own.
-            FormWizard wizard = engine == null ? null : engine.Container.GetFormWizard();
-            if (wizard != null && !wizard.IsDisposed)
-                engine.Container.Finish();
+            if (engine != null)
+                WizardWindowTests.Close(engine.Container);
         }
 
         WizardEngine Wizard(string settings, string flow = "vcenter")
@@ -174,6 +172,10 @@ namespace Tests
             engine.Container.ClickButton(enumButtonPos.Next);
             WaitForPage(engine, 3);
             Assert.Equal(saved, VCenterData(engine).Tables[table].Rows[0][column]);
+            // Cancelled as a user does, so that the tasks page stops its animation timer.
+            engine.Container.ClickButton(enumButtonPos.Cancel);
+            Answer(engine, DialogResult.Yes);
+            Assert.True(engine.Ended.WaitOne(20000));
         }
 
         [Theory]

@@ -85,10 +85,26 @@ namespace Tests
 
         public void Dispose()
         {
+            Close(container);
+            folder.Dispose();
+        }
+
+        /// <summary>
+        /// Closes the wizard's window if it is still open, and waits for the window's thread to end:
+        /// under Mono a thread still reading X events takes those that the next test's window waits for.
+        /// </summary>
+        public static void Close(global::FormContainer.FormContainer container)
+        {
             FormWizard wizard = container.GetFormWizard();
             if (wizard != null && !wizard.IsDisposed)
+            {
+                // Under Mono the modal loop sees the window gone only when a message reaches it: a timer gives it one.
+                wizard.Invoke(new Action(() => new System.Windows.Forms.Timer { Interval = 100, Enabled = true }));
                 container.Finish();
-            folder.Dispose();
+            }
+            var thread = (System.Threading.Thread)typeof(global::FormContainer.FormContainer)
+                .GetField("wizardFormThread", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(container);
+            Assert.True(thread == null || thread.Join(20000));
         }
 
         /// <summary>Gives the step its step-info row under key (1 << 32) | number, its context, and adds it.</summary>
