@@ -12,7 +12,7 @@ namespace Tests
 {
     /// <summary>
     /// A copy of the sample inventory and datastore of the vSphere stand-in, served over HTTPS on
-    /// 127.0.0.1:443 as the ESX host that ESXTool talks to.
+    /// 127.0.0.1:443 as the ESX host that ESXTool talks to. VM a's disk is 2 MB of random bytes.
     /// </summary>
     public sealed class EsxHostFixture : IDisposable
     {
@@ -23,6 +23,9 @@ namespace Tests
         public EsxHostFixture()
         {
             Repository.CopyFolder(Path.Combine(Repository.Root, "stubs", "VimApi"), Folder);
+            byte[] disk = new byte[2 << 20];
+            new Random().NextBytes(disk);
+            File.WriteAllBytes(Path.Combine(Folder, "datastore1", "a", "a-flat.vmdk"), disk);
             server = new EsxHostServer(new Inventory(Inventory));
         }
 

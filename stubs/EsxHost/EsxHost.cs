@@ -105,6 +105,8 @@ namespace EsxHost
                 }
                 catch (IOException) { }
                 catch (AuthenticationException) { }
+                catch (AggregateException) { } // Mono's SslStream, when the client hung up in the middle of a response
+
             }
         }
 
@@ -120,11 +122,17 @@ namespace EsxHost
 
         static void Respond(Stream stream, int status, string reason, byte[] body, string headers = "", bool head = false)
         {
-            string text = "HTTP/1.1 " + status + " " + reason + "\r\nContent-Length: " + (body == null ? 0 : body.Length) + "\r\nConnection: close\r\n" + headers + "\r\n";
+            Send(stream, status, reason, new MemoryStream(body ?? new byte[0]), headers, head);
+        }
+
+        /// <summary>Sends the headers, then the body in pieces as it is read.</summary>
+        static void Send(Stream stream, int status, string reason, Stream body, string headers, bool head)
+        {
+            string text = "HTTP/1.1 " + status + " " + reason + "\r\nContent-Length: " + body.Length + "\r\nConnection: close\r\n" + headers + "\r\n";
             byte[] bytes = Encoding.ASCII.GetBytes(text);
             stream.Write(bytes, 0, bytes.Length);
-            if (body != null && !head)
-                stream.Write(body, 0, body.Length);
+            if (!head)
+                body.CopyTo(stream, 65536);
             stream.Flush();
         }
 
@@ -221,7 +229,8 @@ namespace EsxHost
                 Respond(stream, 201, "Created", "<html><body>Created</body></html>");
             }
             else if ((method == "GET" || method == "HEAD") && local != null && File.Exists(local))
-                Respond(stream, 200, "OK", File.ReadAllBytes(local), "Content-Type: application/octet-stream\r\n", method == "HEAD");
+                using (FileStream file = File.OpenRead(local))
+                    Send(stream, 200, "OK", file, "Content-Type: application/octet-stream\r\n", method == "HEAD");
             else if ((method == "GET" || method == "HEAD") && local != null && Directory.Exists(local))
                 Respond(stream, 200, "OK", Encoding.UTF8.GetBytes(String.Join("\n", Directory.GetFileSystemEntries(local).Select(Path.GetFileName))), "Content-Type: text/html\r\n", method == "HEAD");
             else
