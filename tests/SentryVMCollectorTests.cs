@@ -1,6 +1,8 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Threading;
 using Microsoft.Win32;
 using SentryVmVMwareDataCollector;
 using Xunit;
@@ -9,8 +11,9 @@ using static Tests.Waiting;
 namespace Tests
 {
     /// <summary>
-    /// The collector's folder (ImagePath of the service) for the whole run: like the service's
-    /// process, the collector opens its text log there once.
+    /// The collector's folder (ImagePath of the service), which holds the inventories of two ESX
+    /// hosts: esx1.lab.local, the vSphere stand-in's sample, and esx2.lab.local, its copy with
+    /// other host CPU values.
     /// </summary>
     public sealed class SentryVMFolderFixture : IDisposable
     {
@@ -20,7 +23,10 @@ namespace Tests
         public SentryVMFolderFixture()
         {
             Repository.CopyFolder(Path.Combine(Repository.Root, "stubs", "VimApi"), Folder);
-            Environment.SetEnvironmentVariable(VimApi.Inventory.Setting, Path.Combine(Folder, "SampleInventory.xml"));
+            string sample = File.ReadAllText(Path.Combine(Folder, "SampleInventory.xml"));
+            File.WriteAllText(Path.Combine(Folder, "esx1.lab.local.xml"), sample);
+            File.WriteAllText(Path.Combine(Folder, "esx2.lab.local.xml"), sample.Replace("esx1", "esx2").Replace("values=\"1500,2500\"", "values=\"1500,3500\""));
+            Environment.SetEnvironmentVariable(VimApi.Inventory.Setting, Folder);
             using (RegistryKey service = Registry.LocalMachine.CreateSubKey(ServiceKey))
                 service.SetValue("ImagePath", "\"" + Folder + "\\SentryVMService.exe\"");
         }
@@ -34,12 +40,14 @@ namespace Tests
 
     /// <summary>
     /// The collector run from behind the licence, as the service starts it once the licence is
-    /// granted: its host is the vSphere stand-in with a copy of the sample inventory, its logins
-    /// are stored with VMCmd.
+    /// granted: its hosts are the vSphere stand-in's, its logins are stored with VMCmd. Like the
+    /// service's process, each test's domain starts and stops the collector and its logs once.
     /// </summary>
+    [Serializable]
     public class SentryVMCollectorTests : IClassFixture<SentryVMFolderFixture>, IDisposable
     {
         const string Host = "esx1.lab.local";
+        const string OtherHost = "esx2.lab.local";
         readonly string folder;
         readonly string machineList = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "SentryVMMachineList.xml");
         readonly int logStart;
@@ -82,20 +90,22 @@ namespace Tests
         }
 
         [Fact]
-        public void AnIntervalIsPublishedAsCountersAndData()
+        public void AnIntervalOfEachHostIsPublishedAsCountersAndData() => OwnDomain.Run(() =>
         {
-            SentryVMServiceTests.StoreCredentials(new[] { "-addESXHostCredential", Host, "root", "vmware1!" });
+            SentryVMServiceTests.StoreCredentials(new[] { "-addESXHostCredential", Host, "root", "vmware1!" },
+                                                  new[] { "-addESXHostCredential", OtherHost, "root", "vmware1!" });
             SentryVMwareHostCollector.SentryVMProvider();
             try
             {
                 WaitFor(() => HasInterval("VMware.VM", 2), 20);
                 var instances = EsxHostManager.hostCollectors[Host].getActiveInstances();
-                Assert.Equal(2500, instances["VMware.Host|cpu|esx1"].Counters[2].Value);
-                Assert.Equal(10000, instances["VMware.Host|cpu|esx1"].Counters[2 + DtsPerf.BaseOffset].Value);
-                Assert.Equal(4, instances["VMware.Host|datastore|esx1/datastore1"].Counters[173].Value);
-                Assert.Equal(900, instances["VMware.VM|cpu|a"].Counters[2].Value);
-                Assert.Equal(200, instances["VMware.VM|cpu|b"].Counters[2].Value);
-                Assert.Equal(700, instances["VMware.ResPool|cpu|esx1"].Counters[6].Value);
+                Assert.Equal(2500, instances["VMware.Host|cpu|esx1"].Counters[2].RawValue);
+                Assert.Equal(10000, instances["VMware.Host|cpu|esx1"].Counters[2 + DtsPerf.BaseOffset].RawValue);
+                Assert.Equal(4, instances["VMware.Host|datastore|esx1/datastore1"].Counters[173].RawValue);
+                Assert.Equal(900, instances["VMware.VM|cpu|a"].Counters[2].RawValue);
+                Assert.Equal(200, instances["VMware.VM|cpu|b"].Counters[2].RawValue);
+                Assert.Equal(700, instances["VMware.ResPool|cpu|esx1"].Counters[6].RawValue);
+                Assert.Equal(3500, EsxHostManager.hostCollectors[OtherHost].getActiveInstances()["VMware.Host|cpu|esx2"].Counters[2].RawValue);
             }
             finally
             {
@@ -106,13 +116,29 @@ namespace Tests
             string[] data = File.ReadAllLines(DataFile);
             Assert.Contains(data, line => line.StartsWith("#Interval,VMware.Host,1,"));
             Assert.Contains("VMware.Host,1,cpu,Usage,2,,2500", data);
+            Assert.Contains("VMware.Host,1,cpu,Usage,2,,3500", data);
             Assert.Contains("VMware.VM,1,a,mem,Usage,24,,2100", data);
             Assert.Contains("VMware.ResPool,1,cpu,Usage in MHz,6,,700", data);
             WaitFor(() => NewLog.Contains("connected to host " + Host), 20);
-        }
+        });
 
         [Fact]
-        public void AWrongPasswordIsAnAuthenticationFailureRetriedWithTheNewLogin()
+        public void AStopEndsTheLogThreadsOnceTheyHaveWrittenTheLog() => OwnDomain.Run(() =>
+        {
+            SentryVMServiceTests.StoreCredentials();
+            SentryVMwareHostCollector.SentryVMProvider();
+            SentryVMwareHostCollector.StopSentryVMProvider();
+            foreach (Type log in new[] { typeof(RalmedexTextLog), typeof(DtsEventLog) })
+            {
+                var logger = (Thread)log.GetField("logger", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+                WaitFor(() => !logger.IsAlive, 20);
+            }
+            Assert.Contains("found no host credentials", NewLog);
+            Assert.Contains("Sentry VM collector stopping", NewLog);
+        });
+
+        [Fact]
+        public void AWrongPasswordIsAnAuthenticationFailureRetriedWithTheNewLogin() => OwnDomain.Run(() =>
         {
             SentryVMServiceTests.StoreCredentials(new[] { "-addESXHostCredential", Host, "root", "wrong" });
             SentryVMwareHostCollector.SentryVMProvider();
@@ -128,10 +154,10 @@ namespace Tests
             {
                 SentryVMwareHostCollector.StopSentryVMProvider();
             }
-        }
+        });
 
         [Fact]
-        public void GuestsLeftOutOfTheMachineListAreNotCollected()
+        public void GuestsLeftOutOfTheMachineListAreNotCollected() => OwnDomain.Run(() =>
         {
             File.WriteAllText(machineList, "<?xml version=\"1.0\"?>\n<machines>\n  <host>" + Host + "</host>\n  <guest>a</guest>\n</machines>\n");
             SentryVMServiceTests.StoreCredentials(new[] { "-addESXHostCredential", Host, "root", "vmware1!" });
@@ -148,6 +174,6 @@ namespace Tests
                 SentryVMwareHostCollector.StopSentryVMProvider();
             }
             Assert.DoesNotContain(File.ReadAllLines(DataFile), line => line.StartsWith("VMware.VM,1,b,"));
-        }
+        });
     }
 }

@@ -1,7 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
+using System.Diagnostics;
 using ObbeVia;
 using SentryVmVMwareDataCollector;
 using Xunit;
@@ -12,25 +12,30 @@ namespace Tests
     {
         static readonly string ServiceFolder = AppDomain.CurrentDomain.BaseDirectory;
 
+        /// <summary>The service started by mono-service as the README starts it: the refusal is logged, then the process ends.</summary>
         [Fact]
-        public void StartIsRefusedWithoutALicence()
+        public void StartIsRefusedWithoutALicenceAndTheServiceEnds()
         {
             string events = Path.Combine(Path.GetTempPath(), "eventlog-" + Guid.NewGuid().ToString("N"));
-            Environment.SetEnvironmentVariable("MONO_EVENTLOG_TYPE", "local:" + events);
+            var start = new ProcessStartInfo("mono-service", "--no-daemon -l:" + events + ".lock -d:" + ServiceFolder + " SentryVMService.exe") { UseShellExecute = false };
+            start.EnvironmentVariables["MONO_IOMAP"] = "all";
+            start.EnvironmentVariables["MONO_EVENTLOG_TYPE"] = "local:" + events;
             try
             {
-                var service = new SentryVMperfDataService.SentryVMService();
-                MethodInfo onStart = typeof(SentryVMperfDataService.SentryVMService).GetMethod("OnStart", BindingFlags.Instance | BindingFlags.NonPublic);
-                var refused = Assert.Throws<TargetInvocationException>(() => onStart.Invoke(service, new object[] { new string[0] }));
-                Assert.Contains("could not acquire license", refused.InnerException.Message);
-
+                using (Process service = Process.Start(start))
+                {
+                    bool ended = service.WaitForExit(60000);
+                    if (!ended)
+                        service.Kill();
+                    Assert.True(ended, "the service's process did not end");
+                }
                 string log = String.Concat(Directory.GetFiles(events, "*.log", SearchOption.AllDirectories).Select(File.ReadAllText));
                 Assert.Contains("In OnStart()", log);
+                Assert.Contains("Performance Sentry VM license is expired, invalid or missing", log);
                 Assert.Contains("Sentry VM could not acquire license", log);
             }
             finally
             {
-                Environment.SetEnvironmentVariable("MONO_EVENTLOG_TYPE", null);
                 if (Directory.Exists(events))
                     Directory.Delete(events, true);
             }

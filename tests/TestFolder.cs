@@ -44,6 +44,24 @@ namespace Tests
         }
     }
 
+    public static class OwnDomain
+    {
+        /// <summary>Runs a test's body in an application domain of its own: what a program starts
+        /// once per process starts anew there.</summary>
+        public static void Run(CrossAppDomainDelegate body)
+        {
+            AppDomain domain = AppDomain.CreateDomain("test", null, AppDomain.CurrentDomain.SetupInformation);
+            try
+            {
+                domain.DoCallBack(body);
+            }
+            finally
+            {
+                AppDomain.Unload(domain);
+            }
+        }
+    }
+
     public static class Program
     {
         /// <summary>Runs a program's Main as its user runs it and returns what it printed.</summary>

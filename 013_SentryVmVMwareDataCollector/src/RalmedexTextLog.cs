@@ -291,6 +291,7 @@ namespace SentryVmVMwareDataCollector
                                 }
                             }
                         } else {                // got an EXIT message
+                        Flush();
                         break;
                         }
 

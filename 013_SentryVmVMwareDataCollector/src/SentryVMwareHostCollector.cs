@@ -11,18 +11,34 @@ namespace SentryVmVMwareDataCollector
         private const int maxTextLogDays = 7;
 
         /// <summary>
-        /// Opens the logs, logs the run environment, reads the run parameters and the host and
-        /// guest filter, and starts one collector thread per host.
+        /// Opens the event log and the text log (in the service's folder). The service opens them
+        /// before its licence check, so that a refusal is logged; opening them again does nothing.
         /// </summary>
-        public static void SentryVMProvider()
+        public static void StartLogs()
         {
-            CollectorUtils.startTime = DateTime.Now;
             RalmedexWinRunEnvironment.WinReadRegExeImagePath();
             RalmedexWinRunEnvironment.WinEnvDnsInfo();
             RalmedexTextLog.SetMaxAppTextLogBytes(maxTextLogBytes);
             RalmedexTextLog.SetMaxAppTextLogDays(maxTextLogDays);
             DtsEventLog.Initialize();
             RalmedexTextLog.Initialize();
+        }
+
+        /// <summary>Ends the log threads once they have written what is queued.</summary>
+        public static void StopLogs()
+        {
+            RalmedexTextLog.Shutdown();
+            DtsEventLog.Shutdown();
+        }
+
+        /// <summary>
+        /// Opens the logs, logs the run environment, reads the run parameters and the host and
+        /// guest filter, and starts one collector thread per host.
+        /// </summary>
+        public static void SentryVMProvider()
+        {
+            CollectorUtils.startTime = DateTime.Now;
+            StartLogs();
             log.Event(LV.TIP_TOP, "Sentry VM collector starting, " + CollectorUtils.vnote);
             try
             {
@@ -44,13 +60,13 @@ namespace SentryVmVMwareDataCollector
             log.Flush();
         }
 
-        /// <summary>Ends every collector thread and closes the data and text logs.</summary>
+        /// <summary>Ends every collector thread, closes the data log and ends the logs.</summary>
         public static void StopSentryVMProvider()
         {
             log.Event(LV.TIP_TOP, "Sentry VM collector stopping");
             EsxHostManager.StopCollectors();
             DtsDataLog.Close();
-            log.Flush();
+            StopLogs();
         }
     }
 }

@@ -90,7 +90,9 @@ namespace SentryVMperfDataService
                 {
                     // Mono's service host has no service manager to ask.
                 }
-                // Without a licence, nothing below runs and the start fails.
+                // Without a licence, nothing below runs and the start fails; the logs are open
+                // before, so the refusal is logged.
+                SentryVMwareHostCollector.StartLogs();
                 if (RalmedexLicense.SentryVmAcquire()==false)
                     throw new Exception("Sentry VM could not acquire license.  Shutting down.\r\n");
 
@@ -110,6 +112,7 @@ namespace SentryVMperfDataService
             {
                 string exceptMsg = "In OnStart exception:\n\r" + e.ToString();
                 appEventLog.WriteEntry(exceptMsg); 
+                SentryVMwareHostCollector.StopLogs();
                 throw e;
             }
         }

@@ -1,6 +1,8 @@
 // Stand-in for a vCenter/ESX server: its inventory of managed objects, users, perf counters and
 // their values, read from the XML file named by the environment variable VIMAPI_INVENTORY (see
-// SampleInventory.xml for the format). Changes made by tasks stay in this process's copy.
+// SampleInventory.xml for the format). When it names a folder, each server answers from its own
+// file there: a connection to https://NAME/sdk reads NAME.xml. Changes made by tasks stay in this
+// process's copy.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -43,22 +45,22 @@ namespace VimApi
         public string PerfManager = "PerfMgr";
         int nextId = 1;
 
-        /// <summary>The inventory of the file that the setting names, loaded once per process.</summary>
-        public static Inventory Current
+        /// <summary>The inventory of the server at url: the file that the setting names, or the
+        /// server's own file in the folder that it names; loaded once per process.</summary>
+        public static Inventory Of(string url)
         {
-            get
+            string path = Environment.GetEnvironmentVariable(Setting);
+            if (String.IsNullOrEmpty(path))
+                throw new InvalidOperationException("Set " + Setting + " to the inventory file of the vSphere stand-in.");
+            path = Path.GetFullPath(path);
+            if (Directory.Exists(path))
+                path = Path.Combine(path, new Uri(url).Host + ".xml");
+            lock (loaded)
             {
-                string path = Environment.GetEnvironmentVariable(Setting);
-                if (String.IsNullOrEmpty(path))
-                    throw new InvalidOperationException("Set " + Setting + " to the inventory file of the vSphere stand-in.");
-                path = Path.GetFullPath(path);
-                lock (loaded)
-                {
-                    Inventory inventory;
-                    if (!loaded.TryGetValue(path, out inventory))
-                        loaded[path] = inventory = new Inventory(path);
-                    return inventory;
-                }
+                Inventory inventory;
+                if (!loaded.TryGetValue(path, out inventory))
+                    loaded[path] = inventory = new Inventory(path);
+                return inventory;
             }
         }
 

@@ -26,7 +26,7 @@ namespace VimApi
 
         Inventory Server
         {
-            get { return Inventory.Current; }
+            get { return Inventory.Of(Url); }
         }
 
         void CheckSession()
