@@ -30,6 +30,7 @@ namespace ControlsExample
             OUBrowser ouBrowser = new OUBrowser { Name = "ouBrowser" };
             foreach (string path in new[] { "/", "/OU=Sales", "/OU=Sales/OU=Europe", "/OU=Engineering" })
                 ouBrowser.OUBrowserDataSet.OUTree.AddOUTreeRow(path);
+            ouBrowser.LoadOUBrowserInfo();
             panel.Controls.Add(ouBrowser);
 
             panel.Controls.Add(new TextBoxBrowseButtonControl { Name = "browse", Width = 300 });
@@ -37,13 +38,23 @@ namespace ControlsExample
             panel.Controls.Add(new ConstrainedTextBox { Name = "hostName", Width = 300, Beep = true, RegularExpression = @"^[a-zA-Z0-9][a-zA-Z0-9\-\._]*$" });
 
             Button domain = new Button { Text = "Domain systems...", AutoSize = true };
-            domain.Click += (sender, e) => new DomainSystemsBrowser { DomainName = Environment.UserDomainName }.ShowDialog(form);
+            // The browser logs its discovery to the log context that its caller hands it.
+            LogFrmWork.CLogContext log = new LogFrmWork.CLogContext(52410, 194, "ControlsExample", System.IO.Path.GetTempPath(), "ControlsExample.log",
+                @"SOFTWARE\ControlsExample\Log", "LogDir", "LogLevel", "CTL");
+            domain.Click += (sender, e) =>
+            {
+                DomainSystemsBrowser browser = new DomainSystemsBrowser { DomainName = Environment.UserDomainName };
+                browser.SetLogObject(log);
+                browser.ShowDialog(form);
+            };
             panel.Controls.Add(domain);
             Button folders = new Button { Text = "Folders of this machine...", AutoSize = true };
             folders.Click += (sender, e) =>
             {
                 RemoteFolderBrowserForm browser = new RemoteFolderBrowserForm { RemoteSystemName = Environment.MachineName, RootFolder = "" };
-                if (browser.ShowDialog(form) == DialogResult.OK)
+                // The browser sets no DialogResult: a picked folder is its SelectedPath (empty on Cancel).
+                browser.ShowDialog(form);
+                if (!String.IsNullOrEmpty(browser.SelectedPath))
                     MessageBox.Show(form, browser.SelectedPath, "Selected folder");
             };
             panel.Controls.Add(folders);

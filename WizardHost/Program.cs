@@ -52,22 +52,22 @@ namespace WizardHost
             if (flow == "appcontrol")
             {
                 // Registering the plug-in: connect, check the version and look for a registered console.
-                engine.AfterNext[engine.AddPage(WebServicePort(new AppControlServerInputPage()), 11122, "AppControlServer", "ConfigureLhs")] = new Func<bool>(() =>
+                engine.AfterNext[engine.AddPage(WebServicePort(new AppControlServerInputPage()), 11122, "VCenterRegister", "VCenterRegisterLhs")] = new Func<bool>(() =>
                     check("CheckConnectvCenterServer") && check("CheckvCenterVersion") && check("CheckPluginForAppHaConsole"));
             }
             else if (flow == "srm")
             {
-                engine.AddPage(new SRMInputPage(), 11122, "SRMDetails", "ConfigureLhs");
+                engine.AddPage(new SRMInputPage(), 11122, "VCenterRegister", "VCenterRegisterLhs");
             }
             else
             {
                 // The VM selection page is filled by the discovery that follows a good connection.
-                engine.AfterNext[engine.AddPage(WebServicePort(new UserInputPage()), 11122, "vCenterDetails", "ConfigureLhs")] = new Func<bool>(() =>
+                engine.AfterNext[engine.AddPage(WebServicePort(new UserInputPage()), 11122, "VCenterRegister", "VCenterRegisterLhs")] = new Func<bool>(() =>
                     !repository.PageAttributes[0].VMSelection
                     // The discovery closes the connection: unchanged details keep the machines already listed.
                     || (!repository.PageAttributes[0].vCenterDetailsUpdated && repository.vCenterInventory[0].IsDiscoveryComplete)
                     || (check("CheckConnectvCenterServer") && check("CheckvCenterVersion") && check("DiscoverVirtualMachines")));
-                engine.AddPage(new HostSelectionPage(), 11122, "HostSelection", "ConfigureLhs");
+                engine.AddPage(new HostSelectionPage(), 11122, "HostSelection", "HostSelectionLhs");
             }
             engine.AddTasksPage(11122, "PreInstallTasks", "InstallLhs");
             engine.AddHtmlPage("FinishFile", "FileName", 2212, "Finish", "InstallLhs");

@@ -42,6 +42,20 @@ namespace Tests
         }
 
         [Fact]
+        public void DomainSystemsBrowserOpensAndCloses()
+        {
+            using (var browser = new DomainSystemsBrowser { DomainName = Environment.UserDomainName })
+            {
+                browser.SetLogObject(new LogFrmWork.CLogContext(52410, 194, "controls-test", Path.GetTempPath(), "controls-test.log",
+                    @"SOFTWARE\VMToolsTests\NoSuchKey", "LogDir", "LogLevel", "CTL"));
+                browser.Show();
+                Application.DoEvents();
+                Assert.True(browser.Visible);
+                browser.Close();
+            }
+        }
+
+        [Fact]
         public void FolderBrowserListsTheFoldersOfThisMachine()
         {
             using (var browser = new RemoteFolderBrowserForm { RemoteSystemName = Environment.MachineName, RootFolder = "" })

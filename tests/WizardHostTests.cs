@@ -106,7 +106,7 @@ namespace Tests
                 engine.Container.ClickButton(enumButtonPos.Next);
             }
             WaitForPage(engine, 5);
-            Assert.Equal(3, engine.Container.GetActivePagePointer());
+            Assert.Equal(4, engine.Container.GetActivePagePointer());
             engine.Container.ClickButton(enumButtonPos.Cancel);
             Assert.True(engine.Ended.WaitOne(20000));
             Assert.Equal((int)enumGUIEvent.Finish, engine.Result);
@@ -156,8 +156,8 @@ namespace Tests
         }
 
         [Theory]
-        [InlineData("srm", "textBoxAppHAConsoleIP=console.lab.local;textBoxAppHAConsoleUser=admin;textBoxAppHAConsolePassword=pw", "SRMDetails", "AppHaConsoleIP", "console.lab.local")]
-        [InlineData("appcontrol", "textvCenterIP=vcenter.lab.local;textvCenterPort=443;textUserName=administrator;textPassword=vmware1!", "vCenterDetails", "appControlServerIP", "10.20.0.5")]
+        [InlineData("srm", "textBoxAppHAConsoleIP=console.lab.local;textBoxAppHAConsoleUser=admin;textBoxAppHAConsolePassword=pw", "SRMDetails", "AppHaConsoleIP", @"^console\.lab\.local$")]
+        [InlineData("appcontrol", "textvCenterIP=vcenter.lab.local;textUserName=administrator;textPassword=vmware1!", "vCenterDetails", "appControlServerIP", @"^\d+\.\d+\.\d+\.\d+$")]
         public void TheFlowsPageSavesWhereVCenterConfigReadsIt(string flow, string entries, string table, string column, string saved)
         {
             WizardEngine engine = Wizard("vpi-install.xml", flow);
@@ -165,13 +165,10 @@ namespace Tests
             WaitForPage(engine, 2);
             foreach (string entry in entries.Split(';'))
                 Enter(engine, 2, entry.Split('=')[0], entry.Split('=')[1]);
-            // The console address list comes from WMI on Windows: the test gives it this machine's address.
-            Control[] addresses = ((Control)engine.Steps[2]).Controls.Find("comboLocalIpList", true);
-            if (addresses.Length > 0)
-                engine.Container.GetFormWizard().Invoke(new Action(() => ((ComboBox)addresses[0]).SelectedIndex = ((ComboBox)addresses[0]).Items.Add(saved)));
             engine.Container.ClickButton(enumButtonPos.Next);
             WaitForPage(engine, 3);
-            Assert.Equal(saved, VCenterData(engine).Tables[table].Rows[0][column]);
+            // The plug-in page saves the first of this machine's addresses, which it lists and selects.
+            Assert.Matches(saved, (string)VCenterData(engine).Tables[table].Rows[0][column]);
             // Cancelled as a user does, so that the tasks page stops its animation timer.
             engine.Container.ClickButton(enumButtonPos.Cancel);
             Answer(engine, DialogResult.Yes);

@@ -694,7 +694,6 @@ namespace Alvovio.CCF.Controls
             this.AvailableSystemsSource.DataMember = "DomainSystems";
             this.AvailableSystemsSource.DataSource = this.domainSystemsBrowserRepository;
             this.AvailableSystemsSource.Filter = "IsSelected = false AND HideRow = false";
-            this.AvailableSystemsSource.Sort = "SystemName ASC";
             // 
             // domainSystemsBrowserRepository
             // 
@@ -719,7 +718,6 @@ namespace Alvovio.CCF.Controls
             this.SelectedSystemsSource.DataMember = "DomainSystems";
             this.SelectedSystemsSource.DataSource = this.domainSystemsBrowserRepository;
             this.SelectedSystemsSource.Filter = "IsSelected = true";
-            this.SelectedSystemsSource.Sort = "SystemName ASC";
             // 
             // SearchImage
             // 
@@ -863,6 +861,9 @@ namespace Alvovio.CCF.Controls
             ((System.ComponentModel.ISupportInitialize)(this.domainSystemsBrowserRepository)).EndInit();
             ((System.ComponentModel.ISupportInitialize)(this.SelectedSystemsSource)).EndInit();
             ((System.ComponentModel.ISupportInitialize)(this.SearchImage)).EndInit();
+            // Sorted once initialised: Mono refuses a sort while the binding source is still being initialised.
+            this.AvailableSystemsSource.Sort = "SystemName ASC";
+            this.SelectedSystemsSource.Sort = "SystemName ASC";
             this.ResumeLayout(false);
             this.PerformLayout();
         }

@@ -5,6 +5,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using System.Net;
 using System.Net.Sockets;
+using System.Net.NetworkInformation;
 using System.Management;
 using System.Reflection;
 using FormContainer;
@@ -409,9 +410,23 @@ namespace Alvovio.VCSControl
                 ManagementObjectSearcher searcher = new ManagementObjectSearcher(
               "SELECT * FROM Win32_NetworkAdapterConfiguration WHERE IPEnabled = 'TRUE'");
                                 
-                ManagementObjectCollection associatedObject = searcher.Get();
+                ManagementObjectCollection associatedObject = null;
+                try
+                {
+                    associatedObject = searcher.Get();
+                }
+                catch (NotImplementedException)
+                {
+                    // No WMI here (Mono): the IPv4 addresses of the adapters that are up, as the
+                    // query answers them on Windows.
+                    foreach (NetworkInterface adapter in NetworkInterface.GetAllNetworkInterfaces())
+                        if (adapter.OperationalStatus == OperationalStatus.Up && adapter.NetworkInterfaceType != NetworkInterfaceType.Loopback)
+                            foreach (UnicastIPAddressInformation address in adapter.GetIPProperties().UnicastAddresses)
+                                if (address.Address.AddressFamily == AddressFamily.InterNetwork)
+                                    this.comboLocalIpList.Items.Add(address.Address.ToString());
+                }
                 string[] addresses;
-                foreach (ManagementObject Mob in associatedObject)
+                foreach (ManagementObject Mob in (System.Collections.IEnumerable)associatedObject ?? new ManagementObject[0])
                 {
                     // IPAddress holds both IPv4 and IPv6 strings. Entries containing ':' are IPv6
                     // and are left out.
