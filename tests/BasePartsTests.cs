@@ -58,16 +58,13 @@ namespace Tests
         [Fact]
         public void MessagesAreFormattedFromTheMessageLibrary()
         {
+            string prompt = null;
             using (var resource = new CMngResource("GUIContainer", 1033))
-            {
-                string msg = null;
-                Assert.Equal(0, resource.GetMessageString(7, ref msg, new object[] { "vc1", 443 }));
-                Assert.Equal("GUIContainer message 0x00000007 vc1 443", msg);
-            }
+                Assert.Equal(0, resource.GetMessageString(-1052770300, ref prompt, null));
 
+            // The UMI code, the text, then the library's online help prompt.
             string umi = CUMIHelper.GetUMIMessageWithHelpURL("Cannot connect", 0xC0010005, 1033, 52);
-            Assert.StartsWith("V-52-49153-5\n\nCannot connect\n", umi);
-            Assert.Contains("GUIContainer message 0xC1400004", umi);
+            Assert.StartsWith("V-52-49153-5\n\nCannot connect\n\n\n" + prompt, umi);
         }
 
         [Fact]

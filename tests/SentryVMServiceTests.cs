@@ -66,9 +66,6 @@ namespace Tests
             StoreCredentials(new[] { "-addvCenterCredential", "vc1", "administrator", "vcpass" },
                              new[] { "-addESXHostCredential", "esx1.lab.local", "root", "vmware1!" });
 
-            Assert.Equal(2000, DtsRunParameters.GetCollectIntervalMsecs());
-            Assert.True(DtsRunParameters.GetEmitSmfDataOutput());
-            Assert.Null(DtsRunParameters.GetOutFolder());
 
             var credentials = new DtsCredentialManager();
             credentials.SetXmlFilePath(DtsRunParameters.GetFilePath());

@@ -119,7 +119,7 @@ namespace Tests
             engine.Start();
             WaitForPage(engine, 0);
             engine.Container.ClickButton(enumButtonPos.Cancel);
-            Answer(engine, DialogResult.Yes);
+            Assert.EndsWith("|No Yes", Answer(engine, DialogResult.Yes));
             Assert.True(engine.Ended.WaitOne(20000));
             Assert.Equal((int)enumGUIEvent.Cancel, engine.Result);
         }

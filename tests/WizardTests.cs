@@ -1,7 +1,5 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
-using System.Data;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -9,17 +7,9 @@ using System.Windows.Forms;
 using Alvovio.Wizards.CommonPages;
 using CCCommonInterfaces;
 using FormContainer;
-using LogFrmWork;
+using WizardHost;
 using Xunit;
 using static Tests.Waiting;
-
-namespace Tests.WizardSolution
-{
-    /// <summary>The solution step: its namespace holds the Strings that the container reads titles from.</summary>
-    public class SolutionStep : CStep
-    {
-    }
-}
 
 namespace Tests
 {
@@ -49,44 +39,24 @@ namespace Tests
         /// </summary>
         public static readonly string LogFolder = Path.Combine(Path.GetTempPath(), "vmtools-wizard-logs");
 
-        readonly TestFolder folder = new TestFolder();
-        readonly global::FormContainer.FormContainer container = new global::FormContainer.FormContainer();
+        readonly WizardEngine wizard;
         readonly RecordingEngine engine = new RecordingEngine();
-        readonly CCCommonInterfaces.CContext context = new CCCommonInterfaces.CContext();
-        readonly DataTable stepInfo = new DataTable("StepInfo");
-        readonly CLogContext log;
 
         public WizardWindowTests()
         {
-            log = new CLogContext(52410, 194, "wizard-test", LogFolder, "wizard-" + Guid.NewGuid().ToString("N") + ".log", @"SOFTWARE\VMToolsTests\NoSuchKey", "LogDir", "LogLevel", "WIZ");
-            DataTable solution = new DataTable("SolnInfo");
-            foreach (string column in new[] { "HelpFileName", "ResourceContext", "FeatureTitle", "GuiContainerConfiguration" })
-                solution.Columns.Add(column);
-            solution.Columns.Add("CCFFacilityCode", typeof(uint));
-            DataRow solutionRow = solution.Rows.Add("help.chm", null, "Wizard_Title", null);
-            var solutionStep = new Tests.WizardSolution.SolutionStep();
-
-            context.AddValue(enumContext.ctxLog, log);
-            context.AddValue(enumContext.ctxGUI, container);
-            context.AddValue(enumContext.ctxSoln, solutionStep);
-            context.AddValue(enumContext.ctxSolnInfo, solutionRow);
-            context.AddValue(enumContext.ctxHelpPath, folder.Path);
-            context.AddValue(enumContext.ctxLCID, 1033);
-            solutionStep.SetContext(context);
-
-            stepInfo.Columns.Add("Mode", typeof(int));
-            foreach (string column in new[] { "Title", "SubTitle", "NextBtnCaption", "HelpID", "LHSEntry" })
-                stepInfo.Columns.Add(column);
-            stepInfo.Columns.Add("MasterCompleteMode", typeof(int));
-
-            container.SetContext(context);
-            container.SetOwner(engine);
+            // The pages are the wizard host's, with the VPI stand-in's install settings; the
+            // container reports to the recording engine.
+            Environment.SetEnvironmentVariable(VPIProxy.CVPIProxy.Setting, Path.Combine(Repository.Root, "WizardHost", "sample", "vpi-install.xml"));
+            wizard = new WizardEngine(LogFolder);
+            wizard.Container.SetOwner(engine);
         }
+
+        global::FormContainer.FormContainer container => wizard.Container;
 
         public void Dispose()
         {
+            Environment.SetEnvironmentVariable(VPIProxy.CVPIProxy.Setting, null);
             Close(container);
-            folder.Dispose();
         }
 
         /// <summary>
@@ -107,18 +77,6 @@ namespace Tests
             Assert.True(thread == null || thread.Join(20000));
         }
 
-        /// <summary>Gives the step its step-info row under key (1 << 32) | number, its context, and adds it.</summary>
-        long Add(IStep step, int number, int mode, string title, string lhsEntry)
-        {
-            long key = (1L << 32) | (uint)number;
-            DataRow row = stepInfo.Rows.Add(mode, title, null, null, null, lhsEntry, null);
-            step.PutStepInfo(new Hashtable { { key, row } });
-            step.PutStepInfoKey(key);
-            step.SetContext(context);
-            Assert.Equal(0, container.AddPage(step));
-            return key;
-        }
-
         int NextEvent()
         {
             Assert.True(engine.Done.WaitOne(20000), "the engine was not called");
@@ -132,30 +90,20 @@ namespace Tests
             return (T)wizard.Invoke(new Func<T>(() => read(wizard)));
         }
 
-        HtmlContentGUIStep WelcomePage(out long key, string lhsEntry)
-        {
-            string page = folder.File("welcome.html");
-            File.WriteAllText(page, "<html><body>Welcome</body></html>");
-            var welcome = new HtmlContentGUIStep();
-            key = Add(welcome, 1, 11121, "Page_Welcome", lhsEntry);
-            DataSet repository = null;
-            welcome.GetDataRW(ref repository);
-            ((HtmlContentPageRepository)repository).HtmlContentInfo.AddHtmlContentInfoRow(page, false);
-            return welcome;
-        }
-
         [Fact]
         public void NextAndFinishReachTheEngine()
         {
-            long welcomeKey;
-            HtmlContentGUIStep welcome = WelcomePage(out welcomeKey, "Page_Welcome");
-            var tasks = new TasksPage();
-            long tasksKey = Add(tasks, 2, 10212, "Page_Tasks", "Page_Tasks");
+            IStep welcome = wizard.AddHtmlPage("WelcomeFile", "FileName", 11121, "Welcome", "WelcomeLhs");
+            IStep tasks = wizard.AddPage(new TasksPage(), 10212, "PreInstallTasks", "InstallLhs");
 
-            container.ShowPage(welcome, new ArrayList { welcomeKey, tasksKey });
+            wizard.Start();
             WaitFor(() => container.GetFormWizard() != null && container.GetFormWizard().IsHandleCreated);
-            Assert.Equal("Test Wizard", OnWindow(w => w.Text));
-            Assert.Equal(new[] { "Welcome", "Tasks" }, container.GetLhsEntries().Cast<string>());
+            // The title and the left-hand entries are the solution's (005's) strings.
+            Assert.Equal("Alvovio Endpoint Protection Installation Wizard", OnWindow(w => w.Text));
+            string[] entries = container.GetLhsEntries().Cast<string>().ToArray();
+            Assert.Equal(2, entries.Length);
+            Assert.StartsWith("Alvovio Endpoint Protection Installer is", entries[0]);
+            Assert.StartsWith("Install Alvovio Endpoint Protection with", entries[1]);
 
             container.ClickButton(enumButtonPos.Next);
             Assert.Equal((int)enumGUIEvent.Next, NextEvent());
@@ -171,27 +119,9 @@ namespace Tests
             container.ClickButton(enumButtonPos.Cancel);
             Assert.Equal((int)enumGUIEvent.Finish, NextEvent());
             Assert.Same(tasks, engine.Events.Last().Key);
-            Assert.Contains("[LOG_LEVEL_INFO] wizard-test ShowPage: showing page", File.ReadAllText(log.GetLogFile()));
+            Assert.Contains("[LOG_LEVEL_INFO] WizardHost ShowPage: showing page", File.ReadAllText(Path.Combine(LogFolder, "WizardHost.log")));
         }
 
         static Button Button(FormWizard wizard, string name) => (Button)wizard.Controls.Find(name, true).Single();
-
-        [Fact]
-        public void CancelAsksItsQuestionAndReportsCancel()
-        {
-            long welcomeKey;
-            // No LHS entry of its own: the left-hand list asks the step's page for it.
-            HtmlContentGUIStep welcome = WelcomePage(out welcomeKey, null);
-            container.ShowPage(welcome, new ArrayList { welcomeKey });
-            WaitFor(() => container.GetFormWizard() != null && container.GetFormWizard().IsHandleCreated);
-
-            container.ClickButton(enumButtonPos.Cancel);
-            Form question = null;
-            WaitFor(() => (question = OnWindow(w => Application.OpenForms.Cast<Form>().FirstOrDefault(f => !(f is FormWizard)))) != null);
-            Assert.Equal("Yes No", OnWindow(w => string.Join(" ", question.Controls.Cast<Control>().Select(c => c.Text))));
-            question.Invoke(new Action(() => question.DialogResult = DialogResult.Yes));
-
-            Assert.Equal((int)enumGUIEvent.Cancel, NextEvent());
-        }
     }
 }

@@ -11,64 +11,151 @@ namespace Alvovio.Installer.Common
     {
         public DefaultStepRepository()
         {
-            DataSetName = "DefaultStepRepository";
-            Tables.Add(new WorkflowDataTable());
-            Tables.Add(new WelcomeFileDataTable());
-            Tables.Add(new LicenseFileDataTable());
-            Tables.Add(new FinishFileDataTable());
+            this.DataSetName = "DefaultStepRepository";
+            this.Tables.Add(new WorkflowDataTable());
+            this.Tables.Add(new WelcomeFileDataTable());
+            this.Tables.Add(new LicenseFileDataTable());
+            this.Tables.Add(new FinishFileDataTable());
         }
 
-        public WorkflowDataTable Workflow { get { return (WorkflowDataTable)Tables["Workflow"]; } }
-        public WelcomeFileDataTable WelcomeFile { get { return (WelcomeFileDataTable)Tables["WelcomeFile"]; } }
-        public LicenseFileDataTable LicenseFile { get { return (LicenseFileDataTable)Tables["LicenseFile"]; } }
-        public FinishFileDataTable FinishFile { get { return (FinishFileDataTable)Tables["FinishFile"]; } }
+        public WorkflowDataTable Workflow
+        {
+            get
+            {
+                return (WorkflowDataTable)this.Tables["Workflow"];
+            }
+        }
+
+        public WelcomeFileDataTable WelcomeFile
+        {
+            get
+            {
+                return (WelcomeFileDataTable)this.Tables["WelcomeFile"];
+            }
+        }
+
+        public LicenseFileDataTable LicenseFile
+        {
+            get
+            {
+                return (LicenseFileDataTable)this.Tables["LicenseFile"];
+            }
+        }
+
+        public FinishFileDataTable FinishFile
+        {
+            get
+            {
+                return (FinishFileDataTable)this.Tables["FinishFile"];
+            }
+        }
 
         public class WorkflowDataTable : TypedTable<WorkflowRow>
         {
-            public WorkflowDataTable() : base("Workflow", "ProductPrefix", typeof(string)) { }
-            public WorkflowRow AddWorkflowRow(string productPrefix) { return AddRow(productPrefix); }
+            public WorkflowDataTable()
+                : base("Workflow", "ProductPrefix", typeof(string))
+            {
+            }
         }
 
         public class WorkflowRow : DataRow
         {
-            internal WorkflowRow(DataRowBuilder builder) : base(builder) { }
-            public string ProductPrefix { get { return this["ProductPrefix"] as string ?? ""; } set { this["ProductPrefix"] = value; } }
+            internal WorkflowRow(DataRowBuilder builder)
+                : base(builder)
+            {
+            }
+
+            public string ProductPrefix
+            {
+                get
+                {
+                    return this["ProductPrefix"] as string ?? "";
+                }
+                set
+                {
+                    this["ProductPrefix"] = value;
+                }
+            }
         }
 
-        public class WelcomeFileDataTable : TypedTable<WelcomeFileRow>
+        public class WelcomeFileDataTable : TypedTable<FileNameRow>
         {
-            public WelcomeFileDataTable() : base("WelcomeFile", "FileName", typeof(string)) { }
-            public WelcomeFileRow AddWelcomeFileRow(string fileName) { return AddRow(fileName); }
+            public WelcomeFileDataTable()
+                : base("WelcomeFile", "FileName", typeof(string))
+            {
+            }
+
+            public FileNameRow AddWelcomeFileRow(string fileName)
+            {
+                return this.AddRow(fileName);
+            }
         }
 
-        public class WelcomeFileRow : DataRow
+        /// <summary>The row of the welcome and finish pages' tables: the page's file.</summary>
+        public class FileNameRow : DataRow
         {
-            internal WelcomeFileRow(DataRowBuilder builder) : base(builder) { }
-            public string FileName { get { return (string)this["FileName"]; } set { this["FileName"] = value; } }
+            internal FileNameRow(DataRowBuilder builder)
+                : base(builder)
+            {
+            }
+
+            public string FileName
+            {
+                get
+                {
+                    return (string)this["FileName"];
+                }
+                set
+                {
+                    this["FileName"] = value;
+                }
+            }
         }
 
         public class LicenseFileDataTable : TypedTable<LicenseFileRow>
         {
-            public LicenseFileDataTable() : base("LicenseFile", "FileLocation", typeof(string)) { }
-            public LicenseFileRow AddLicenseFileRow(string fileLocation) { return AddRow(fileLocation); }
+            public LicenseFileDataTable()
+                : base("LicenseFile", "FileLocation", typeof(string))
+            {
+            }
+
+            public LicenseFileRow AddLicenseFileRow(string fileLocation)
+            {
+                return this.AddRow(fileLocation);
+            }
         }
 
         public class LicenseFileRow : DataRow
         {
-            internal LicenseFileRow(DataRowBuilder builder) : base(builder) { }
-            public string FileLocation { get { return (string)this["FileLocation"]; } set { this["FileLocation"] = value; } }
+            internal LicenseFileRow(DataRowBuilder builder)
+                : base(builder)
+            {
+            }
+
+            public string FileLocation
+            {
+                get
+                {
+                    return (string)this["FileLocation"];
+                }
+                set
+                {
+                    this["FileLocation"] = value;
+                }
+            }
         }
 
-        public class FinishFileDataTable : TypedTable<FinishFileRow>
+        public class FinishFileDataTable : TypedTable<FileNameRow>
         {
-            public FinishFileDataTable() : base("FinishFile", "FileName", typeof(string)) { }
-            public FinishFileRow AddFinishFileRow(string fileName) { return AddRow(fileName); }
-        }
+            public FinishFileDataTable()
+                : base("FinishFile", "FileName", typeof(string))
+            {
+            }
 
-        public class FinishFileRow : DataRow
-        {
-            internal FinishFileRow(DataRowBuilder builder) : base(builder) { }
-            public string FileName { get { return (string)this["FileName"]; } set { this["FileName"] = value; } }
+            public FileNameRow AddFinishFileRow(string fileName)
+            {
+                return this.AddRow(fileName);
+            }
         }
     }
 }

@@ -15,15 +15,35 @@ namespace Alvovio.CCF.Controls
 
         public OUBrowserDataSet()
         {
-            DataSetName = "OUBrowserDataSet";
-            Tables.Add(new OUTreeDataTable());
-            Tables.Add(new SelectedPathDataTable());
-            Tables.Add(new SelectedPathStatusDataTable());
+            this.DataSetName = "OUBrowserDataSet";
+            this.Tables.Add(new OUTreeDataTable());
+            this.Tables.Add(new SelectedPathDataTable());
+            this.Tables.Add(new SelectedPathStatusDataTable());
         }
 
-        public OUTreeDataTable OUTree { get { return (OUTreeDataTable)Tables["OUTree"]; } }
-        public SelectedPathDataTable SelectedPath { get { return (SelectedPathDataTable)Tables["SelectedPath"]; } }
-        public SelectedPathStatusDataTable SelectedPathStatus { get { return (SelectedPathStatusDataTable)Tables["SelectedPathStatus"]; } }
+        public OUTreeDataTable OUTree
+        {
+            get
+            {
+                return (OUTreeDataTable)this.Tables["OUTree"];
+            }
+        }
+
+        public SelectedPathDataTable SelectedPath
+        {
+            get
+            {
+                return (SelectedPathDataTable)this.Tables["SelectedPath"];
+            }
+        }
+
+        public SelectedPathStatusDataTable SelectedPathStatus
+        {
+            get
+            {
+                return (SelectedPathStatusDataTable)this.Tables["SelectedPathStatus"];
+            }
+        }
 
         public class OUTreeDataTable : TypedTable<OUTreeRow>
         {
@@ -31,23 +51,57 @@ namespace Alvovio.CCF.Controls
 
             public OUTreeDataTable() : base("OUTree", "OUValuePath", typeof(string))
             {
-                RowChanged += (sender, e) => { if (OUTreeRowChanged != null) OUTreeRowChanged(this, new OUTreeRowChangeEvent((OUTreeRow)e.Row, e.Action)); };
+                this.RowChanged += (sender, e) =>
+                {
+                    if (this.OUTreeRowChanged != null)
+                    {
+                        this.OUTreeRowChanged(this, new OUTreeRowChangeEvent((OUTreeRow)e.Row, e.Action));
+                    }
+                };
             }
 
-            public DataColumn OUValuePathColumn { get { return Columns["OUValuePath"]; } }
+            public DataColumn OUValuePathColumn
+            {
+                get
+                {
+                    return this.Columns["OUValuePath"];
+                }
+            }
 
-            public OUTreeRow AddOUTreeRow(string ouValuePath) { return AddRow(ouValuePath); }
+            public OUTreeRow AddOUTreeRow(string ouValuePath)
+            {
+                return this.AddRow(ouValuePath);
+            }
         }
 
         public class OUTreeRow : DataRow
         {
-            internal OUTreeRow(DataRowBuilder builder) : base(builder) { }
-            public string OUValuePath { get { return (string)this["OUValuePath"]; } set { this["OUValuePath"] = value; } }
+            internal OUTreeRow(DataRowBuilder builder)
+                : base(builder)
+            {
+            }
+
+            public string OUValuePath
+            {
+                get
+                {
+                    return (string)this["OUValuePath"];
+                }
+                set
+                {
+                    this["OUValuePath"] = value;
+                }
+            }
         }
 
         public class OUTreeRowChangeEvent : EventArgs
         {
-            public OUTreeRowChangeEvent(OUTreeRow row, DataRowAction action) { Row = row; Action = action; }
+            public OUTreeRowChangeEvent(OUTreeRow row, DataRowAction action)
+            {
+                this.Row = row;
+                this.Action = action;
+            }
+
             public OUTreeRow Row { get; private set; }
             public DataRowAction Action { get; private set; }
         }
@@ -58,36 +112,84 @@ namespace Alvovio.CCF.Controls
 
             public SelectedPathDataTable() : base("SelectedPath", "OUValuePath", typeof(string))
             {
-                RowChanged += (sender, e) => { if (SelectedPathRowChanged != null) SelectedPathRowChanged(this, new SelectedPathRowChangeEvent((SelectedPathRow)e.Row, e.Action)); };
+                this.RowChanged += (sender, e) =>
+                {
+                    if (this.SelectedPathRowChanged != null)
+                    {
+                        this.SelectedPathRowChanged(this, new SelectedPathRowChangeEvent((SelectedPathRow)e.Row, e.Action));
+                    }
+                };
             }
 
-            public SelectedPathRow AddSelectedPathRow(string ouValuePath) { return AddRow(ouValuePath); }
+            public SelectedPathRow AddSelectedPathRow(string ouValuePath)
+            {
+                return this.AddRow(ouValuePath);
+            }
         }
 
         public class SelectedPathRow : DataRow
         {
-            internal SelectedPathRow(DataRowBuilder builder) : base(builder) { }
-            public string OUValuePath { get { return this["OUValuePath"] as string; } set { this["OUValuePath"] = value; } }
+            internal SelectedPathRow(DataRowBuilder builder)
+                : base(builder)
+            {
+            }
+
+            public string OUValuePath
+            {
+                get
+                {
+                    return this["OUValuePath"] as string;
+                }
+                set
+                {
+                    this["OUValuePath"] = value;
+                }
+            }
         }
 
         public class SelectedPathRowChangeEvent : EventArgs
         {
-            public SelectedPathRowChangeEvent(SelectedPathRow row, DataRowAction action) { Row = row; Action = action; }
+            public SelectedPathRowChangeEvent(SelectedPathRow row, DataRowAction action)
+            {
+                this.Row = row;
+                this.Action = action;
+            }
+
             public SelectedPathRow Row { get; private set; }
             public DataRowAction Action { get; private set; }
         }
 
         public class SelectedPathStatusDataTable : TypedTable<SelectedPathStatusRow>
         {
-            public SelectedPathStatusDataTable() : base("SelectedPathStatus", "IsSelectedPathValid", typeof(bool)) { }
+            public SelectedPathStatusDataTable()
+                : base("SelectedPathStatus", "IsSelectedPathValid", typeof(bool))
+            {
+            }
 
-            public SelectedPathStatusRow AddSelectedPathStatusRow(bool isSelectedPathValid) { return AddRow(isSelectedPathValid); }
+            public SelectedPathStatusRow AddSelectedPathStatusRow(bool isSelectedPathValid)
+            {
+                return this.AddRow(isSelectedPathValid);
+            }
         }
 
         public class SelectedPathStatusRow : DataRow
         {
-            internal SelectedPathStatusRow(DataRowBuilder builder) : base(builder) { }
-            public bool IsSelectedPathValid { get { return (bool)this["IsSelectedPathValid"]; } set { this["IsSelectedPathValid"] = value; } }
+            internal SelectedPathStatusRow(DataRowBuilder builder)
+                : base(builder)
+            {
+            }
+
+            public bool IsSelectedPathValid
+            {
+                get
+                {
+                    return (bool)this["IsSelectedPathValid"];
+                }
+                set
+                {
+                    this["IsSelectedPathValid"] = value;
+                }
+            }
         }
     }
 }

@@ -12,10 +12,6 @@ namespace CommonUtility
     /// </summary>
     public class TypedTable<TRow> : DataTable, IEnumerable<TRow> where TRow : DataRow
     {
-        public TypedTable(string tableName) : base(tableName)
-        {
-        }
-
         protected TypedTable(string tableName, params object[] columns) : base(tableName)
         {
             // pairs of column name and type

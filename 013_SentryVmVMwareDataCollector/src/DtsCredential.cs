@@ -1,7 +1,7 @@
 namespace SentryVmVMwareDataCollector
 {
     /// <summary>
-    /// One login read from SentryVMParameters.xml: the host, and the user and password decrypted.
+    /// One login read from SentryVMParameters.xml: the host, and the user and this.password decrypted.
     /// </summary>
     internal class DtsCredential
     {
@@ -9,11 +9,34 @@ namespace SentryVmVMwareDataCollector
         private string userId;
         private string password;
 
-        internal void SetHostName(string value) { hostName = value; }
-        internal void SetUserId(string value) { userId = value; }
-        internal void SetPassword(string value) { password = value; }
-        internal string GetHostName() { return hostName; }
-        internal string GetUserId() { return userId; }
-        internal string GetPassword() { return password; }
+        internal void SetHostName(string value)
+        {
+            this.hostName = value;
+        }
+
+        internal void SetUserId(string value)
+        {
+            this.userId = value;
+        }
+
+        internal void SetPassword(string value)
+        {
+            this.password = value;
+        }
+
+        internal string GetHostName()
+        {
+            return this.hostName;
+        }
+
+        internal string GetUserId()
+        {
+            return this.userId;
+        }
+
+        internal string GetPassword()
+        {
+            return this.password;
+        }
     }
 }

@@ -37,23 +37,80 @@ namespace SentryVmVMwareDataCollector
             "Storage adapter", "Storage path", "Virtual disk", "Power", "Virtual SAN"
         };
 
-        private static bool In(int[] keys, int counterId) { return Array.IndexOf(keys, counterId) >= 0; }
+        private static bool In(int[] keys, int counterId)
+        {
+            return Array.IndexOf(keys, counterId) >= 0;
+        }
 
-        internal static bool IsHostCpuUsage(int counterId) { return In(cpuUsage, counterId); }
-        internal static bool IsVmCpuUsage(int counterId) { return In(cpuUsage, counterId); }
-        internal static bool IsSysCpuPct(int counterId) { return In(sysCpuPct, counterId); }
-        internal static bool IsRescpuPct(int counterId) { return In(rescpuPct, counterId); }
-        internal static bool IsVmMemoryUsage(int counterId) { return In(memoryUsage, counterId); }
-        internal static bool IsHostDatastoreBase(int counterId) { return In(datastoreUsedPct, counterId); }
-        internal static bool IsVSANBase(int counterId) { return In(vsanCapacity, counterId); }
+        internal static bool IsHostCpuUsage(int counterId)
+        {
+            return In(cpuUsage, counterId);
+        }
 
-        internal static int GetHostCpuBase(int counterId) { return counterId + BaseOffset; }
-        internal static int GetVmCpuBase(int counterId) { return counterId + BaseOffset; }
-        internal static int GetSysCpuBase(int counterId) { return counterId + BaseOffset; }
-        internal static int GetRescpuBase(int counterId) { return counterId + BaseOffset; }
-        internal static int GetVmMemoryBase(int counterId) { return counterId + BaseOffset; }
-        internal static int GetHostDatastoreBase(int counterId) { return counterId + BaseOffset; }
-        internal static int GetVSANBase(int counterId) { return counterId + BaseOffset; }
+        internal static bool IsVmCpuUsage(int counterId)
+        {
+            return In(cpuUsage, counterId);
+        }
+
+        internal static bool IsSysCpuPct(int counterId)
+        {
+            return In(sysCpuPct, counterId);
+        }
+
+        internal static bool IsRescpuPct(int counterId)
+        {
+            return In(rescpuPct, counterId);
+        }
+
+        internal static bool IsVmMemoryUsage(int counterId)
+        {
+            return In(memoryUsage, counterId);
+        }
+
+        internal static bool IsHostDatastoreBase(int counterId)
+        {
+            return In(datastoreUsedPct, counterId);
+        }
+
+        internal static bool IsVSANBase(int counterId)
+        {
+            return In(vsanCapacity, counterId);
+        }
+
+        internal static int GetHostCpuBase(int counterId)
+        {
+            return counterId + BaseOffset;
+        }
+
+        internal static int GetVmCpuBase(int counterId)
+        {
+            return counterId + BaseOffset;
+        }
+
+        internal static int GetSysCpuBase(int counterId)
+        {
+            return counterId + BaseOffset;
+        }
+
+        internal static int GetRescpuBase(int counterId)
+        {
+            return counterId + BaseOffset;
+        }
+
+        internal static int GetVmMemoryBase(int counterId)
+        {
+            return counterId + BaseOffset;
+        }
+
+        internal static int GetHostDatastoreBase(int counterId)
+        {
+            return counterId + BaseOffset;
+        }
+
+        internal static int GetVSANBase(int counterId)
+        {
+            return counterId + BaseOffset;
+        }
 
         /// <summary>True for a counter read against a base: it is published as a fraction.</summary>
         internal static bool HasBase(int counterId)

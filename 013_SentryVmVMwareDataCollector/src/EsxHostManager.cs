@@ -33,9 +33,8 @@ namespace SentryVmVMwareDataCollector
                 if ((string)entry.Key != "*")
                     hosts[(string)entry.Key] = (DtsCredential)entry.Value;
 
-            DtsCredential vCenter = null;
-            if (System.IO.File.ReadAllText(DtsRunParameters.GetFilePath()).Contains("<vCenterCredential>"))
-                vCenter = credentials.GetVCenterCredential();
+            // Null when the file holds no vCenter login (the credential manager logs that).
+            DtsCredential vCenter = credentials.GetVCenterCredential();
             if (vCenter != null)
             {
                 EsxConnectionManager connection = new EsxConnectionManager();

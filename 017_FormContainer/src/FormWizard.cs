@@ -1102,7 +1102,7 @@ namespace FormContainer
             if (eventArg.isCancelEvent && btnClick.ButtonClicked == CCCommonInterfaces.enumMSGResults.MB_IDYES)
             {
                 // Cancel is forwarded only when the caller marked the message as a cancel prompt
-                // and the user chose Cancel.
+                // and the user answered Yes to it.
                 ownerContainer.NotifyButtonEvent(ButtonEvents.Cancel, treatFinishAsNext);
             }
 

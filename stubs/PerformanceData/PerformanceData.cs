@@ -17,14 +17,7 @@ namespace System.Diagnostics.PerformanceData
 
         public CounterSet(Guid providerGuid, Guid counterSetGuid, CounterSetInstanceType instanceType)
         {
-            ProviderGuid = providerGuid;
-            CounterSetGuid = counterSetGuid;
-            InstanceType = instanceType;
         }
-
-        public Guid ProviderGuid { get; }
-        public Guid CounterSetGuid { get; }
-        public CounterSetInstanceType InstanceType { get; }
 
         public void AddCounter(int counterId, CounterType counterType)
         {
@@ -38,7 +31,7 @@ namespace System.Diagnostics.PerformanceData
             if (instanceName == null)
                 throw new ArgumentNullException(nameof(instanceName));
             instancesCreated = true;
-            return new CounterSetInstance(this, instanceName);
+            return new CounterSetInstance(this);
         }
 
         public void Dispose()
@@ -48,13 +41,11 @@ namespace System.Diagnostics.PerformanceData
 
     public sealed class CounterSetInstance : IDisposable
     {
-        internal CounterSetInstance(CounterSet set, string name)
+        internal CounterSetInstance(CounterSet set)
         {
             Counters = new CounterSetInstanceCounterDataSet(set);
-            Name = name;
         }
 
-        public string Name { get; }
         public CounterSetInstanceCounterDataSet Counters { get; }
 
         public void Dispose()
@@ -86,11 +77,5 @@ namespace System.Diagnostics.PerformanceData
     public sealed class CounterData
     {
         public long RawValue { get; set; }
-
-        public long Value
-        {
-            get { return RawValue; }
-            set { RawValue = value; }
-        }
     }
 }

@@ -37,13 +37,7 @@ namespace System.Management.Automation.Runspaces
 
     public class Runspace
     {
-        public RunspaceConfiguration RunspaceConfiguration { get; }
         public RunspaceState RunspaceStateInfo { get; private set; }
-
-        internal Runspace(RunspaceConfiguration configuration)
-        {
-            RunspaceConfiguration = configuration;
-        }
 
         public void Open()
         {
@@ -64,7 +58,7 @@ namespace System.Management.Automation.Runspaces
         {
             if (runspaceConfiguration == null)
                 throw new ArgumentNullException(nameof(runspaceConfiguration));
-            return new Runspace(runspaceConfiguration);
+            return new Runspace();
         }
     }
 

@@ -114,12 +114,11 @@ namespace VimApi
         public string[] configFile, logFile;
         public VirtualMachineFileLayoutDiskLayout[] disk;
         public VirtualMachineFileLayoutSnapshotLayout[] snapshot;
-        public string swapFile;
     }
 
     public class VirtualMachineFileInfo
     {
-        public string vmPathName, snapshotDirectory, suspendDirectory, logDirectory;
+        public string vmPathName, logDirectory;
     }
 
     public class VirtualMachineConfigInfo
@@ -153,7 +152,6 @@ namespace VimApi
         public PerfSummaryType rollupType;
         public PerfStatsType statsType;
         public int level;
-        public bool levelSpecified;
     }
 
     public class PerfMetricId
@@ -225,7 +223,7 @@ namespace VimApi
     public class DatastoreInfo
     {
         public string name, url;
-        public long freeSpace, maxFileSize;
+        public long freeSpace;
     }
 
     public class HostFileSystemVolume
@@ -237,7 +235,6 @@ namespace VimApi
     public class HostVmfsVolume : HostFileSystemVolume
     {
         public string uuid, version;
-        public int blockSizeMb;
         public HostScsiDiskPartition[] extent;
     }
 
@@ -257,7 +254,7 @@ namespace VimApi
 
     public class HostMountInfo
     {
-        public string path, accessMode;
+        public string path;
     }
 
     public class HostFileSystemMountInfo
@@ -274,12 +271,12 @@ namespace VimApi
 
     public class HostNasVolume : HostFileSystemVolume
     {
-        public string remoteHost, remotePath;
+        public string remotePath;
     }
 
     public class ScsiLun
     {
-        public string key, uuid, canonicalName, deviceName, lunType;
+        public string key, uuid, canonicalName;
     }
 
     public class HostTargetTransport
@@ -288,7 +285,6 @@ namespace VimApi
 
     public class HostFibreChannelTargetTransport : HostTargetTransport
     {
-        public long portWorldWideName, nodeWorldWideName;
     }
 
     public class HostParallelScsiTargetTransport : HostTargetTransport
@@ -297,12 +293,11 @@ namespace VimApi
 
     public class HostInternetScsiTargetTransport : HostTargetTransport
     {
-        public string iScsiName, iScsiAlias;
     }
 
     public class HostMultipathInfoPath
     {
-        public string key, name, pathState, adapter, lun;
+        public string key, name, adapter, lun;
         public HostTargetTransport transport;
     }
 
