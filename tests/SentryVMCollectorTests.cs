@@ -94,6 +94,7 @@ namespace Tests
         {
             SentryVMServiceTests.StoreCredentials(new[] { "-addESXHostCredential", Host, "root", "vmware1!" },
                                                   new[] { "-addESXHostCredential", OtherHost, "root", "vmware1!" });
+            SentryVMwareHostCollector.StartLogs();
             SentryVMwareHostCollector.SentryVMProvider();
             try
             {
@@ -126,6 +127,7 @@ namespace Tests
         public void AStopEndsTheLogThreadsOnceTheyHaveWrittenTheLog() => OwnDomain.Run(() =>
         {
             SentryVMServiceTests.StoreCredentials();
+            SentryVMwareHostCollector.StartLogs();
             SentryVMwareHostCollector.SentryVMProvider();
             SentryVMwareHostCollector.StopSentryVMProvider();
             foreach (Type log in new[] { typeof(RalmedexTextLog), typeof(DtsEventLog) })
@@ -141,6 +143,7 @@ namespace Tests
         public void AWrongPasswordIsAnAuthenticationFailureRetriedWithTheNewLogin() => OwnDomain.Run(() =>
         {
             SentryVMServiceTests.StoreCredentials(new[] { "-addESXHostCredential", Host, "root", "wrong" });
+            SentryVMwareHostCollector.StartLogs();
             SentryVMwareHostCollector.SentryVMProvider();
             try
             {
@@ -161,6 +164,7 @@ namespace Tests
         {
             File.WriteAllText(machineList, "<?xml version=\"1.0\"?>\n<machines>\n  <host>" + Host + "</host>\n  <guest>a</guest>\n</machines>\n");
             SentryVMServiceTests.StoreCredentials(new[] { "-addESXHostCredential", Host, "root", "vmware1!" });
+            SentryVMwareHostCollector.StartLogs();
             SentryVMwareHostCollector.SentryVMProvider();
             try
             {

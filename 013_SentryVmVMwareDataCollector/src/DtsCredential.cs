@@ -1,7 +1,7 @@
 namespace SentryVmVMwareDataCollector
 {
     /// <summary>
-    /// One login read from SentryVMParameters.xml: the host, and the user and this.password decrypted.
+    /// One login read from SentryVMParameters.xml: the host, and the user and password decrypted.
     /// </summary>
     internal class DtsCredential
     {

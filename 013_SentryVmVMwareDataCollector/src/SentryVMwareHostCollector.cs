@@ -32,13 +32,12 @@ namespace SentryVmVMwareDataCollector
         }
 
         /// <summary>
-        /// Opens the logs, logs the run environment, reads the run parameters and the host and
-        /// guest filter, and starts one collector thread per host.
+        /// Logs the run environment (to the logs that StartLogs opened), reads the run parameters
+        /// and the host and guest filter, and starts one collector thread per host.
         /// </summary>
         public static void SentryVMProvider()
         {
             CollectorUtils.startTime = DateTime.Now;
-            StartLogs();
             log.Event(LV.TIP_TOP, "Sentry VM collector starting, " + CollectorUtils.vnote);
             try
             {
