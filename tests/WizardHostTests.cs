@@ -2,7 +2,7 @@ using System;
 using System.Data;
 using System.IO;
 using System.Linq;
-using System.Threading;
+using System.Threading.Tasks;
 using System.Windows.Forms;
 using Alvovio.VCSControl;
 using CCCommonInterfaces;
@@ -52,14 +52,14 @@ namespace Tests
             engine.Container.GetFormWizard().Invoke(new Action(() => box.Text = text));
         }
 
-        void EnterVCenter(string user, string password)
+        Task EnterVCenter(string user, string password)
         {
             WaitForPage(engine, 2);
             Enter(engine, 2, "textvCenterIP", "vc.lab.local");
             Enter(engine, 2, "textUserName", user);
             Enter(engine, 2, "textPassword", password);
-            // Not waited for: the page's own message holds the click until it is answered.
-            ThreadPool.QueueUserWorkItem(state => engine.Container.ClickButton(enumButtonPos.Next));
+            // Not waited for here: the page's own message holds the click until it is answered.
+            return Task.Run(() => engine.Container.ClickButton(enumButtonPos.Next));
         }
 
         static void WaitForPage(WizardEngine engine, int page)
@@ -145,8 +145,10 @@ namespace Tests
         {
             WizardEngine engine = Wizard("vpi-install.xml");
             PastTheLicence(engine);
-            EnterVCenter(user, password);
+            Task next = EnterVCenter(user, password);
             Assert.EndsWith(buttons, Answer(engine, DialogResult.OK));
+            // The click ends when the message's own loop has: the window is closed only after it.
+            Assert.True(next.Wait(20000));
             WaitForPage(engine, 2);
             // A wrong login fails the connection check; an empty field is refused before anything is saved.
             if (user.Length > 0)
