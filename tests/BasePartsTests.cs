@@ -65,6 +65,19 @@ namespace Tests
             // The UMI code, the text, then the library's online help prompt.
             string umi = CUMIHelper.GetUMIMessageWithHelpURL("Cannot connect", 0xC0010005, 1033, 52);
             Assert.StartsWith("V-52-49153-5\n\nCannot connect\n\n\n" + prompt, umi);
+            // The help address, which the code is appended to, ends the message.
+            string address = null;
+            using (var resource = new CMngResource("GUIContainer", 1033))
+                resource.GetMessageString(-1052770299, ref address, null);
+            Assert.EndsWith(address + "V-52-49153-5", umi);
+        }
+
+        [Fact]
+        public void SensitiveTagsAreMaskedInEveryPair()
+        {
+            Assert.Equal("<user>u</user><pw>***</pw><pw>***</pw>", CLogUtil.EncodeSensitiveInformation("<user>u</user><pw>a</pw><pw>b</pw>", new[] { "pw" }));
+            // An end tag before the first start tag is not the end of that pair.
+            Assert.Equal("</pw> <pw>***</pw>", CLogUtil.EncodeSensitiveInformation("</pw> <pw>c</pw>", new[] { "pw" }));
         }
 
         [Fact]
@@ -82,7 +95,7 @@ namespace Tests
             Assert.Equal(-1, IPHostUtility.IsValidIPorHostName("esx 1"));
 
             Assert.Equal(1, IPHostUtility.IsValidIP2(" 10.0.0.1 "));
-            foreach (string bad in new[] { "0.0.0.0", "255.255.255.255", "224.0.0.0", "127.0.0.1", "10.0.1", "10.0.0.1234", "10.a.0.1" })
+            foreach (string bad in new[] { "0.0.0.0", "255.255.255.255", "224.0.0.0", "127.0.0.1", " 127.0.0.1 ", "10.0.0.256", "10.0.1", "10.0.0.1234", "10.a.0.1" })
                 Assert.Equal(0, IPHostUtility.IsValidIP2(bad));
         }
 

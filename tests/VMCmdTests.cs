@@ -115,6 +115,18 @@ namespace Tests
         }
 
         [Fact]
+        public void EncryptingUnderTheServicesContainerNameKeepsItsKeyPair()
+        {
+            using (var folder = ServiceFolder())
+            {
+                RalmedexPublicKey key = null;
+                RalmedexKeyUtil.LoadPublicKey(folder.File("rsa_psvm.xml"), ref key);
+                string cipher = RalmedexEncryptionUtil.EncryptWithPublicKey(ServiceContainer, key, "s3cret");
+                Assert.Equal("s3cret", RalmedexEncryptionUtil.Decrypt(ServiceContainer, cipher));
+            }
+        }
+
+        [Fact]
         public void MissingFilesAreReported()
         {
             using (var folder = ServiceFolder())

@@ -122,6 +122,21 @@ namespace Tests
             Assert.Contains("[LOG_LEVEL_INFO] WizardHost ShowPage: showing page", File.ReadAllText(Path.Combine(LogFolder, "WizardHost.log")));
         }
 
+        [Fact]
+        public void AMessageBeforeTheWindowIsUpShowsItsOwnFacilityAndReturnsTheAnswer()
+        {
+            // The UMI message box reaches the container that the wizard engine handed it.
+            var shown = System.Threading.Tasks.Task.Run(() => new Alvovio.CCF.UMIFramework.UMIMessageBox(320u, 52410u).ShowMessage(null, 0xC0052AA2u, "Go on?", "Question",
+                enumMSGFLAGS.MB_YESNO, enumMSGDEFAULTBTN.MB_DEFBUTTON2, enumMSGICON.MB_ICONQUESTION, false));
+            Form message = null;
+            WaitFor(() => (message = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible)) != null);
+            message.Invoke(new Action(() => message.DialogResult = DialogResult.Yes));
+            Assert.True(shown.Wait(20000));
+            // The message box logs the text it shows.
+            Assert.Contains("V-52410-49157-10914\n\nGo on?", File.ReadAllText(Path.Combine(LogFolder, "WizardHost.log")));
+            Assert.Equal(enumMSGResults.MB_IDYES, shown.Result);
+        }
+
         static Button Button(FormWizard wizard, string name) => (Button)wizard.Controls.Find(name, true).Single();
     }
 }

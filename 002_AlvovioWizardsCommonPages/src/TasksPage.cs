@@ -126,6 +126,8 @@ namespace Alvovio.Wizards.CommonPages {
             this.animationTimer.Enabled = true;
             this.animationTimer.AutoReset = true;
             this.animationTimer.Start();
+            // The page is activated again after Back; the handler is added once.
+            this.animationTimer.Elapsed -= new ElapsedEventHandler(animationTimer_Tick);
             this.animationTimer.Elapsed += new ElapsedEventHandler(animationTimer_Tick);
             return base.OnSetActive();
         }

@@ -37,12 +37,12 @@ namespace ObbeVia
         public static string EncryptWithPublicKey(string ContainerName, RalmedexPublicKey PublicKey, string plainText)
         {
             byte[] ciphertext;
-            CspParameters csppTemp = new CspParameters();
-            csppTemp.KeyContainerName = ContainerName;
             
-            using(RSACryptoServiceProvider rsa = new RSACryptoServiceProvider(csppTemp))
+            // The public key goes into a temporary key, not into the named container: importing
+            // it there would overwrite the container's own key pair, which Decrypt needs.
+            using(RSACryptoServiceProvider rsa = new RSACryptoServiceProvider())
             {
-                // The container's own parameters are exported only as a template; its modulus and
+                // The temporary key's parameters are exported only as a template; its modulus and
                 // exponent are replaced next, so the result is encrypted for the loaded key's
                 // owner.
                 RSAParameters rsaParams = rsa.ExportParameters(false);
@@ -51,8 +51,7 @@ namespace ObbeVia
 
                 rsa.ImportParameters(rsaParams);
 
-                // Keeps the imported public key from being stored in the named container in place
-                // of its own key pair.
+                // Keeps the imported public key from being stored in any container.
                 rsa.PersistKeyInCsp = false;
 
                 byte[] plaintext = Encoding.UTF8.GetBytes(plainText);
@@ -144,6 +143,7 @@ namespace ObbeVia
             // what gets exported.
             RSACryptoServiceProvider rsa = new RSACryptoServiceProvider(cspParams);
             RSAParameters rsaParams = rsa.ExportParameters(false);
+            rsa.Clear();
 
             string modulus = Convert.ToBase64String(rsaParams.Modulus);
             string exponent = Convert.ToBase64String(rsaParams.Exponent);

@@ -19,8 +19,11 @@ using System.Threading;
                     // Once m_InitResult leaves -1 no retry happens, so a failed setup keeps its
                     // code and every later call gets null.
                     if (m_InitResult == -1) {
-                        m_Instance = new CExchCommandHandler();
-                        m_Instance.Initialize();
+                        // Published only once initialized, so the unlocked check above never
+                        // hands out a half-built instance.
+                        CExchCommandHandler handler = new CExchCommandHandler();
+                        handler.Initialize();
+                        m_Instance = handler;
                     }
                 }
                 catch (ArgumentNullException) {

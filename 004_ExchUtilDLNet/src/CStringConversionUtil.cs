@@ -38,11 +38,12 @@ using System.Runtime.InteropServices;
 
         /// <summary>
         /// An empty string returns null, not an empty buffer. For "abc" the buffer is 4 bytes,
-        /// holding the text and its terminator.
+        /// holding the text and its terminator; it is sized by the ANSI bytes, which a multibyte
+        /// code page needs more of than characters.
         /// </summary>
         public static unsafe sbyte* ConvertStringToCHAR(string source) {
             sbyte* result = null;
-            uint length = (uint)source.Length;
+            uint length = (uint)System.Text.Encoding.Default.GetByteCount(source);
             if (length != 0) {
                 result = (sbyte*)Module1.age(length + 1);
                 IntPtr ansi = Marshal.StringToHGlobalAnsi(source);

@@ -122,9 +122,8 @@ namespace Alvovio.CCF.UMIFramework
             string UMILabel = "";
             if (!ignoreEmbeddedFacility)
             {
-                // Takes the one-argument path, so the label shows this instance's facility and not
-                // the one embedded in the id.
-                UMILabel = GetUMILabel(messageIdFromMC);
+                // The label shows the severity and facility embedded in the id's upper half.
+                UMILabel = GetUMILabel(messageIdFromMC, false);
             }
             else
             {

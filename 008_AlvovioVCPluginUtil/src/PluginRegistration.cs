@@ -118,8 +118,10 @@ namespace Alvovio.VCPluginUtil
 
                 if (retValue == true)
                 {
-                    // Standard output is read to the end before WaitForExit. Waiting first could
-                    // block forever once the child fills the pipe buffer.
+                    // Standard output is read to the end before WaitForExit, and the error output
+                    // is drained meanwhile. Waiting first, or leaving either pipe unread, could
+                    // block forever once the child fills its buffer.
+                    process.BeginErrorReadLine();
                     errString = process.StandardOutput.ReadToEnd();
                     process.WaitForExit();
                     // The java tool's exit code is returned as is, so 0 means success and its

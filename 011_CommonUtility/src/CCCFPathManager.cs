@@ -57,6 +57,7 @@ namespace CommonUtility
                     if (rkCCF != null)
                     {
                         objValue = rkCCF.GetValue("INSTALLDIR");
+                        rkCCF.Close();
                     }
                 }
                 if (objValue != null)

@@ -85,26 +85,27 @@ namespace CommonUtility
                 endTag = String.Format("</{0}", tag );
                 tagLength = startTag.Length;
                 
-                //now search for first instance
-                // if valid cursor positions and still valid end
-                if ( startCurPos <= strLength && endCurPos > -1) {
+                //now search for each instance
+                // while valid cursor positions and still valid end
+                while ( startCurPos <= strLength && endCurPos > -1) {
                     endCurPos = strReturnValue.IndexOf(startTag,startCurPos, strLength - startCurPos);
                     if ( endCurPos != -1 )
                     {
-                        // The end-tag search starts from the string start, not after the start
-                        // tag, so an end tag appearing earlier than the start tag makes the
-                        // Substring length negative and throws.
-                        int middlePos = strReturnValue.IndexOf(endTag,startCurPos + 1, strLength - startCurPos - 1);
+                        // The end tag is searched after the start tag.
+                        int middlePos = strReturnValue.IndexOf(endTag,endCurPos + tagLength, strLength - endCurPos - tagLength);
                         if( middlePos != -1 )
                         {
                             strContent = strReturnValue.Substring(endCurPos + tagLength, middlePos - endCurPos - tagLength);
                             strToBeReplace = String.Format("{0}{1}{2}", startTag, strContent, endTag);
                             strReplaceWith = String.Format("{0}***{1}",startTag, endTag);
 		                    // Replace masks every identical occurrence of that exact tagged
-		                    // content, but other pairs of the same tag with different content are
-		                    // left as they were.
+		                    // content; the search goes on after it for pairs with other content.
 		                    strReturnValue = strReturnValue.Replace(strToBeReplace, strReplaceWith);
+                            strLength = strReturnValue.Length;
+                            startCurPos = endCurPos + strReplaceWith.Length;
                         }
+                        else
+                            endCurPos = -1;
                     }
                 }
             }
@@ -162,6 +163,7 @@ namespace CommonUtility
                 {
                     objValue1 = rkLog.GetValue("LogDirectory");
                     objValue2 = rkLog.GetValue("DebugLevel");
+                    rkLog.Close();
                 }
             }
             int debugLvl = 0;

@@ -111,7 +111,8 @@ namespace CommonUtility
         {
             String strOnlineURL;
 
-            strOnlineURL = "";
+            // A null holder puts the URL into the message.
+            strOnlineURL = null;
 
             String strReturnValue = GetUMIMessageWithHelpURL(strMessageText, dwUmiID, lcid, true, ref strOnlineURL, productID);
             return strReturnValue;

@@ -15,7 +15,7 @@ namespace CommonUtility
     public class CUniqueKey : IDisposable
     {
         private static long m_curTimeSeed =0;
-        static object m_monitorOgj=null;
+        static object m_monitorOgj=new object();
 
         String m_Seed;
         String m_IP;
@@ -36,46 +36,51 @@ namespace CommonUtility
                 m_monitorOgj = new object();
             }
             System.Threading.Monitor.Enter(m_monitorOgj);
-
-            // manage the seed here; there is a race condition here;
-            // we do not use OS Time as it is not good enough to distinguish b/w two
-            // incoming requests
-            if (m_Seed == null)
+            try
             {
-                long timeVal;
-                DateTime tmNow = System.DateTime.Now;
-                // Shifting ticks by 17 gives units of 131072 ticks, about 13 ms, so the seed
-                // advances only every such interval.
-                timeVal = tmNow.Ticks >> 17;
-                while (true)
+
+                // manage the seed here; there is a race condition here;
+                // we do not use OS Time as it is not good enough to distinguish b/w two
+                // incoming requests
+                if (m_Seed == null)
                 {
-                    // A seed is only taken once it exceeds the last one issued, keeping seeds
-                    // strictly increasing across instances.
-                    if (timeVal > m_curTimeSeed)
+                    long timeVal;
+                    DateTime tmNow = System.DateTime.Now;
+                    // Shifting ticks by 17 gives units of 131072 ticks, about 13 ms, so the seed
+                    // advances only every such interval.
+                    timeVal = tmNow.Ticks >> 17;
+                    while (true)
                     {
-                        m_curTimeSeed = timeVal;
-                        break;
+                        // A seed is only taken once it exceeds the last one issued, keeping seeds
+                        // strictly increasing across instances.
+                        if (timeVal > m_curTimeSeed)
+                        {
+                            m_curTimeSeed = timeVal;
+                            break;
+                        }
+                        // forcibly wait for the threshold limit to cross to ensure that the new request
+                        // is truly new ( when 100 ms will elapse the old job will be over, this will make
+                        // cookie unique.
+                        System.Threading.Thread.Sleep(100);
+                        timeVal = System.DateTime.Now.Ticks >> 17;
                     }
-                    // forcibly wait for the threshold limit to cross to ensure that the new request
-                    // is truly new ( when 100 ms will elapse the old job will be over, this will make
-                    // cookie unique.
-                    System.Threading.Thread.Sleep(100);
-                    timeVal = System.DateTime.Now.Ticks >> 17;
+
+                    // translate this to a string
+                    m_Seed = timeVal.ToString();
                 }
 
-                // translate this to a string
-                m_Seed = timeVal.ToString();
-            }
+                // IP address is also a race condtion here - we lock
+                if (m_IP == null)
+                {
+                    ipHost = Dns.GetHostEntry(Dns.GetHostName());
+                    m_IP = ipHost.AddressList[0].ToString();
+                }
 
-            // IP address is also a race condtion here - we lock
-            if (m_IP == null)
+            }
+            finally
             {
-                ipHost = Dns.GetHostEntry(Dns.GetHostName());
-                m_IP = ipHost.AddressList[0].ToString();
+                System.Threading.Monitor.Exit(m_monitorOgj);
             }
-
-            // An exception in the DNS lookup skips this Exit and leaves the lock held.
-            System.Threading.Monitor.Exit(m_monitorOgj);
 
         }
 

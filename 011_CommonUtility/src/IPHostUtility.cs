@@ -211,8 +211,7 @@ namespace CommonUtility
 					string octet = temp[j];
                 
                     int octetLen = octet.Length;
-                    // Each part must have 1 to 3 characters, all digits; "999" passes because the
-                    // value is never range-checked.
+                    // Each part must have 1 to 3 characters, all digits, and be at most 255.
                     if (octetLen > 3 || octetLen < 1)
                     {
                         nReturn = 0;
@@ -228,12 +227,18 @@ namespace CommonUtility
                             return nReturn;
                         }
                     }
+                    int octetValue;
+                    if (int.TryParse(octet, out octetValue) && octetValue > 255)
+                    {
+                        nReturn = 0;
+                        return nReturn;
+                    }
 				}
 
-                if (string.Compare(strIP, unspecifiedIP) == 0 ||
-                    string.Compare(strIP, broadcastIP) == 0 ||
-                    string.Compare(strIP, multicastIP) == 0 ||
-                    string.Compare(strIP, loopbackIP) == 0 )
+                if (string.Compare(checkIP, unspecifiedIP) == 0 ||
+                    string.Compare(checkIP, broadcastIP) == 0 ||
+                    string.Compare(checkIP, multicastIP) == 0 ||
+                    string.Compare(checkIP, loopbackIP) == 0 )
                 {
                     nReturn = 0;
                 }

@@ -430,11 +430,10 @@ namespace FormContainer
         {
             DbgLogger.LogEntry("ShowMessage");
             enumMSGResults result = enumMSGResults.MB_IDCANCEL;
-            // Before the form thread has registered its form, messages go straight to MsgBox and
-            // the result stays Cancel, whatever the user clicks.
+            // Before the form thread has registered its form, messages go straight to MsgBox.
             if (wizardForm == null)
             {
-                MsgBox.ShowMessage(null, strMessageText, strCaption, msgBtn,
+                result = MsgBox.ShowMessage(null, strMessageText, strCaption, msgBtn,
                     msgDefault, msgIcon, strHelpLink, argNameValuePair);
             }
             else
