@@ -30,6 +30,21 @@ namespace Tests
         }
 
         [Fact]
+        public void TypingIntoTheBrowseCellsTextBoxChangesItsValue()
+        {
+            var editing = new TextBoxBrowseButtonEditingControl();
+            editing.TextBox.Text = @"C:\Backups";
+            Assert.True(editing.EditingControlValueChanged);
+        }
+
+        [Fact]
+        public void CredentialsTakeADomainTypeBeforeTheListIsBound()
+        {
+            var credentials = new UserCredentialsControl { DomainType = UserCredentialsControl.DomainTypes.nt };
+            Assert.Equal("", credentials.DomainName);
+        }
+
+        [Fact]
         public void OUBrowserAcceptsOnlyThePathsOfItsTree()
         {
             var browser = new OUBrowser();

@@ -140,6 +140,29 @@ namespace Tests
         }
 
         [Fact]
+        public void AHostWithoutVMsListsAnEmptyRow()
+        {
+            string inventory = File.ReadAllText(host.Inventory);
+            try
+            {
+                // A second host, with no vm property, in its own compute resource.
+                File.WriteAllText(host.Inventory, inventory
+                    .Replace("<Item mor=\"ComputeResource\">ha-compute-res</Item>", "<Item mor=\"ComputeResource\">ha-compute-res</Item><Item mor=\"ComputeResource\">cr-2</Item>")
+                    .Replace("</Inventory>", "<Object type=\"ComputeResource\" id=\"cr-2\"><Property name=\"name\">esx2.lab.local</Property><Property name=\"parent\" mor=\"Folder\">ha-folder-host</Property>"
+                        + "<Property name=\"host\" array=\"true\"><Item mor=\"HostSystem\">host-2</Item></Property></Object><Object type=\"HostSystem\" id=\"host-2\"><Property name=\"name\">esx2.lab.local</Property>"
+                        + "<Property name=\"parent\" mor=\"ComputeResource\">cr-2</Property><Property name=\"summary.runtime.connectionState\">connected</Property></Object></Inventory>"));
+                Assert.Equal("OKK", Run("--operation", "listbackup").Last());
+                string[] list = File.ReadAllLines(Path.Combine(ToolFolder, "list.txt"));
+                Assert.Contains("esx1.lab.local|ha-host|2=a{_T}2{_T}b{_T}0", list);
+                Assert.Contains("esx2.lab.local|host-2|2=", list);
+            }
+            finally
+            {
+                File.WriteAllText(host.Inventory, inventory);
+            }
+        }
+
+        [Fact]
         public void AnAbortFileEndsTheBackupAndRemovesItsFolder()
         {
             string[] log = Run(line =>

@@ -134,6 +134,8 @@ namespace Alvovio.CCF.Controls
             SearchAvailableSystems.Clear();
             selectedClientSystems.Clear();
 
+            // Load runs again on each showing of the dialog; the handler is added once.
+            DiscoveryDoneEvent -= new DiscoveryDoneEventHandler(UpdateListBox);
             DiscoveryDoneEvent += new DiscoveryDoneEventHandler(UpdateListBox);
             InitializeAllSystemsAvailable();
             // Discovery runs once per instance. UpdateListBox clears _StopRediscover only when
@@ -244,6 +246,7 @@ namespace Alvovio.CCF.Controls
                     System.DirectoryServices.DirectoryEntry deResult = results[i].GetDirectoryEntry();
            
                     string name = deResult.Properties["Name"].Value as string;
+                    deResult.Dispose();
                     // Names already found, including by NetBIOS, are not added twice. The NetBIOS
                     // step itself adds names without this check.
                     if (networkComputers.Contains(name) == false)
@@ -251,6 +254,8 @@ namespace Alvovio.CCF.Controls
                     
                     retValue = true;
                 }
+                results.Dispose();
+                search.Dispose();
                 return retValue;
             }
             catch (System.Exception ex)

@@ -28,7 +28,8 @@ namespace Alvovio.CCF.Controls
 		/// </summary>
 		public TextBoxBrowseButtonEditingControl()
 		{
-			
+			// Typing changes the inner text box's text, not this control's.
+			this.TextBox.TextChanged += delegate(object sender, EventArgs e) { NotifyDataGridViewOfValueChange(); };
 		}
 		
 		/// <summary>

@@ -180,7 +180,7 @@ namespace Alvovio.CCF.Controls
             this.PMPortTextBox.Location = new System.Drawing.Point(296, 54);
             this.PMPortTextBox.Margin = new System.Windows.Forms.Padding(3, 5, 3, 3);
             this.PMPortTextBox.Name = "PMPortTextBox";
-            this.PMPortTextBox.RegularExpression = "(^6[0-4][0-9]{0,3}$)|(^65[0-5][0-3][0-5]$)|(^[1-5][0-9]{0,4}$)|(^[0-9]{1,4}$)";
+            this.PMPortTextBox.RegularExpression = "(^6[0-4][0-9]{0,3}$)|(^65([0-4][0-9]{2}|5[0-2][0-9]|53[0-5])$)|(^[1-5][0-9]{0,4}$)|(^[0-9]{1,4}$)";
             this.PMPortTextBox.Size = new System.Drawing.Size(67, 20);
             this.PMPortTextBox.TabIndex = 1;
             // 

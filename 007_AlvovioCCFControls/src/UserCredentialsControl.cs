@@ -129,9 +129,10 @@ namespace Alvovio.CCF.Controls
             {
                 // An array containing any empty string is rejected as a whole, and the current
                 // list is kept.
-                foreach (string dominType in value)
-                    if (dominType.Equals(""))
-                        return;
+                if (value != null)
+                    foreach (string dominType in value)
+                        if (dominType.Equals(""))
+                            return;
                 if (value != null && value.Length > 0)
                 {
                     defaultDomainTypes = new string[value.Length];
@@ -190,10 +191,11 @@ namespace Alvovio.CCF.Controls
         {
             get
             {
-                // Empty text yields -1, and the setter treats -1 as "leave unchanged". Non-numeric
-                // text makes Convert.ToInt32 throw FormatException.
-                if (PMPortTextBox.TextLength != 0)
-                    return Convert.ToInt32(PMPortTextBox.Text);
+                // Empty or non-numeric text yields -1, and the setter treats -1 as "leave
+                // unchanged".
+                int port;
+                if (PMPortTextBox.TextLength != 0 && int.TryParse(PMPortTextBox.Text, out port))
+                    return port;
 
                 return -1;
             }
@@ -300,7 +302,8 @@ namespace Alvovio.CCF.Controls
         private void PopulateDomainName()
         {
             // This runs on every type change, so a typed domain name is always replaced.
-            string domainTypeSelected = domainTypeComboBox.SelectedItem.ToString();
+            // No selected item (an unbound list) reads as an empty type.
+            string domainTypeSelected = Convert.ToString(domainTypeComboBox.SelectedItem);
             switch (domainTypeSelected)
             {
                 // Only nt and unixpwd get default names; other types start empty. The box is

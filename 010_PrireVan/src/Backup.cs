@@ -37,87 +37,86 @@ namespace PrireVan
             byte[] buffer;
             System.IO.FileStream fileStreamUploadLocation = new System.IO.FileStream(localpath, System.IO.FileMode.Create);
             int bytesSize;
-            System.IO.Stream remoteStream;
+            System.IO.Stream remoteStream = null;
+            System.Net.HttpWebResponse httpRespone = null;
 
-            // The request uses the same command-line credentials as the SOAP connection, so the
-            // datastore file browser sees the same user.
-            System.Net.HttpWebRequest httpRequest = (System.Net.HttpWebRequest)System.Net.WebRequest.Create(remoteurl);
-            httpRequest.Method = "GET";
-            httpRequest.Credentials = new System.Net.NetworkCredential(ESXTool.cli_username, ESXTool.cli_password);
-            System.Net.HttpWebResponse httpRespone = (System.Net.HttpWebResponse)httpRequest.GetResponse();
-
-            remoteStream = httpRespone.GetResponseStream();
-            buffer = new byte[4096];   // make a buffer with the size of 4kb (4096 bytes).
-            // The first read happens before the loop, so a zero-length body skips the loop and
-            // goes straight to the 100% entry.
-            bytesSize = remoteStream.Read(buffer, 0, buffer.Length);    // Bytecount is the bytes read, means how many bytes are read from the http stream. Could be 4kb, could be less.
-
-            // Log total download bytes.
-            Log.calcTotalBytesDownload(remoteurl);
-
-            // Log first log to show 0%.
-            Log.log_files_backup(localpath);
-
-            while (bytesSize > 0)
+            try
             {
+                // The request uses the same command-line credentials as the SOAP connection, so the
+                // datastore file browser sees the same user.
+                System.Net.HttpWebRequest httpRequest = (System.Net.HttpWebRequest)System.Net.WebRequest.Create(remoteurl);
+                httpRequest.Method = "GET";
+                httpRequest.Credentials = new System.Net.NetworkCredential(ESXTool.cli_username, ESXTool.cli_password);
+                httpRespone = (System.Net.HttpWebResponse)httpRequest.GetResponse();
 
-                // An abort closes the streams and returns with a partial file on disk. The
-                // progress timer is not disposed on this path.
-                if (ESXTool.abortCheck)
-                {
-                    try
-                    {
-                        fileStreamUploadLocation.Close();
-                        remoteStream.Close();
-                        httpRespone.Close();
-                    }
-                    catch (Exception ex)
-                    {
-                    }
+                remoteStream = httpRespone.GetResponseStream();
+                buffer = new byte[4096];   // make a buffer with the size of 4kb (4096 bytes).
+                // The first read happens before the loop, so a zero-length body skips the loop and
+                // goes straight to the 100% entry.
+                bytesSize = remoteStream.Read(buffer, 0, buffer.Length);    // Bytecount is the bytes read, means how many bytes are read from the http stream. Could be 4kb, could be less.
 
-                    return;
-                }
+                // Log total download bytes.
+                Log.calcTotalBytesDownload(remoteurl);
 
-                // Increase Contadores.
-                Log.iBytesDownloaded += bytesSize;
+                // Log first log to show 0%.
+                Log.log_files_backup(localpath);
 
-                // Write in disk.
-                fileStreamUploadLocation.Write(buffer, 0, bytesSize);
-                // Flushing after every chunk keeps the file on disk in step with the byte counter
-                // the progress log reports.
-                fileStreamUploadLocation.Flush();
-
-                // Read again http
-                bytesSize = remoteStream.Read(buffer, 0, buffer.Length);
-
-                // The timer only raises the flag, and the log is written here on the download
-                // thread, so logging never runs on the timer thread.
-                if (writePercent)
+                while (bytesSize > 0)
                 {
 
-                    // Send to pipe.
-                    Log.log_files_backup(localpath);
-                    // Clearing the flag means the next progress line waits for the next 2-second
-                    // tick.
-                    writePercent = false;
+                    // An abort returns with a partial file on disk; the streams close below.
+                    if (ESXTool.abortCheck)
+                    {
+                        return;
+                    }
+
+                    // Increase Contadores.
+                    Log.iBytesDownloaded += bytesSize;
+
+                    // Write in disk.
+                    fileStreamUploadLocation.Write(buffer, 0, bytesSize);
+                    // Flushing after every chunk keeps the file on disk in step with the byte counter
+                    // the progress log reports.
+                    fileStreamUploadLocation.Flush();
+
+                    // Read again http
+                    bytesSize = remoteStream.Read(buffer, 0, buffer.Length);
+
+                    // The timer only raises the flag, and the log is written here on the download
+                    // thread, so logging never runs on the timer thread.
+                    if (writePercent)
+                    {
+
+                        // Send to pipe.
+                        Log.log_files_backup(localpath);
+                        // Clearing the flag means the next progress line waits for the next 2-second
+                        // tick.
+                        writePercent = false;
+
+                    }
 
                 }
 
+                // Send files status of 100%.
+                Log.iBytesUploaded += bytesSize;
+                // The loop ends only when bytesSize is 0, so this entry reports the completed file.
+                Log.log_files_backup(localpath);
+                // The counter resets so the next file's progress starts from zero.
+                Log.iBytesDownloaded = 0;
             }
+            finally
+            {
+                // Every way out, an abort or a failed request or read too, closes the file and the
+                // response and stops the progress timer.
+                fileStreamUploadLocation.Close();
+                if (remoteStream != null)
+                    remoteStream.Close();
+                if (httpRespone != null)
+                    httpRespone.Close();
 
-            // Send files status of 100%.
-            Log.iBytesUploaded += bytesSize;
-            // The loop ends only when bytesSize is 0, so this entry reports the completed file.
-            Log.log_files_backup(localpath);
-            // The counter resets so the next file's progress starts from zero.
-            Log.iBytesDownloaded = 0;
-
-            fileStreamUploadLocation.Close();
-            remoteStream.Close();
-            httpRespone.Close();
-
-            // Dispose _progressTimer
-            _progressTimer.Dispose();
+                // Dispose _progressTimer
+                _progressTimer.Dispose();
+            }
         }
 
         /// <summary>
@@ -728,7 +727,7 @@ namespace PrireVan
             }
 
             // If the "keep" option is empty, only one backup is kept.
-            iBackupToDelete = Conversions.ToInteger(Interaction.IIf(!string.IsNullOrEmpty(ESXTool.cb.get_option("keep")), System.Convert.ToInt32(ESXTool.cb.get_option("keep")), 1));
+            iBackupToDelete = !string.IsNullOrEmpty(ESXTool.cb.get_option("keep")) ? System.Convert.ToInt32(ESXTool.cb.get_option("keep")) : 1;
             try
             {
                 deleteOldBackups(iBackupToDelete);

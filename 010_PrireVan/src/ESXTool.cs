@@ -152,6 +152,7 @@ namespace PrireVan
              {
                  // Error: Insufficient Parameters
                  Log.log_operation(ESX_OP_ERR + "|" + ESXTool.ERR_INSUFFPARAM);
+                 return;
              }
 
              for (int n = 0; n <= (Args.Length - 1); ++n)

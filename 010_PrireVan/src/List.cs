@@ -81,7 +81,8 @@ namespace PrireVan
             foreach (var i in hostsystems_DS)
             {
                 virtualmachinesS4H = (VimApi.ManagedObjectReference[])ESXTool.cb.getServiceUtil().GetDynamicProperty((VimApi.ManagedObjectReference)((IList)i)[0], "vm");
-                foreach (VimApi.ManagedObjectReference virtualmachine in virtualmachinesS4H)
+                // A host with no VMs leaves its vm property unset; its row stays empty.
+                foreach (VimApi.ManagedObjectReference virtualmachine in virtualmachinesS4H ?? new VimApi.ManagedObjectReference[0])
                 {
                     itemsHS.Add(ESXTool.cb.getServiceUtil().GetDynamicProperty(virtualmachine, "config.name"));
                     itemsHS.Add(virtualMachineConnectionState(virtualmachine));

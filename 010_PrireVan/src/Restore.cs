@@ -190,7 +190,7 @@ namespace PrireVan
             // early without reading a response.
             HttpWebRequest myRequest;
             FileStream fileStream = new FileStream(localFile,
-                                                   FileMode.Open);
+                                                   FileMode.Open, FileAccess.Read);
             byte[] buffer;
             int bytesRead;
             Stream requestStream;
@@ -462,6 +462,7 @@ namespace PrireVan
                                           err_5.Message);
                         ESXTool.iErrorType = 12;
                         ProjectData.ClearProjectError();
+                        _progressTimer.Dispose();
                         return;
                     }
                     _progressTimer.Dispose();
