@@ -25,7 +25,11 @@ namespace Tests
             Repository.CopyFolder(Path.Combine(Repository.Root, "stubs", "VimApi"), Folder);
             string sample = File.ReadAllText(Path.Combine(Folder, "SampleInventory.xml"));
             File.WriteAllText(Path.Combine(Folder, "esx1.lab.local.xml"), sample);
-            File.WriteAllText(Path.Combine(Folder, "esx2.lab.local.xml"), sample.Replace("esx1", "esx2").Replace("values=\"1500,2500\"", "values=\"1500,3500\""));
+            // esx2 also has a network datastore, listed first, and a guest (b) without tools, which reports no address.
+            File.WriteAllText(Path.Combine(Folder, "esx2.lab.local.xml"), sample.Replace("esx1", "esx2").Replace("values=\"1500,2500\"", "values=\"1500,3500\"")
+                .Replace("<Item mor=\"Datastore\">datastore1</Item>", "<Item mor=\"Datastore\">nas1</Item><Item mor=\"Datastore\">datastore1</Item>")
+                .Replace("</Inventory>", "<Object type=\"Datastore\" id=\"nas1\"><Property name=\"name\">nas1</Property><Property name=\"info\" type=\"DatastoreInfo\"><name>nas1</name></Property></Object></Inventory>")
+                .Replace("<Property name=\"guest.ipAddress\">10.20.0.12</Property>", ""));
             Environment.SetEnvironmentVariable(VimApi.Inventory.Setting, Folder);
             using (RegistryKey service = Registry.LocalMachine.CreateSubKey(ServiceKey))
                 service.SetValue("ImagePath", "\"" + Folder + "\\SentryVMService.exe\"");
@@ -107,6 +111,7 @@ namespace Tests
                 Assert.Equal(200, instances["VMware.VM|cpu|b"].Counters[2].RawValue);
                 Assert.Equal(700, instances["VMware.ResPool|cpu|esx1"].Counters[6].RawValue);
                 Assert.Equal(3500, EsxHostManager.hostCollectors[OtherHost].getActiveInstances()["VMware.Host|cpu|esx2"].Counters[2].RawValue);
+                Assert.True(EsxHostManager.hostCollectors[OtherHost].getActiveInstances().ContainsKey("VMware.Host|datastore|esx2/datastore1"));
             }
             finally
             {
@@ -121,6 +126,7 @@ namespace Tests
             Assert.Contains("VMware.VM,1,a,mem,Usage,24,,2100", data);
             Assert.Contains("VMware.ResPool,1,cpu,Usage in MHz,6,,700", data);
             WaitFor(() => NewLog.Contains("connected to host " + Host), 20);
+            Assert.DoesNotContain("GetVmIpInfo() caught exception", NewLog);
         });
 
         [Fact]

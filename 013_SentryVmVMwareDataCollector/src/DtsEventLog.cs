@@ -25,9 +25,9 @@ namespace SentryVmVMwareDataCollector {
 	static private Queue logQueue = new Queue();
 	static private Thread logger = new Thread(new ThreadStart(ProcessMessages));
 	/// <summary>
-	/// A named kernel event, so any process that opens the same name shares this signal.
+	/// This process's own event: a name would share it with every process that opens the name.
 	/// </summary>
-	static private EventWaitHandle messagePosted = new EventWaitHandle(false, EventResetMode.ManualReset, "eventLogMessagePosted");
+	static private EventWaitHandle messagePosted = new EventWaitHandle(false, EventResetMode.ManualReset);
 
 	static private bool writeAppEventLog = true;
 	static private bool isAppEventLogOpen = false;
@@ -169,35 +169,43 @@ namespace SentryVmVMwareDataCollector {
 		    lock (logQueue) {
 			if (logQueue.Count != 0) {
 			    ce = (LogEntry) logQueue.Dequeue();
+			} else {
+			    // A wake with nothing queued waits again.
+			    messagePosted.Reset();
+			    continue;
 			}
 		    }
 		    // null entry is shutdown op code
 		    if (ce == null) {
-			// Also reached on a wake with an empty queue before any entry has been dequeued.
 			return; // terminate thread
 		    }
 
 		    lock (appEventLock) {
 			// Entries dequeued after DisposeEventLog are dropped, not written.
 			if (isAppEventLogOpen) {
-			    switch (ce.getType()) {
-				case (log.INFO):
-				case (log.VINFO):
-				    // INFO and VINFO are not written to the event log
-				    break;
-				case (log.ERROR):
-				    appEventLog.WriteEntry(ce.getMessage(), EventLogEntryType.Error);
-				    break;
-				case (log.WARN):
-				    appEventLog.WriteEntry(ce.getMessage(), EventLogEntryType.Warning);
-				    break;
-				case (log.APPINFO):
-				    appEventLog.WriteEntry(ce.getMessage(), EventLogEntryType.Information);
-				    break;
-				default:
-				    // Unknown types are recorded as warnings.
-				    appEventLog.WriteEntry(ce.getMessage(), EventLogEntryType.Warning);
-				    break;
+			    // An entry that the event log refuses is reported, and the writer goes on.
+			    try {
+				switch (ce.getType()) {
+				    case (log.INFO):
+				    case (log.VINFO):
+					// INFO and VINFO are not written to the event log
+					break;
+				    case (log.ERROR):
+					appEventLog.WriteEntry(ce.getMessage(), EventLogEntryType.Error);
+					break;
+				    case (log.WARN):
+					appEventLog.WriteEntry(ce.getMessage(), EventLogEntryType.Warning);
+					break;
+				    case (log.APPINFO):
+					appEventLog.WriteEntry(ce.getMessage(), EventLogEntryType.Information);
+					break;
+				    default:
+					// Unknown types are recorded as warnings.
+					appEventLog.WriteEntry(ce.getMessage(), EventLogEntryType.Warning);
+					break;
+				}
+			    } catch (Exception e) {
+				DtsConsole.CmdConsole("WriteAppEventLog() exception: ", e.ToString());
 			    }
 			}
 		    }

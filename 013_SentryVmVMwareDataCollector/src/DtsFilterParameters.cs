@@ -254,6 +254,8 @@ namespace SentryVmVMwareDataCollector
                 // lists.
                 string errorMessage = "InputXmlElements(string) caught exception " + ex.ToString() + "\r\n";
                 log.Event(1, errorMessage);
+                if (reader != null)
+                    reader.Close();
             }
         }
     }

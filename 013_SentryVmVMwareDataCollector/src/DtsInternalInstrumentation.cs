@@ -59,7 +59,7 @@ namespace SentryVmVMwareDataCollector {
 	    long milliseconds; // in milliseconds
 
 	    string text = "ReportProviderQueries() mean query times (milliseconds)\r\n\t\t\t";
-	    milliseconds = (long)hostSystemTotal.TotalMilliseconds / hostSystemCount;
+	    milliseconds = hostSystemCount > 0 ? ((long)hostSystemTotal.TotalMilliseconds / hostSystemCount) : 0;
 	    text += "HostSystem mean: " + milliseconds.ToString() + " samples: "
 		+ hostSystemCount.ToString() + "\r\n\t\t\t";
 

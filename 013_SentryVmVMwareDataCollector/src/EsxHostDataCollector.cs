@@ -275,7 +275,7 @@ namespace SentryVmVMwareDataCollector
             catch (SoapException soe)
             {
                 log.Event(LV.TIP_TOP, "CollectorCollect SoapException - Actor: " +
-                            soe.Actor + ": Code: " + soe.Code.ToString() + ": Detail XML:\r\n\t\t" + soe.Detail.OuterXml);
+                            soe.Actor + ": Code: " + soe.Code.ToString() + ": Detail XML:\r\n\t\t" + (soe.Detail != null ? soe.Detail.OuterXml : ""));
                 keepGoing = false;
             }
             catch (WebException wex)
@@ -534,7 +534,7 @@ namespace SentryVmVMwareDataCollector
             catch (System.Exception e)
             {
                 string logMsg = "GetHostSystemIntervalData() caught exception: \r\n" +
-                                        "\t\t\tvmMOR.Length: " + vmMOR.Length.ToString() + "  current iterator: " + ii.ToString() + "\r\n" +
+                                        "\t\t\tvmMOR.Length: " + (vmMOR != null ? vmMOR.Length.ToString() : "none") + "  current iterator: " + ii.ToString() + "\r\n" +
                                         e.ToString();
                 log.Event(LV.WARNING, OP.COLLDATA, logMsg);
             }
@@ -673,7 +673,7 @@ namespace SentryVmVMwareDataCollector
                     if (!MissingDatastores.Contains(instance)) // update the list
                         EsxPropertyCollector.UpdateDatastores(connectionMgr.getService(), connectionMgr.getSvcContent(), Datastores);
                     // either it got added after update or it is missing from the host querried
-                    if (!Datastores.ContainsKey(instance))
+                    if (!Datastores.ContainsKey(instance) && !MissingDatastores.Contains(instance))
                         MissingDatastores.Add(instance);  // ok, provide "missing" zero results
                     else
                         instance = Datastores[instance];  // good, provide the canonical name
@@ -821,7 +821,7 @@ namespace SentryVmVMwareDataCollector
                             if (pSeries == null)
                             {
                                 log.Event(LV.WARNING, OP.VMDATA, "UpdateVirtualMachineDataCounters empty PerfMetricSeries[] object array");
-                                return; // no series no data
+                                continue; // no series no data for this one; the other VMs go on
                             }
 
                             for (int ai = 0; ai < pSeries.Length; ai++)
@@ -956,7 +956,7 @@ namespace SentryVmVMwareDataCollector
         }
 
         /// <summary>
-        /// Same pattern as the host query. respoolPerfData keeps the result of the last pool that
+        /// Same pattern as the host query. respoolPerfData holds the results of every pool that
         /// returned metric ids.
         /// </summary>
         internal void GetResourcePoolIntervalData()
@@ -974,6 +974,7 @@ namespace SentryVmVMwareDataCollector
             try
             {
                 before = System.DateTime.Now;
+                List<VimApi.PerfEntityMetricBase> poolsPerfData = new List<VimApi.PerfEntityMetricBase>();
                 for (ii = 0; ii < respoolMOR.Length; ii++)     // resource pool level data collection
                 {
                     VimApi.ManagedObjectReference mRef = respoolMOR[ii];
@@ -990,7 +991,10 @@ namespace SentryVmVMwareDataCollector
                         perfSpec.intervalId = refreshRate;
                         perfSpec.intervalIdSpecified = true;
                         perfQuerySpecA = new VimApi.PerfQuerySpec[] { perfSpec };       // an array of one
-                        respoolPerfData = connectionMgr.getService().QueryPerf(pmRef, perfQuerySpecA);  // QueryPerf()
+                        VimApi.PerfEntityMetricBase[] poolPerfData = connectionMgr.getService().QueryPerf(pmRef, perfQuerySpecA);  // QueryPerf()
+                        if (poolPerfData != null)
+                            poolsPerfData.AddRange(poolPerfData);
+                        respoolPerfData = poolsPerfData.ToArray();
                     }
                     else
                     {
@@ -1007,7 +1011,7 @@ namespace SentryVmVMwareDataCollector
             catch (System.Exception e)
             {
                 string logMsg = "GetResourcePoolIntervalData() caught exception: \r\n" +
-                                        "\t\t\tvmMOR.Length: " + vmMOR.Length.ToString() + "  current iterator: " + ii.ToString() + "\r\n" +
+                                        "\t\t\tvmMOR.Length: " + (vmMOR != null ? vmMOR.Length.ToString() : "none") + "  current iterator: " + ii.ToString() + "\r\n" +
                                         e.ToString();
                 log.Event(LV.WARNING, OP.COLLDATA, logMsg);
             }

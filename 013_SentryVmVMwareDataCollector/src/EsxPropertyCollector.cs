@@ -637,11 +637,11 @@ namespace SentryVmVMwareDataCollector
                     {
                         for (int j = 0; j < dpsDs.Length; j++)
                         {
-                            // Every info value is read as VMFS datastore info. The key is the VMFS
-                            // volume uuid, and a uuid already present keeps the name it was first
-                            // added with.
-                            VmfsDatastoreInfo vmfsInfo = (VmfsDatastoreInfo)dpsDs[j].val;
-                            if (!Datastores.ContainsKey(vmfsInfo.vmfs.uuid))
+                            // Only VMFS datastore info is kept; a network or other datastore is
+                            // skipped. The key is the VMFS volume uuid, and a uuid already present
+                            // keeps the name it was first added with.
+                            VmfsDatastoreInfo vmfsInfo = dpsDs[j].val as VmfsDatastoreInfo;
+                            if (vmfsInfo != null && !Datastores.ContainsKey(vmfsInfo.vmfs.uuid))
                             {
                                 Datastores.Add(vmfsInfo.vmfs.uuid, vmfsInfo.name);
                                 stringToLog += "ESXPropertyCollector::UpdateDatastores Found new datastore "
@@ -717,8 +717,8 @@ namespace SentryVmVMwareDataCollector
                       {
                         // The properties are read in pairs. Element j is logged as the guest host
                         // name, and element j + 1 is taken as the address that is logged and
-                        // checked.
-                        for(int j=0; j < dpsVm.Length; j += 2)
+                        // checked; a guest without tools that returns one of them has no pair.
+                        for(int j=0; j + 1 < dpsVm.Length; j += 2)
                         {
                           stringToLog += dpsVm[ j ].val.ToString();
                           stringToLog += " : ";
@@ -892,7 +892,7 @@ namespace SentryVmVMwareDataCollector
                                 stringToLog += "\tcpu speed(hz):\t" + dpsHost[j].val.ToString() + "\r\n";
                                 break;
                               default:
-                                stringToLog = "Host attribute not found or unexpected name: " + dpsHost[j].name;
+                                stringToLog += "Host attribute not found or unexpected name: " + dpsHost[j].name;
                                 break;
                             }
                             }
@@ -966,7 +966,7 @@ namespace SentryVmVMwareDataCollector
                         }
                         else
                         {
-                          stringToLog = "GetHostName found or unexpected structure, length: " + dpsHost.Length.ToString();
+                          stringToLog += "GetHostName found or unexpected structure, length: " + dpsHost.Length.ToString();
                         }
                       }
                   }
@@ -1106,7 +1106,7 @@ namespace SentryVmVMwareDataCollector
           {
             // A SoapException carries the server fault, so its actor, code and detail XML are
             // logged rather than only the message.
-            log.Event(MsgType.ERROR, "GetHostIpInfo() SoapException - Actor: " + e.Actor + ": Code: " + e.Code.ToString() + ": Detail XML: " + e.Detail.OuterXml + "\r\n");
+            log.Event(MsgType.ERROR, "GetHostIpInfo() SoapException - Actor: " + e.Actor + ": Code: " + e.Code.ToString() + ": Detail XML: " + (e.Detail != null ? e.Detail.OuterXml : "") + "\r\n");
           }
           catch (WebException e)
           {

@@ -30,9 +30,9 @@ namespace SentryVmVMwareDataCollector
         private static Thread logger = new Thread(new ThreadStart(ProcessMessages));
         /// <summary>
         /// Manual reset: the event stays signalled until ProcessMessages finds the queue empty and
-        /// resets it. It is named, so any process opening the same name shares this event object.
+        /// resets it. It is this process's own: a name would share it with other processes.
         /// </summary>
-        private static EventWaitHandle messagePosted = new EventWaitHandle(false, EventResetMode.ManualReset, "textLogMessagePosted");
+        private static EventWaitHandle messagePosted = new EventWaitHandle(false, EventResetMode.ManualReset);
 
         private const int REALIZE = 0;
         private const int CYCLE = 1;
@@ -272,9 +272,16 @@ namespace SentryVmVMwareDataCollector
                 while (true) {
                     messagePosted.WaitOne();
 
+                    // The writer's own message, not the field that CycleLogFileStream and
+                    // WriteOpenBanner fill.
+                    String logMsg;
                     lock (logQueue) {
                         if (logQueue.Count != 0) {
                             logMsg = (String)logQueue.Dequeue();
+                            } else {
+                            // A wake with nothing queued waits again.
+                            messagePosted.Reset();
+                            continue;
                             }
                         }
 

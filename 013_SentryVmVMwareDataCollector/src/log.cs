@@ -236,7 +236,7 @@ namespace SentryVmVMwareDataCollector
 	    TimeSpan tDuration = minuend.Subtract(subtrahend);
 
 	    // a is a string that returns a time diff. in 00:00:000 format
-	    String r = tDuration.Minutes.ToString() + ":" +
+	    String r = ((int)tDuration.TotalMinutes).ToString() + ":" +
 		tDuration.Seconds.ToString() + ":" +
 		tDuration.Milliseconds.ToString() ;
 	    return r;
@@ -249,7 +249,7 @@ namespace SentryVmVMwareDataCollector
 
 	    // a is a string that returns a time diff. in 00:00:000 format
 	    String t = msg
-		+ tDuration.Minutes.ToString() + ":" +
+		+ ((int)tDuration.TotalMinutes).ToString() + ":" +
 		tDuration.Seconds.ToString() + ":" +
 		tDuration.Milliseconds.ToString() ;
 
