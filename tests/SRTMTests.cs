@@ -29,7 +29,8 @@ namespace Tests
             poller.Stop(true);
 
             Assert.Null(error);
-            Assert.Equal(2, data.ServerInfo.HostsCount);
+            // esx3 has just been added: it has no storage yet.
+            Assert.Equal(3, data.ServerInfo.HostsCount);
             Assert.Equal(3, data.ServerInfo.DatastoresCount);
             Assert.Equal(new[] { "esx2.lab.local/fc-lun/50", "esx1.lab.local/iscsi-lun/15", "esx1.lab.local/fc-lun/8", "esx1.lab.local/nfs1/2" },
                 data.HTDConnections.Select(h => h.Host.Name + "/" + h.Datastore.Name + "/" + h.PerfInfo.Latency));
@@ -43,6 +44,28 @@ namespace Tests
             Assert.Equal("iSCSI", data.HTDConnections[1].Type);
             Assert.Equal(40, data.HTDConnections[1].VMPerfInfos.Single().IOPS);
             Assert.Equal("NFS", data.HTDConnections[3].Type);
+        }
+
+        [Fact]
+        public void TheTraceFileGetsWhatIsBufferedAtCloseAndANewFileWhenItIsLocked()
+        {
+            using (var folder = new TestFolder())
+            {
+                string path = folder.File("SRTM.log");
+                var listener = (System.Diagnostics.TraceListener)Activator.CreateInstance(typeof(Logging).Assembly.GetType("SRTM.BufferedTextWriterTraceListener"), path);
+                listener.WriteLine("first");
+                listener.Close();
+                Assert.Equal("first\r\n", File.ReadAllText(path));
+
+                using (new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.None))
+                {
+                    listener.WriteLine("second");
+                    listener.Flush();
+                }
+                string other = Directory.GetFiles(folder.Path).Single(file => file != path);
+                Assert.EndsWith("SRTM.log", other);
+                Assert.Contains("second", File.ReadAllText(other));
+            }
         }
 
         [Fact]

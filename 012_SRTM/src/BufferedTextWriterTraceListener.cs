@@ -103,14 +103,15 @@ namespace SRTM
                             }
 
                             // Disposing the writer also closes logFile, so the finally block below
-                            // acts on a stream that is already closed.
+                            // flushes it only while it is still open.
                             using (StreamWriter writer = new StreamWriter(logFile))
                             {
                                 foreach (string message in pendingMessages)
                                     writer.Write(message);
                             }
                         }
-                        catch (Exception e)
+                        // A locked file goes on to the retry below.
+                        catch (Exception e) when (!(e is IOException))
                         {
                             // ignored
                         }
@@ -118,7 +119,8 @@ namespace SRTM
                         {
                             if (logFile != null)
                             {
-                                logFile.Flush();
+                                if (logFile.CanWrite)
+                                    logFile.Flush();
                                 logFile.Close();
                                 logFile.Dispose();
                             }
@@ -155,6 +157,8 @@ namespace SRTM
 
         public override void Close()
         {
+            // What is still buffered is written before the listener closes.
+            Flush();
             base.Close();
         }
     }

@@ -22,7 +22,8 @@ namespace SRTM
                 {
                     traceFile = System.Environment.ExpandEnvironmentVariables(traceFile);
                     string folder = System.IO.Path.GetDirectoryName(traceFile);
-                    if (!System.IO.Directory.Exists(folder))
+                    // A bare file name has no folder part: the file is in the working folder.
+                    if (!string.IsNullOrEmpty(folder) && !System.IO.Directory.Exists(folder))
                     {
                         System.IO.Directory.CreateDirectory(folder);
                     }

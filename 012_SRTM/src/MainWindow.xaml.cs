@@ -370,13 +370,13 @@ namespace SRTM
         ProcessAppState(AppState.Normal);
         txtServerDescription.Text = data.ServerInfo.Description;
         txtServerDescription.ToolTip = CreateServerDescription(data.ServerInfo);
-        // A server-level error replaces the connection list. prevHtdItems was just cleared only if
-        // the state was not already Normal, so an error arriving after good data leaves the old
-        // list driving the status icon.
+        // A server-level error replaces the connection list, so the old list no longer drives the
+        // status icon.
         if (!String.IsNullOrEmpty(data.Error))
         {
           txtServerNoPerfData.Text = data.Error;
           prevData = data;
+          prevHtdItems = null;
           UpdateGlobalStatus();
           return;
         }
@@ -572,9 +572,9 @@ namespace SRTM
     private void UpdateGlobalStatus()
     {
       Status status = Status.Unknown;
-      // IsVisible is true only when the window itself is shown, so while hidden in the tray an
-      // error does not make the status Critical.
-      if (grdError.IsVisible)
+      // The error panel's own visibility, not IsVisible, which is false while the window is hidden
+      // in the tray.
+      if (grdError.Visibility == Visibility.Visible)
       {
         status = Status.Critical;
       }
@@ -765,8 +765,9 @@ namespace SRTM
         }
         else if (textRelation == WebBug.TextRelation.ImageLeftOfText)
         {
-          stackPanel.Children.Add(textBlock);
+          stackPanel.Orientation = Orientation.Horizontal;
           stackPanel.Children.Add(img);
+          stackPanel.Children.Add(textBlock);
         }
         //
         //  image above the text
@@ -1503,14 +1504,17 @@ namespace SRTM
 
     /// <summary>
     /// Changes only the item objects, so this assumes they notify the bound expanders. The list is
-    /// null before the first data arrives.
+    /// null before the first data arrives and after an error, and then there is nothing to change.
     /// </summary>
     private void ExpanderMenu_Click(object sender, RoutedEventArgs e)
     {
       var t = (sender as MenuItem).Tag.ToString() == "1";
-      foreach (var htdItem in prevHtdItems)
+      if (prevHtdItems != null)
       {
-        htdItem.IsItemExpanded = t;
+        foreach (var htdItem in prevHtdItems)
+        {
+          htdItem.IsItemExpanded = t;
+        }
       }
     }
 

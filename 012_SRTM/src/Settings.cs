@@ -555,7 +555,7 @@ namespace SRTM
         }
 
         /// <summary>
-        /// This method runs without taking _lock. After saving it reloads the file, so
+        /// The tab dates are read under _lock. After saving it reloads the file, so
         /// _tabLastViewed is rebuilt from what was just written.
         /// </summary>
         public static void SaveSettings()
@@ -563,9 +563,12 @@ namespace SRTM
             if (_tabLastViewed != null)
             {
                 string tempTV = string.Empty;
-                foreach (KeyValuePair<string, DateTime> item in _tabLastViewed)
+                lock (_lock)
                 {
-                    tempTV += item.Key.Trim().ToLowerInvariant() + "=" + item.Value.ToString() + "|";
+                    foreach (KeyValuePair<string, DateTime> item in _tabLastViewed)
+                    {
+                        tempTV += item.Key.Trim().ToLowerInvariant() + "=" + item.Value.ToString() + "|";
+                    }
                 }
                 if (tempTV.EndsWith("|"))
                 {

@@ -133,9 +133,8 @@ public class VMDataProvider
 					IEnumerable<VimApi.ManagedObjectReference> tmp = objectContent.propSet.Where(ps => ps.name == "datastore")
 						.Select(ps => ps.val as VimApi.ManagedObjectReference[]).FirstOrDefault();
 
-					// A host that reports no datastore property yields null here, and Union throws
-					// on a null sequence.
-					datastores = datastores.Union(tmp, morComparer);
+					// A host that reports no datastore property (no storage yet) adds none.
+					datastores = datastores.Union(tmp ?? Enumerable.Empty<VimApi.ManagedObjectReference>(), morComparer);
 				}
 			}
 
