@@ -174,7 +174,8 @@ namespace Tests
             SentryVMwareHostCollector.SentryVMProvider();
             try
             {
-                WaitFor(() => HasInterval("VMware.VM", 1) && HasInterval("VMware.ResPool", 1), 20);
+                // An interval's header is written before its counters are set: they are all set once the next one begins.
+                WaitFor(() => HasInterval("VMware.VM", 2), 20);
                 var instances = EsxHostManager.hostCollectors[Host].getActiveInstances();
                 Assert.True(instances.ContainsKey("VMware.VM|cpu|a"));
                 Assert.False(instances.ContainsKey("VMware.VM|cpu|b"));

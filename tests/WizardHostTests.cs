@@ -177,6 +177,26 @@ namespace Tests
             Assert.True(engine.Ended.WaitOne(20000));
         }
 
+        [Fact]
+        public void ThePlugInPageRefusesNextWithNoAddressChosen()
+        {
+            WizardEngine engine = Wizard("vpi-install.xml", "appcontrol");
+            PastTheLicence(engine);
+            WaitForPage(engine, 2);
+            foreach (string entry in "textvCenterIP=vcenter.lab.local;textUserName=administrator;textPassword=vmware1!".Split(';'))
+                Enter(engine, 2, entry.Split('=')[0], entry.Split('=')[1]);
+            var addresses = (ComboBox)((Control)engine.Steps[2]).Controls.Find("comboLocalIpList", true)[0];
+            engine.Container.GetFormWizard().Invoke(new Action(() => addresses.SelectedIndex = -1));
+            string log = Path.Combine(WizardWindowTests.LogFolder, "WizardHost.log");
+            int logStart = File.ReadAllText(log).Length;
+            Task next = Task.Run(() => engine.Container.ClickButton(enumButtonPos.Next));
+            Assert.EndsWith("|OK", Answer(engine, DialogResult.OK));
+            Assert.True(next.Wait(20000));
+            WaitForPage(engine, 2);
+            // The page's own check refuses it, before any connection is tried.
+            Assert.Contains("ShowMessage: Invalid IP Username Password.", File.ReadAllText(log).Substring(logStart));
+        }
+
         [Theory]
         [InlineData("vpi-install.xml", "InstallWelcome.html", "InstallFinish.html", "Installation complete")]
         [InlineData("vpi-uninstall.xml", "UnInstallWelcome.html", "UnInstallFinish.html", "Uninstallation complete")]

@@ -173,7 +173,7 @@ namespace Alvovio.VCSControl
                 }
                 // Keytool writes into the keystore path deleted above, so the delete must run
                 // first. Validity is 3650 days, about ten years, with a 2048-bit RSA key.
-                strArguments = "-genkey -alias tomcat -keyalg RSA -validity 3650 -keypass KEYSTORE_PASSWORD -keystore \"" + installDir + @"\Tomcat\cert\.keystore" + "\" -storepass KEYSTORE_PASSWORD -dname \"CN=Alvovio ApplicationHA Console, O=Alvovio, L=Anytown, S=CA, C=US\" --keysize 2048";
+                strArguments = "-genkey -alias tomcat -keyalg RSA -validity 3650 -keypass KEYSTORE_PASSWORD -keystore \"" + installDir + @"\Tomcat\cert\.keystore" + "\" -storepass KEYSTORE_PASSWORD -dname \"CN=Alvovio ApplicationHA Console, O=Alvovio, L=Anytown, S=CA, C=US\" -keysize 2048";
                 // The real keystore password only reaches the child process. Only the masked copy
                 // goes to the log.
                 string strLogArguments = strArguments.Replace("KEYSTORE_PASSWORD", "********");
@@ -741,16 +741,15 @@ namespace Alvovio.VCSControl
             {
                 StreamWriter objStreamWriter;
                 FileInfo objFileInfo = new FileInfo(strFileName);
-                // A new file is written in UTF-8 by CreateText. An existing file is overwritten in
-                // UTF-16 (Encoding.Unicode), so the encoding depends on whether the file already
-                // existed.
+                // A new file is written in UTF-8 by CreateText, and an existing file is overwritten
+                // in the same UTF-8.
                 if (objFileInfo.Exists == false)
                 {
                     objStreamWriter = objFileInfo.CreateText();
                 }
                 else
                 {
-                    objStreamWriter = new StreamWriter(strFileName, false, Encoding.Unicode);
+                    objStreamWriter = new StreamWriter(strFileName, false);
                 }
 
                 string allUserProfileDirectory = System.Environment.GetFolderPath(System.Environment.SpecialFolder.CommonApplicationData);
@@ -808,12 +807,10 @@ namespace Alvovio.VCSControl
                             {
                                 service.Start();
                                 GetLogObject().LogInfo(MethodBase.GetCurrentMethod().Name, "Starting service - " + strService);
-                                // Polls until the service reports Running, with no timeout and no
-                                // sleep.
-                                while (!service.Status.Equals(ServiceControllerStatus.Running))
-                                {
-                                    service.Refresh();
-                                }
+                                // Waits until the service reports Running, at most as long as a child
+                                // process may run; one that falls back to stopped ends in a timeout,
+                                // which the catch reports.
+                                service.WaitForStatus(ServiceControllerStatus.Running, TimeSpan.FromMilliseconds(TEN_MINUTES));
                                 service.Refresh();
                             }
                         }

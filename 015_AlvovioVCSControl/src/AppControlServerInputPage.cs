@@ -318,7 +318,8 @@ namespace Alvovio.VCSControl
 
             try
             {                
-                this.appControlServerIp = this.comboLocalIpList.SelectedItem.ToString();
+                // No address chosen (none listed) reads as empty, which the check below refuses.
+                this.appControlServerIp = Convert.ToString(this.comboLocalIpList.SelectedItem);
                 this.vCenterIp = this.textvCenterIP.Text.Trim();
                 this.vCenterPort = this.textvCenterPort.Text.Trim();
                 this.userName = this.textUserName.Text.Trim();
@@ -337,7 +338,7 @@ namespace Alvovio.VCSControl
                 // A user name containing a space counts as invalid, because trailing spaces were
                 // already trimmed off. The password is not trimmed, so surrounding spaces stay
                 // part of it.
-                if (this.userName.Length == 0 || this.password.Length == 0 || this.vCenterIp.Length == 0
+                if (this.appControlServerIp.Length == 0 || this.userName.Length == 0 || this.password.Length == 0 || this.vCenterIp.Length == 0
                     || this.vCenterPort.Length == 0 || this.userName.Split(' ').Length > 1)
                 {
                     //display info messgae in UI
@@ -440,6 +441,9 @@ namespace Alvovio.VCSControl
                         }
                     }
                 }
+                if (associatedObject != null)
+                    associatedObject.Dispose();
+                searcher.Dispose();
 
                 if (this.comboLocalIpList.Items.Count > 0)
                 {

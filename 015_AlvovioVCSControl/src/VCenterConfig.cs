@@ -739,13 +739,14 @@ namespace Alvovio.VCSControl
                 {
                     StringBuilder xmlPath = new StringBuilder();
                     // The console details are sent as one params="<xml>...</xml>" argument, with
-                    // the values inserted as they were typed.
+                    // the typed values XML-escaped, so a quote or markup character in them stays
+                    // inside its element and the argument.
                     xmlPath.AppendFormat("params=\"<xml><ConsoleIP>{0}</ConsoleIP>",
-                        repository.SRMDetails[0].AppHaConsoleIP);
+                        System.Security.SecurityElement.Escape(repository.SRMDetails[0].AppHaConsoleIP));
                     xmlPath.AppendFormat("<ConsoleUser>{0}</ConsoleUser>",
-                        repository.SRMDetails[0].AppHaConsoleUser);
+                        System.Security.SecurityElement.Escape(repository.SRMDetails[0].AppHaConsoleUser));
                     xmlPath.AppendFormat("<ConsolePasswd>{0}</ConsolePasswd>",
-                        repository.SRMDetails[0].AppHaConsolePassword);                    
+                        System.Security.SecurityElement.Escape(repository.SRMDetails[0].AppHaConsolePassword));                    
                     xmlPath.AppendFormat("</xml>\"");
 
                     GetLogObject().LogInfo(MethodBase.GetCurrentMethod().Name, "Configuring SRM...");
@@ -1024,9 +1025,9 @@ namespace Alvovio.VCSControl
                 {
                     currLine = propertiesReader.ReadLine();
                     // A line without '=' is copied back unchanged, and that includes blank lines.
-                    // Only the text before the first '=' and the text after it up to any second
-                    // '=' are written back.
-                    keyValuePair = currLine.Split('=');
+                    // The key is the text before the first '='; the value is all the rest, any
+                    // further '=' included.
+                    keyValuePair = currLine.Split(new char[] { '=' }, 2);
                     if (keyValuePair.Length > 1)
                     {
                         // Key matching is exact and case-sensitive, and the value is replaced
@@ -1365,6 +1366,9 @@ namespace Alvovio.VCSControl
         [DllImport("advapi32.dll", SetLastError = true)]
         public static extern bool LogonUser(string lpszUsername, string lpszDomain, string  lpszPassword, int dwLogonType, int dwLogonProvider, out IntPtr phToken);
 
+        [DllImport("kernel32.dll", SetLastError = true)]
+        static extern bool CloseHandle(IntPtr hObject);
+
         /// <summary>
         /// Get the domain name.
         /// </summary>
@@ -1413,9 +1417,15 @@ namespace Alvovio.VCSControl
             try
             {
                 IntPtr tokenHandle;
-                // The user name is passed exactly as typed, including any domain part, and the
-                // domain is also passed separately.
+                // LogonUser takes the domain apart from the name: a "DOMAIN\user" name passes only
+                // its user part, and a "user@domain" name goes whole with no domain.
+                if (userName.Contains("\\"))
+                    userName = userName.Substring(userName.IndexOf('\\') + 1);
+                else if (userName.Contains("@"))
+                    domain = null;
                 bRet = LogonUser(userName, domain, password, LOGON32_LOGON_NETWORK, LOGON32_PROVIDER_DEFAULT, out tokenHandle);
+                if (bRet)
+                    CloseHandle(tokenHandle);
             }
             catch (Exception exception)
             {
@@ -1528,9 +1538,9 @@ namespace Alvovio.VCSControl
         {
             try
             {
-                // There is no overwrite here. If a backup file already exists, the copy throws an
-                // IOException, which is logged, and the earlier backup is kept.
-                File.Copy(sourceFile, destinFile);
+                // A backup left by an earlier upgrade is overwritten, so the restore puts back the
+                // current file. A missing source throws an IOException, which is logged.
+                File.Copy(sourceFile, destinFile, true);
                 GetLogObject().LogInfo(MethodBase.GetCurrentMethod().Name, String.Format("Backed up file {0} to {1}", sourceFile, destinFile));
             }
             catch (IOException exception)
@@ -1587,7 +1597,8 @@ namespace Alvovio.VCSControl
                             commonAppdataPath + @"\Alvovio\ApplicationHA\conf\configuration_details.xml");
 
                 // restore SFMH security folder - our AT would crash if VRTSsfmh\sec folder is removed
-                if (Directory.Exists(commonAppdataPath + @"\Alvovio\VRTSsfmh\sec"))
+                // (only when it was backed up)
+                if (Directory.Exists(backupFolder + @"\Alvovio\VRTSsfmh\sec"))
                 {
                     GetLogObject().LogError(MethodBase.GetCurrentMethod().Name, "restore folder " + 
                         backupFolder + @"\Alvovio\VRTSsfmh\sec " + commonAppdataPath + @"\Alvovio\VRTSsfmh\sec");

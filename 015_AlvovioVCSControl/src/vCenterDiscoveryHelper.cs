@@ -588,10 +588,10 @@ namespace Alvovio.VCSControl
                         }
                     case "parent":
                         {
-                            // For a VM this stores the reference object's ToString, not its Value.
-                            // The stored text is used only when a new row is added here, because
-                            // existing rows keep their Parent.
-                            parent = dp.val.ToString();
+                            // The reference's Value, as the other rows' Parent holds it. It is used
+                            // only when a new row is added here, because existing rows keep their
+                            // Parent.
+                            parent = ((ManagedObjectReference)dp.val).Value;
                             break;
                         }
                 }
