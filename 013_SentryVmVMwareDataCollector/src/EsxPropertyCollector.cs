@@ -630,7 +630,8 @@ namespace SentryVmVMwareDataCollector
 
                 ObjectContent[] ocsForDs = service.RetrieveProperties(svcContent.propertyCollector, new PropertyFilterSpec[] { pfSpecDs });
                 String stringToLog = "";
-                for (int i = 0; i < ocsForDs.Length; i++)
+                // No objects come back as null.
+                for (int i = 0; ocsForDs != null && i < ocsForDs.Length; i++)
                 {
                     DynamicProperty[] dpsDs = ocsForDs[i].propSet;
                     if (dpsDs != null)
