@@ -57,9 +57,7 @@ namespace CCCommonInterfaces
     {
       get
       {
-        int result;
-        result = m_lUMI;
-        return result;
+        return m_lUMI;
       }
       set
       {
@@ -74,9 +72,7 @@ namespace CCCommonInterfaces
     {
       get
       {
-        int result;
-        result = m_lOgrID;
-        return result;
+        return m_lOgrID;
       }
       set
       {

@@ -26,16 +26,7 @@ namespace CCCommonInterfaces
         // removed before it is added again.
         m_pContext.Add(ctx, pValue);
       }
-      int result;
-      if (m_pContext != null)
-      {
-        result = 0;
-      }
-      else
-      {
-        result = 1;
-      }
-      return result;
+      return m_pContext != null ? 0 : 1;
     }
 
     public virtual int GetValue(enumContext ctx, ref object pValue)
@@ -46,16 +37,7 @@ namespace CCCommonInterfaces
         // look the same to the caller.
         pValue = m_pContext[ctx];
       }
-      int result;
-      if (pValue != null)
-      {
-        result = 0;
-      }
-      else
-      {
-        result = 1;
-      }
-      return result;
+      return pValue != null ? 0 : 1;
     }
 
     public virtual int RemoveValue(enumContext ctx)
@@ -64,16 +46,7 @@ namespace CCCommonInterfaces
       {
         m_pContext.Remove(ctx);
       }
-      int result;
-      if (m_pContext != null)
-      {
-        result = 0;
-      }
-      else
-      {
-        result = 1;
-      }
-      return result;
+      return m_pContext != null ? 0 : 1;
     }
 
     public virtual int GetDataStruct(ref object pObject)
@@ -83,16 +56,7 @@ namespace CCCommonInterfaces
         // Hands out the live table, not a copy, so changes made by the caller reach this context.
         pObject = m_pContext;
       }
-      int result;
-      if (m_pContext != null)
-      {
-        result = 0;
-      }
-      else
-      {
-        result = 1;
-      }
-      return result;
+      return m_pContext != null ? 0 : 1;
     }
   }
 }

@@ -35,62 +35,46 @@ namespace CCCommonInterfaces
     public virtual int GetDataRW(ref DataSet o_pdsStepDS)
     {
       o_pdsStepDS = m_dsStepRep;
-      int result;
-      result = 0;
-      return result;
+      return 0;
     }
 
     public virtual int OnStepLoad()
     {
-      int result;
-      result = 0;
-      return result;
+      return 0;
     }
 
     public virtual int OnStepPreBind(string i_strStepName)
     {
-      int result;
-      result = 0;
-      return result;
+      return 0;
     }
 
     public virtual int OnStepComplete(IStep i_objCompletedStep, short i_sGUIEvent)
     {
-      int result;
-      result = 0;
-      return result;
+      return 0;
     }
 
     public virtual int ResetInputOutput(string i_strStepName)
     {
-      int result;
-      result = 0;
-      return result;
+      return 0;
     }
 
     public virtual int DumpRep(DataSet dsForDump)
     {
-      int result;
       if (dsForDump != null)
       {
-        DateTime nowTime;
-        nowTime = DateTime.Now;
+        DateTime nowTime = DateTime.Now;
         // The file name is the current tick count followed by the DataSet name, written to the
         // working directory, so repeated dumps do not overwrite each other.
         dsForDump.WriteXml(nowTime.Ticks + dsForDump.DataSetName + ".xml");
       }
-      result = 0;
-      return result;
+      return 0;
     }
 
     public virtual int DumpRep()
     {
-      DataSet ds;
-      ds = null;
+      DataSet ds = null;
       GetDataRW(ref ds);
-      int result;
-      result = DumpRep(ds);
-      return result;
+      return DumpRep(ds);
     }
 
     /// <summary>
@@ -103,23 +87,17 @@ namespace CCCommonInterfaces
       // Signals the event that GetCancelEvent exposes; it stays set until PutStepInfoKey resets
       // it.
       m_evtCancel.Set();
-      int result;
-      result = 0;
-      return result;
+      return 0;
     }
 
     public virtual string GetLocalizedString(uint i_uiID)
     {
-      string result;
-      result = "";
-      return result;
+      return "";
     }
 
     public int NoAction()
     {
-      int result;
-      result = 0;
-      return result;
+      return 0;
     }
 
     /********************************************************************************
@@ -133,9 +111,7 @@ namespace CCCommonInterfaces
     public int PutStepInfo(Hashtable o_hashStepInfo)
     {
       m_hashStepInfo = o_hashStepInfo;
-      int result;
-      result = 0;
-      return result;
+      return 0;
     }
 
     public int PutStepInfoKey(long i_lStepInfoKey)
@@ -143,98 +119,73 @@ namespace CCCommonInterfaces
       m_lStepInfoKey = i_lStepInfoKey;
       // Binding a new step key clears any earlier cancel so the next run is not cancelled at once.
       m_evtCancel.Reset();
-      int result;
-      result = 0;
-      return result;
+      return 0;
     }
 
     public virtual int SetContext(IContextInfo i_objCtxt)
     {
-      object vl;
-      vl = null;
+      object value = null;
       m_ctxInfo = i_objCtxt;
-      // vl is reused, so a key missing after an earlier hit keeps the old value; GetValue returns
+      // value is reused, so a key missing after an earlier hit keeps the old value; GetValue returns
       // 1 in that case only if the value is null.
-      if (0 == i_objCtxt.GetValue(enumContext.ctxLog, ref vl))
+      if (0 == i_objCtxt.GetValue(enumContext.ctxLog, ref value))
       {
-        m_objLog = (ILogContext) vl;
+        m_objLog = (ILogContext) value;
       }
-      if (0 == i_objCtxt.GetValue(enumContext.ctxGUI, ref vl))//Modified for CCRT-GUI R5.0 Migration
+      if (0 == i_objCtxt.GetValue(enumContext.ctxGUI, ref value))//Modified for CCRT-GUI R5.0 Migration
       {
-        m_GC = (ICCGUIStepContainer) vl;//Modified for CCRT-GUI R5.0 Migration
+        m_GC = (ICCGUIStepContainer) value;//Modified for CCRT-GUI R5.0 Migration
       }
-      if (0 == i_objCtxt.GetValue(enumContext.ctxSoln, ref vl))
+      if (0 == i_objCtxt.GetValue(enumContext.ctxSoln, ref value))
       {
-        m_objSoln = (CStep) vl;
+        m_objSoln = (CStep) value;
       }
 	  // The cast needs a boxed int; any other type throws InvalidCastException.
-	  if (0 == i_objCtxt.GetValue(enumContext.ctxLCID, ref vl))
+	  if (0 == i_objCtxt.GetValue(enumContext.ctxLCID, ref value))
       {
-        m_LCID = (int) vl;
+        m_LCID = (int) value;
       }
-      int result;
-      result = 0;
-      return result;
+      return 0;
     }
 
     public Hashtable GetStepInfo()
     {
-      Hashtable result;
-      result = m_hashStepInfo;//Modified with EU,StepInfo hashtable concept
-      return result;
+      return m_hashStepInfo;//Modified with EU,StepInfo hashtable concept
     }
 
     //Added with EU,StepInfo hashtable concept
     public long GetStepInfoKey()
     {
-      long result;
-      result = m_lStepInfoKey;
-      return result;
+      return m_lStepInfoKey;
     }
 
     public virtual int GetContext(ref IContextInfo iCxtInfo)
     {
       iCxtInfo = m_ctxInfo;
-      int result;
-      result = 0;
-      return result;
+      return 0;
     }
 
     public DataRow GetCurrStepInfo()
     {
-      DataRow result;
-      result = null;
       // Throws NullReferenceException if PutStepInfo was never called; an unknown key or a value
       // that is not a DataRow gives null.
-      result = m_hashStepInfo[(object) m_lStepInfoKey] as DataRow;
-      return result;
+      return m_hashStepInfo[m_lStepInfoKey] as DataRow;
     }
 
     public string GetStringForDebug()
     {
-      StringBuilder strUMI;
-
-      int nEU;
-
-      int nSNo;
-
-      nEU = 0;
-
-      strUMI = null;
-      nSNo = 0;
-      nEU = 0;
+      int nEU = 0;
+      int nSNo = 0;
       // The key packs EU in the high 32 bits and SNo in the low 32 bits. For example,
       // 0x0000000300000007 gives EU=3 and SNo=7.
       if (m_lStepInfoKey != 0L)
       {
         nSNo = (int) m_lStepInfoKey;
-        nEU = ((int) (((long) ((ulong) m_lStepInfoKey >> 32)) & -1L));
+        nEU = (int) ((ulong) m_lStepInfoKey >> 32);
       }
-      strUMI = new StringBuilder();
+      StringBuilder strUMI = new StringBuilder();
       strUMI.AppendFormat("EU={0} and SNo={1} ", nEU, nSNo);
-      string result;
-      result = strUMI.ToString();
-      return result;
+      return strUMI.ToString();
     }
 
 
@@ -250,7 +201,7 @@ namespace CCCommonInterfaces
 
     public IStep GetSolnPlugin()
     {
-      return (m_objSoln);
+      return m_objSoln;
     }
 
     public System.Threading.WaitHandle GetCancelEvent()
@@ -260,60 +211,32 @@ namespace CCCommonInterfaces
 
     public int GetLCID()
     {
-      int result;
-      result = m_LCID;
-      return result;
+      return m_LCID;
     }
 
     //Created for loading the plugin w.r.t local language strings
     public virtual string GetResourcePath()
     {
-      string resourcepath;
-
-      CommonUtility.CCCFPathManager objpath;
-
-      Type objtype;
-
-      string lstrassembly;
-
-      object vl;
-
-      string bl;
-
-      resourcepath = null;
-
-      objpath = null;
-      objtype = null;
-      lstrassembly = null;
-      bl = null;
-      vl = null;
-      resourcepath = null;
-      objpath = new CommonUtility.CCCFPathManager();
-      objtype = this.GetType();
-      lstrassembly = objtype.Assembly.GetName().Name;
+      CommonUtility.CCCFPathManager objpath = new CommonUtility.CCCFPathManager();
+      string lstrassembly = this.GetType().Assembly.GetName().Name;
       // The resource path depends on both the LCID and the name of the assembly that defines the
       // runtime type, so a derived plugin gets its own resources.
-      resourcepath = objpath.GetResourcePath(this.GetLCID(), lstrassembly);
-      bl = resourcepath;
-      return bl;
+      return objpath.GetResourcePath(this.GetLCID(), lstrassembly);
     }
 
     //Created for clearing the Rep data after executing step
     public virtual int Clear()
     {
-      DataSet vl;
-      vl = null;
-      GetDataRW(ref vl);
-      if (vl != null)
+      DataSet ds = null;
+      GetDataRW(ref ds);
+      if (ds != null)
       {
         // AcceptChanges after Clear leaves no pending deletions, so the emptied DataSet does not
         // show up as modified.
-        vl.Clear();
-        vl.AcceptChanges();
+        ds.Clear();
+        ds.AcceptChanges();
       }
-      int result;
-      result = 0;
-      return result;
+      return 0;
     }
 
   }

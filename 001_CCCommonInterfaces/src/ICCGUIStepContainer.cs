@@ -11,12 +11,12 @@ namespace CCCommonInterfaces
 		/// <summary>
 		/// Registers the engine callback that gets OnGUIStepDone.
 		/// </summary>
-		int SetOwner (ICCEngineGUICallBack p0);
-		int AddPage (IStep p0);
+		int SetOwner (ICCEngineGUICallBack callBackObject);
+		int AddPage (IStep step);
 		/// <summary>
-		/// p1 is the list passed along with the page being shown.
+		/// lhsList is the list passed along with the page being shown.
 		/// </summary>
-		int ShowPage(IStep p0, IList p1);
+		int ShowPage(IStep step, IList lhsList);
 		int OnMasterStepsDone (IStep pThisStep);
 		int Finish ();
 		int SetContext(IContextInfo i_objCtxt);

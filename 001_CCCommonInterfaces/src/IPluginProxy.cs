@@ -35,14 +35,14 @@ namespace CCCommonInterfaces
     /// <summary>
     /// Called by proxy to set the plugin remote
     /// </summary>
-    /// <param name="p0"></param>
-    public abstract int SetBoundPlugin(IPluginRemote p0);
+    /// <param name="pPluginRemote"></param>
+    public abstract int SetBoundPlugin(IPluginRemote pPluginRemote);
 		
     /// <summary>
     /// Called by proxy to get the plugin remote
     /// </summary>
-    /// <param name="p0"></param>
-    public abstract int GetBoundPlugin(ref IPluginRemote p0);
+    /// <param name="pPluginRemote"></param>
+    public abstract int GetBoundPlugin(ref IPluginRemote pPluginRemote);
 
     /// <summary>
     /// Called before Discover; the flag is written through the pointer to choose synchronous or

@@ -16,7 +16,7 @@ namespace CCCommonInterfaces
     /// </summary>
     public abstract int Discover(int hSession, ref string strXML);
 	
-    public abstract int Commit(int hSession, ref DataSet __unnamed001, string __unnamed002);
+    public abstract int Commit(int hSession, ref DataSet pCommitDS, string strTable);
 
     public abstract int Commit(int hSession, ref string xmlString); // XML string 
 
@@ -32,9 +32,9 @@ namespace CCCommonInterfaces
     /// <summary>
     /// The error text comes back through the ref parameter; the int return is only a status.
     /// </summary>
-    public abstract int GetLastError(int hSession, ref string __unnamed001); //The ref modifier tells the compiler that the initial value of a parameter is importnat to the callee
+    public abstract int GetLastError(int hSession, ref string strError); //The ref modifier tells the compiler that the initial value of a parameter is importnat to the callee
 
-    public abstract int SetLastError(int hSession, string __unnamed001);
+    public abstract int SetLastError(int hSession, string strError);
 
     /// <summary>
     /// Writes the locale id through the pointer, so callers need an unsafe context and a pinned or
