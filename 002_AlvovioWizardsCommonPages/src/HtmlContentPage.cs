@@ -79,7 +79,7 @@ namespace Alvovio.Wizards.CommonPages
         public override bool OnSetActive()
         {
             DataSet dataRepository = null;
-            (this.GetStep() as IStep).GetDataRW(ref dataRepository);
+            this.GetStep().GetDataRW(ref dataRepository);
             HtmlContentPageRepository repository = dataRepository as HtmlContentPageRepository;
 
             // Only the first content row is used. With no rows, the page keeps its previous
@@ -120,7 +120,7 @@ namespace Alvovio.Wizards.CommonPages
                         statusMessage = statusRow.StatusMessage;
                     }
                 }
-                (this.GetStep() as IStep).GetGuiContainer().UpdateStatus(statusMessage);
+                this.GetStep().GetGuiContainer().UpdateStatus(statusMessage);
             }
 
             return base.OnSetActive();

@@ -186,8 +186,7 @@ namespace Alvovio.Wizards.CommonPages {
             foreach (DataRow instanceRepDataRow in tasksPageRepository.InstancedRepositoriesData.Rows) {
                 TasksPageRepository.InstancedRepositoriesDataRow rowItem = instanceRepDataRow as TasksPageRepository.InstancedRepositoriesDataRow;
 
-                IRepositoryInstanceProvider instanceProvider = null;
-                instanceProvider = Activator.CreateInstance(rowItem.AssemblyName, rowItem.InstanceProviderClassName).Unwrap() as IRepositoryInstanceProvider;
+                IRepositoryInstanceProvider instanceProvider = Activator.CreateInstance(rowItem.AssemblyName, rowItem.InstanceProviderClassName).Unwrap() as IRepositoryInstanceProvider;
                 DataSet repository = instanceProvider.GetRepository(rowItem.RepositoryIdentifier);
                 repository.Tables[rowItem.TargetTableName].RowChanged -= rowChangeHandler;
                 repository.Tables[rowItem.TargetTableName].RowDeleted -= rowChangeHandler;
@@ -213,8 +212,7 @@ namespace Alvovio.Wizards.CommonPages {
             foreach (DataRow instanceRepDataRow in tasksPageRepository.InstancedRepositoriesData.Rows) {
                 TasksPageRepository.InstancedRepositoriesDataRow rowItem = instanceRepDataRow as TasksPageRepository.InstancedRepositoriesDataRow;
 
-                IRepositoryInstanceProvider instanceProvider = null;
-                instanceProvider = Activator.CreateInstance(rowItem.AssemblyName, rowItem.InstanceProviderClassName).Unwrap() as IRepositoryInstanceProvider;
+                IRepositoryInstanceProvider instanceProvider = Activator.CreateInstance(rowItem.AssemblyName, rowItem.InstanceProviderClassName).Unwrap() as IRepositoryInstanceProvider;
                 DataSet repository = instanceProvider.GetRepository(rowItem.RepositoryIdentifier);
                 repository.Tables[rowItem.TargetTableName].RowChanged += rowChangeHandler;
                 repository.Tables[rowItem.TargetTableName].RowDeleted += rowChangeHandler;
@@ -232,11 +230,11 @@ namespace Alvovio.Wizards.CommonPages {
                 RowChangeEventArgs eventArg = new RowChangeEventArgs();
                 eventArg.eventInfo = eventInfo;
                 // The below line is used to marshall the call to the right thread, in order to update the tasks page
-                ISynchronizeInvoke i = RowChangeEvent.Target as ISynchronizeInvoke;
-                if (i != null && i.InvokeRequired) {
+                ISynchronizeInvoke target = RowChangeEvent.Target as ISynchronizeInvoke;
+                if (target != null && target.InvokeRequired) {
                     // Invoke is synchronous, so the thread that changed the repository waits until
                     // the page has applied the change.
-                    i.Invoke(RowChangeEvent, new object[] { this, eventArg });
+                    target.Invoke(RowChangeEvent, new object[] { this, eventArg });
                     return;
                 }
                 RowChangeEvent(this, eventArg);
@@ -300,8 +298,8 @@ namespace Alvovio.Wizards.CommonPages {
                 // Compares against the mode still stored, before it is overwritten below. Only a
                 // move from Started to Passed or Failed advances the bar, so a repeated Passed
                 // update counts once.
-                if (repoRow.Mode == "Started") {
-                    if (newTaskMode == "Passed" || newTaskMode == "Failed") {
+                if (repoRow.Mode == OperationMode.Started) {
+                    if (newTaskMode == OperationMode.Succeeded || newTaskMode == OperationMode.Failed) {
                         UpdateTaskBar();
                     }
                 }
@@ -340,13 +338,13 @@ namespace Alvovio.Wizards.CommonPages {
             // Returns an empty string for Set and for any mode not listed.
             string taskStatusMode = "";
             if (mode == OperationMode.Started) {
-                taskStatusMode = Alvovio.Wizards.CommonPages.ImageResources.Started;
+                taskStatusMode = ImageResources.Started;
             }
             else if (mode == OperationMode.Succeeded) {
-                taskStatusMode = Alvovio.Wizards.CommonPages.ImageResources.Successful;
+                taskStatusMode = ImageResources.Successful;
             }
             else if (mode == OperationMode.Failed) {
-                taskStatusMode = Alvovio.Wizards.CommonPages.ImageResources.Failed;
+                taskStatusMode = ImageResources.Failed;
             }
             return taskStatusMode;
         }
