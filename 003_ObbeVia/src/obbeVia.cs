@@ -61,9 +61,7 @@ namespace ObbeVia
 
                 rsa.Clear();
             }
-            string cipherText = Convert.ToBase64String(ciphertext);
-
-            return cipherText;
+            return Convert.ToBase64String(ciphertext);
 
         }
     }
@@ -98,7 +96,6 @@ namespace ObbeVia
         /// </summary>
         public static bool LoadPublicKey(string Path, ref RalmedexPublicKey publicKey)
         {
-            bool bRetVal = true;
             XmlDocument xDoc = new XmlDocument();
             // No resolver, so external entities and DTD references in the file are never fetched.
             xDoc.XmlResolver = null;
@@ -130,7 +127,7 @@ namespace ObbeVia
 
             publicKey = new RalmedexPublicKey(modulus, exponent);
 
-            return bRetVal;
+            return true;
         }
 
 
@@ -147,9 +144,6 @@ namespace ObbeVia
 
             string modulus = Convert.ToBase64String(rsaParams.Modulus);
             string exponent = Convert.ToBase64String(rsaParams.Exponent);
-            
-            rsaParams.ToString();
-            
 
             //Write out to file
             XmlDocument xDoc = new XmlDocument();
