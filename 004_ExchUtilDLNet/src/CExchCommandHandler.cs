@@ -42,8 +42,7 @@ using System.Threading;
             *initRes = m_InitResult;
             // Read after the status is written; with status 0 this is the live instance, otherwise
             // null.
-            CExchCommandHandler instance = m_Instance;
-            return instance;
+            return m_Instance;
         }
         /// <summary>
         /// The configuration field acts as the "runspace is open" flag, so closing happens at most
@@ -66,7 +65,6 @@ using System.Threading;
         private void Initialize () {
             PSSnapInException warning = null;
             m_RunSpaceConfig = RunspaceConfiguration.Create();
-            warning = null;
             m_RunSpaceConfig.AddPSSnapIn("Microsoft.Exchange.Management.PowerShell.Admin", out warning);
             if (warning != null) {
                 m_RunSpaceConfig = null;
@@ -85,7 +83,7 @@ using System.Threading;
         }
         public void Dispose () { 
             Dispose(true);
-            GC.SuppressFinalize((object)this);
+            GC.SuppressFinalize(this);
         }
         // Fields 
         private static int m_InitResult = -1;

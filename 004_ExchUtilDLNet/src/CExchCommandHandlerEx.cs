@@ -35,7 +35,6 @@ using System.Runtime.InteropServices;
             PSSnapInException warning = null;
             try {
                 m_RunSpaceConfig = RunspaceConfiguration.Create();
-                warning = null;
                 m_RunSpaceConfig.AddPSSnapIn("Microsoft.Exchange.Management.PowerShell.E2010", out warning);
                 // The warning path does not return here; clearing the config makes the next call
                 // throw, so 0xa is overwritten by 0xb.
@@ -51,8 +50,7 @@ using System.Runtime.InteropServices;
                 // Other exceptions are not caught and reach the caller with the status still -1.
                 m_InitResult = 0xb;
             }
-            int result = m_InitResult;
-            return result;
+            return m_InitResult;
         }
 
         protected virtual void Dispose ([MarshalAs(UnmanagedType.U1)] bool disposing) {
@@ -62,6 +60,6 @@ using System.Runtime.InteropServices;
         }
         public void Dispose () { 
             Dispose(true);
-            GC.SuppressFinalize((object)this);
+            GC.SuppressFinalize(this);
         }
     }

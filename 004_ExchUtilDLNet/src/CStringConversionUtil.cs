@@ -19,7 +19,7 @@ using System.Runtime.InteropServices;
         public static unsafe void ConvertStringToSString(string source, std.SAnsiString* dest) {
 
             IntPtr ansi = Marshal.StringToHGlobalAnsi(source);
-            Module1.agb(dest, (sbyte*)ansi.ToPointer());
+            Module1.Assign(dest, (sbyte*)ansi.ToPointer());
             Marshal.FreeHGlobal(ansi);
         }
 
@@ -30,9 +30,9 @@ using System.Runtime.InteropServices;
         public static unsafe void ConvertStringToSString(string source, std.SWideString* dest) {
             uint index;
             uint length = (uint)source.Length;
-            Module1.agd(dest, length);
+            Module1.Resize(dest, length);
             for (index = 0; index < length; index++) {
-                *Module1.agc(dest, index) = source[(int)index];
+                *Module1.CharAt(dest, index) = source[(int)index];
             }
         }
 
@@ -45,7 +45,7 @@ using System.Runtime.InteropServices;
             sbyte* result = null;
             uint length = (uint)System.Text.Encoding.Default.GetByteCount(source);
             if (length != 0) {
-                result = (sbyte*)Module1.age(length + 1);
+                result = (sbyte*)Module1.Allocate(length + 1);
                 IntPtr ansi = Marshal.StringToHGlobalAnsi(source);
                 Module1.strcpy_s(result, length + 1, (sbyte*)ansi.ToPointer());
                 Marshal.FreeHGlobal(ansi);
@@ -60,6 +60,6 @@ using System.Runtime.InteropServices;
         }
         public void Dispose () { 
             Dispose(true);
-            GC.SuppressFinalize((object)this);
+            GC.SuppressFinalize(this);
         }
     }

@@ -7,7 +7,7 @@ namespace CommonUtility
         // The native string helpers that this class was linked with.
         unsafe static void fnConvertStringToSStringA(sbyte* dest, sbyte* source)
         {
-            Module1.agb((SAnsiString*)dest, source);
+            Module1.Assign((SAnsiString*)dest, source);
         }
 
         unsafe static int strcpy_s(sbyte* dest, uint size, sbyte* source)

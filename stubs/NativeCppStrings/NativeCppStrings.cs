@@ -64,12 +64,12 @@ namespace std
 public static unsafe class Module1
 {
     /// <summary>Assigns a zero-terminated narrow text to a narrow string.</summary>
-    public static void agb(std.SAnsiString* dest, sbyte* source)
+    public static void Assign(std.SAnsiString* dest, sbyte* source)
     {
         uint length = 0;
         while (source[length] != 0)
             length++;
-        sbyte* text = (sbyte*)age(length + 1);
+        sbyte* text = (sbyte*)Allocate(length + 1);
         strcpy_s(text, length + 1, source);
         if (dest->Text != null)
             Marshal.FreeHGlobal((IntPtr)dest->Text);
@@ -78,19 +78,19 @@ public static unsafe class Module1
     }
 
     /// <summary>The address of one character of a wide string.</summary>
-    public static char* agc(std.SWideString* dest, uint index)
+    public static char* CharAt(std.SWideString* dest, uint index)
     {
         return dest->Value[index];
     }
 
     /// <summary>Sizes a wide string to the given length.</summary>
-    public static void agd(std.SWideString* dest, uint length)
+    public static void Resize(std.SWideString* dest, uint length)
     {
         dest->Value.Reallocate(length);
     }
 
     /// <summary>Allocates a native buffer of the given size.</summary>
-    public static void* age(uint size)
+    public static void* Allocate(uint size)
     {
         return Marshal.AllocHGlobal((int)size).ToPointer();
     }
@@ -111,13 +111,7 @@ public static unsafe class Module1
     }
 
     /// <summary>Copies one opaque native value over another.</summary>
-    public static void aft<T>(T* target, T* source) where T : unmanaged
-    {
-        *target = *source;
-    }
-
-    /// <summary>Copies one opaque native value over another.</summary>
-    public static void afu<T>(T* target, T* source) where T : unmanaged
+    public static void Copy<T>(T* target, T* source) where T : unmanaged
     {
         *target = *source;
     }

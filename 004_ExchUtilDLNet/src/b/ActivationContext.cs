@@ -1,10 +1,10 @@
 using System;
 using System.Runtime.CompilerServices;
 using Microsoft.VisualC;
-using b;
+using CrtImplementationDetails;
 using System.Runtime;
 using System.Runtime.InteropServices;
-namespace b {
+namespace CrtImplementationDetails {
     /// <summary>
     /// Native activation context holder, 24 bytes; the attribute sets its size.
     /// </summary>

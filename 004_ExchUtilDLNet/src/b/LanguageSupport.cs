@@ -1,9 +1,9 @@
 using System.Runtime.CompilerServices;
 using Microsoft.VisualC;
-using b;
+using CrtImplementationDetails;
 using System.Runtime;
 using System.Runtime.InteropServices;
-namespace b {
+namespace CrtImplementationDetails {
     /// <summary>
     /// Native language support holder, 8 bytes; the attribute sets its size.
     /// </summary>

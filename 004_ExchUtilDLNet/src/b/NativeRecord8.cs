@@ -1,9 +1,9 @@
 using System.Runtime.CompilerServices;
 using Microsoft.VisualC;
-using b;
+using CrtImplementationDetails;
 using System.Runtime;
 using System.Runtime.InteropServices;
-namespace b {
+namespace CrtImplementationDetails {
     /// <summary>
     /// Opaque 8-byte native block sized by the attribute, not its field.
     /// </summary>

@@ -13,7 +13,7 @@ namespace std {
         /// </summary>
         [System.Runtime.CompilerServices.SpecialName]
         public static unsafe void CopyFromSource(NativeValueA* target, NativeValueA* source) {
-            Module1.aft(target, source);
+            Module1.Copy(target, source);
         }
     }
 

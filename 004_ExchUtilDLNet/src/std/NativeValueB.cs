@@ -13,7 +13,7 @@ namespace std {
         /// </summary>
         [System.Runtime.CompilerServices.SpecialName]
         public static unsafe void CopyFromPeer(NativeValueB* target, NativeValueB* source) {
-            Module1.afu(target, source);
+            Module1.Copy(target, source);
         }
     }
 
