@@ -200,16 +200,14 @@ namespace Alvovio.CCF.UMIFramework
         {
             // The link is the fixed base plus the label, with no encoding. For example, HELPLINK
             // followed by "V-2-100-10402".
-            string helplink = HELPLINK + UMILabel;
-            return helplink;
+            return HELPLINK + UMILabel;
         }
 
         private string GetUMIFormatedMessage(string message, string UMILabel)
         {
             // The label sits alone on the first line, followed by a blank line and then the
             // caller's text.
-            string UMIMessage = UMILabel + "\n\n" + message;
-            return UMIMessage;
+            return UMILabel + "\n\n" + message;
         }
 
         /// <summary>
@@ -225,8 +223,8 @@ namespace Alvovio.CCF.UMIFramework
             // throws here, before the try block.
             string[] strSplitArray = msgName.Split(new char[] { '_' });
 
-            msgId = (uint)0;
-            severity = (uint)0;
+            msgId = 0;
+            severity = 0;
 
             try
             {
@@ -265,14 +263,12 @@ namespace Alvovio.CCF.UMIFramework
 
         private string GetUMILabel(uint severity, uint msgId)
         {
-            string UMILabel = "";
             // Packs the code as severity in bits 30-31, facility in bits 16-29 and msgId in the
             // low 16 bits. With severity 3, facility 100 and msgId 10402 this gives 3<<30 +
             // 100<<16 + 10402. Only the low 16 bits survive into the label, so a msgId above 65535
             // spills into the facility bits.
-            uint ErrorCode = (severity << 30) + ((facilityCode) << 16) + msgId;
-            UMILabel = GetUMILabel(ErrorCode);
-            return UMILabel;
+            uint ErrorCode = (severity << 30) + (facilityCode << 16) + msgId;
+            return GetUMILabel(ErrorCode);
         }
         #endregion
 
@@ -295,7 +291,7 @@ namespace Alvovio.CCF.UMIFramework
         /// <returns></returns>
         public string GetUMILabel(uint umiErrorCode, bool ignoreSeverity)
         {
-            uint severity = 0;
+            uint facility = 0;
 
             // With ignoreSeverity the middle field is this instance's facilityCode and the upper
             // 16 bits of umiErrorCode are dropped. Otherwise the middle field is the whole upper
@@ -303,12 +299,12 @@ namespace Alvovio.CCF.UMIFramework
             if (ignoreSeverity)
             {
                 //Use the facility code registered with ASP which is a combination of level and ID
-                severity = this.facilityCode;
+                facility = this.facilityCode;
             }
             else
             {
                 //Use the embedded severity to form the UMI
-                severity = umiErrorCode >> 16;
+                facility = umiErrorCode >> 16;
             }
 
             // The error number is always the low 16 bits, whatever the severity choice, so it
@@ -317,7 +313,7 @@ namespace Alvovio.CCF.UMIFramework
 
             // Label format is "V-product-facility-error". With productCode 2, facilityCode 100 and
             // an error part of 10402 this gives "V-2-100-10402".
-            return string.Format("V-{0}-{1}-{2}", productCode, severity, errorNumber);
+            return string.Format("V-{0}-{1}-{2}", productCode, facility, errorNumber);
         }
         #endregion
     }
