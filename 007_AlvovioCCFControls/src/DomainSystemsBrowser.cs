@@ -125,7 +125,7 @@ namespace Alvovio.CCF.Controls
         {
             try
             {
-                SearchImage.Image = (Bitmap)ExtractIcons.GetSysIcon((int)ExtractIcons.SysIconIndex.SearchIcon).ToBitmap();
+                SearchImage.Image = ExtractIcons.GetSysIcon((int)ExtractIcons.SysIconIndex.SearchIcon).ToBitmap();
             }
             catch (DllNotFoundException)
             {
