@@ -7,7 +7,7 @@ using Alvovio.Widgets;
 namespace ControlsExample
 {
     /// <summary>
-    /// Shows the 007 controls in one form: the credentials control, the OU browser, the text box
+    /// Shows the Alvovio.CCF.Controls controls in one form: the credentials control, the OU browser, the text box
     /// with a browse button and a constrained text box; its buttons open the domain systems
     /// browser and the folder browser (this machine).
     /// </summary>
