@@ -184,8 +184,7 @@ namespace Alvovio.VCPluginUtil
 
         public long RegisterPlugin(string vcIP, string vcPort, string userName, string passwd, string configServIP, ref string errString)
         {
-            long exitval = PluginOperation(vcIP, vcPort, userName, passwd, configServIP, "register", ref errString);
-            return (exitval);
+            return PluginOperation(vcIP, vcPort, userName, passwd, configServIP, "register", ref errString);
         }
 
         /// <summary>
@@ -197,8 +196,7 @@ namespace Alvovio.VCPluginUtil
         /// 
         public long UnRegisterPlugin(string vcIP, string vcPort, string userName, string passwd, string configServIP, ref string errString)
         {
-            long exitval = PluginOperation(vcIP, vcPort, userName, passwd, configServIP, "unregister", ref errString);
-            return (exitval);
+            return PluginOperation(vcIP, vcPort, userName, passwd, configServIP, "unregister", ref errString);
         }
 
         /// <summary>
