@@ -20,18 +20,15 @@ namespace LogFrmWork
         /// </summary>
         public override int GetProductID()
 		{
-			int nProductID = m_LogContext.GetProductID();
-			return nProductID;
+			return m_LogContext.GetProductID();
 		}
 		public override int GetOriginatorID()
 		{
-			int nOriginatorID = m_LogContext.GetOriginatorID();
-			return nOriginatorID;
+			return m_LogContext.GetOriginatorID();
 		}
 		public override string GetContextToken()
 		{
-			string szContextToken = m_LogContext.GetContextToken();
-			return szContextToken;
+			return m_LogContext.GetContextToken();
 		}
 		/// <summary>
 		/// Clearing the field makes a second call, such as Dispose after an explicit release, do
@@ -47,8 +44,7 @@ namespace LogFrmWork
 		}
         public override ILogContext GetLogContext()
         {
-            ILogContext ctx = this.m_LogContext;
-            return ctx;
+            return this.m_LogContext;
         }
         #endregion
 

@@ -29,49 +29,41 @@ namespace LogFrmWork
         #region ILogContext Members below
         public override int GetProductID()
 		{
-			int nProductID = m_Prod_Id;
-			return nProductID;
+			return m_Prod_Id;
 		} 
 	
 		public override int GetOriginatorID()
 		{
-			int nOriginatorID = m_Orig_Id;
-			return nOriginatorID;
+			return m_Orig_Id;
 		}
 	
 		public override string GetContextToken()
 		{
-			string szContextToken = m_Contexttoken;
-			return szContextToken;
+			return m_Contexttoken;
 		}
 		public override string GetLogFileName()
 		{
-			string szFileName = m_LogFileName;
-			return szFileName;
+			return m_LogFileName;
 		}
 		public override string GetLogRegKey()
 		{
-			string szLogRegKey = m_LogRegKey;
-			return szLogRegKey;
+			return m_LogRegKey;
 		}
 
 	
 		public override string GetLogDirValueName()
 		{
-			string szLDirVNmae= m_LogDirValueName;
-			return szLDirVNmae;
+			return m_LogDirValueName;
 		}
 	
 		public override string GetLogLevelValueName()
 		{
-			string szLogLevelValueName= m_LogLevelValueName;
-			return szLogLevelValueName;
+			return m_LogLevelValueName;
 		}
 
 		public override string GetLogMnemonic()
 		{
-			string szLogMnemonic = m_LogMnemonic;
-			return szLogMnemonic;
+			return m_LogMnemonic;
 		}
 		public override void SetLogMnemonic(string mnemonic)
 		{
@@ -88,12 +80,9 @@ namespace LogFrmWork
         public override int LogDebugMsg(int level, string who, string message)
         {
             //call the overloaded method
-            int Retval;
-
             // Every level helper below ends up here with LOG_NOFLAGS, so flags-aware output has a
             // single entry point.
-            Retval = LogDebugMsg((int)LOG_FLAG.LOG_NOFLAGS, level, who, message);
-            return Retval;
+            return LogDebugMsg((int)LOG_FLAG.LOG_NOFLAGS, level, who, message);
         }
 		/// <summary>
 		/// A null file name and no time stamp leave the choice of target to the three-argument
@@ -164,25 +153,21 @@ namespace LogFrmWork
 	
 		public override bool IsLogInitiated()
 		{
-			bool bRetVal;
 			unsafe
 			{
 				// The check is done by the native writer, so the result reflects the state of
 				// pLogWriter and not the managed fields.
-				bRetVal = CLogWriter.IsLogInitiated(pLogWriter);
+				return CLogWriter.IsLogInitiated(pLogWriter);
 			}
-			return bRetVal;
 		}
 
 		public override string GetLogDirectory()
 		{
-			string szLogDirectory = m_LogDirectory;
-			return szLogDirectory;
+			return m_LogDirectory;
 		}
 		public override string GetLogFile()
 		{
-			string szLogFile = m_LogFile;
-			return szLogFile;
+			return m_LogFile;
 		
 		}
         #endregion
