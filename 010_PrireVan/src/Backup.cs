@@ -194,7 +194,7 @@ namespace PrireVan
             layoutArray = (string[])NewLateBinding.LateGet(layout_ex, null, "configfile", new object[0], null, null, null);
             // The count is one more than the list because the .vmx file is downloaded separately
             // after the loop.
-            Log.log_operation(@"DCF|" + (layoutArray.Length + 1));
+            Log.log_operation(ESXTool.ESX_OP_DLCONFFILES + "|" + (layoutArray.Length + 1));
             // vmPathName has the form "[datastore] dir/file.vmx". The local name is the part after
             // the last "/".
             layoutFileName = Common.getFileName(Conversions.ToString(NewLateBinding.LateGet(NewLateBinding.LateGet(_config, null, "files", new object[0], null, null, null), null, "vmpathname", new object[0], null, null, null)));
@@ -321,7 +321,7 @@ namespace PrireVan
             }
 
             // Log Start of DVM.
-            Log.log_operation("DVM|" + totalFileCount);
+            Log.log_operation(ESXTool.ESX_OP_DLVMFILES + "|" + totalFileCount);
 
             string vmFullPath;
             int i;
@@ -440,8 +440,8 @@ namespace PrireVan
                 state = ESXTool.cb.getServiceUtil().GetDynamicProperty(_snapTaskMor, "info.state").ToString();
                 if (state == "error")
                 {
-                    Log.log_operation(@"OER|" + Conversions.ToString(17));
-                    ESXTool.iErrorType = 17;
+                    Log.log_operation(ESXTool.ESX_OP_OER + "|" + ESXTool.ERR_SNAPSHOT);
+                    ESXTool.iErrorType = ESXTool.ERR_SNAPSHOT;
                     return false;
                 }
                 if (state == "queued")
@@ -463,7 +463,7 @@ namespace PrireVan
             // The timestamp folder name matches the "????????-??????" pattern that
             // deleteOldBackups looks for.
             ESXTool.sBackupPath = ESXTool.cli_localpath + @"\" + ESXTool.cli_vmname + @"\" + DateTime.Now.ToString("yyyyMMdd-HHmmss");
-            Log.log_operation("NEP|" + ESXTool.cli_vmname + "|" + ESXTool.sBackupPath);
+            Log.log_operation(ESXTool.ESX_OP_VMNAMEPATH + "|" + ESXTool.cli_vmname + "|" + ESXTool.sBackupPath);
 
             // The manifest holds two tables: "<vm>_info" with one Server/VirtualMachine row, and
             // "<vm>" with one row per downloaded file.
@@ -486,7 +486,7 @@ namespace PrireVan
                 return;
             }
 
-            Log.log_operation("CIC|" + ESXTool.cli_url.Host);
+            Log.log_operation(ESXTool.ESX_OP_CONNECTING + "|" + ESXTool.cli_url.Host);
 
             try
             {
@@ -494,8 +494,8 @@ namespace PrireVan
             }
             catch (Exception ex)
             {
-                Log.log_operation("OER|" + Conversions.ToString(5));
-                ESXTool.iErrorType = 5;
+                Log.log_operation(ESXTool.ESX_OP_OER + "|" + ESXTool.ERR_CONNECTION);
+                ESXTool.iErrorType = ESXTool.ERR_CONNECTION;
                 return;
             }
 
@@ -507,7 +507,7 @@ namespace PrireVan
                 return;
             }
 
-            Log.log_operation("CEF|" + ESXTool.cli_url.Host + "|" + sVCVersion);
+            Log.log_operation(ESXTool.ESX_OP_CONNECTED + "|" + ESXTool.cli_url.Host + "|" + sVCVersion);
 
             // Check if the operation has been aborted.
             if (ESXTool.abortCheck)
@@ -515,7 +515,7 @@ namespace PrireVan
                 return;
             }
 
-            Log.log_operation("SVM|" + ESXTool.cli_vmname);
+            Log.log_operation(ESXTool.ESX_OP_SEARCHINGVM + "|" + ESXTool.cli_vmname);
             var _vmMor = ESXTool.cb.getServiceUtil().GetDecendentMoRef(null, "VirtualMachine", ESXTool.cli_vmname);
             sVMVersion = string.Empty;
 
@@ -527,13 +527,13 @@ namespace PrireVan
 
             if (_vmMor == null)
             {
-                Log.log_operation("OER|" + Conversions.ToString(3) + "|" + ESXTool.cli_vmname);
-                ESXTool.iErrorType = 3;
+                Log.log_operation(ESXTool.ESX_OP_OER + "|" + ESXTool.ERR_VMNOTFOUND + "|" + ESXTool.cli_vmname);
+                ESXTool.iErrorType = ESXTool.ERR_VMNOTFOUND;
                 return;
             }
 
             sVMVersion = ESXTool.cb.getServiceUtil().GetDynamicProperty(_vmMor, "config.version").ToString();
-            Log.log_operation("VMF|" + ESXTool.cli_vmname + "|" + sVMVersion);
+            Log.log_operation(ESXTool.ESX_OP_VMFOUND + "|" + ESXTool.cli_vmname + "|" + sVMVersion);
 
             // Check if the operation has been aborted.
             if (ESXTool.abortCheck)
@@ -541,7 +541,7 @@ namespace PrireVan
                 return;
             }
 
-            Log.log_operation("DSU|" + sSnapshotName);
+            Log.log_operation(ESXTool.ESX_OP_DELETINGURSNAP + "|" + sSnapshotName);
 
             // Leftover "UraniumBackup" snapshots are removed first. Only the first root and then
             // the first child at each level down are checked.
@@ -580,7 +580,7 @@ namespace PrireVan
                 return;
             }
 
-            Log.log_operation("USD|" + sSnapshotName);
+            Log.log_operation(ESXTool.ESX_OP_URSNAPDELETED + "|" + sSnapshotName);
 
             // Check if the operation has been aborted.
             if (ESXTool.abortCheck)
@@ -588,7 +588,7 @@ namespace PrireVan
                 return;
             }
 
-            Log.log_operation("CVD");
+            Log.log_operation(ESXTool.ESX_OP_CREATINGVMDIR);
             System.IO.Directory.CreateDirectory(ESXTool.sBackupPath);
 
 
@@ -610,9 +610,9 @@ namespace PrireVan
                 // Error 16, set by CheckName, is kept. Any other failure becomes 6.
                 if (ESXTool.iErrorType != 16)
                 {
-                    ESXTool.iErrorType = 6;
+                    ESXTool.iErrorType = ESXTool.ERR_DOWNLOADCONFIG;
                 }
-                Log.log_operation("OER|" + Conversions.ToString(ESXTool.iErrorType) + "|" + ex.Message);
+                Log.log_operation(ESXTool.ESX_OP_OER + "|" + ESXTool.iErrorType + "|" + ex.Message);
                 return;
             }
 
@@ -622,7 +622,7 @@ namespace PrireVan
                 return;
             }
 
-            Log.log_operation("DCC");
+            Log.log_operation(ESXTool.ESX_OP_DLCONFFILESDONE);
 
             // Check if the operation has been aborted.
             if (ESXTool.abortCheck)
@@ -630,7 +630,7 @@ namespace PrireVan
                 return;
             }
 
-            Log.log_operation("CTS");
+            Log.log_operation(ESXTool.ESX_OP_CREATINGTEMPSNAP);
             // The snapshot is created with memory=false and quiesce=true.
             _snapTaskMor = ESXTool.cb.getConnection()._service.CreateSnapshot_Task(_vmMor, sSnapshotName, sSnapshotDescription, false, true);
 
@@ -645,7 +645,7 @@ namespace PrireVan
                 return;
             }
 
-            Log.log_operation("TSC");
+            Log.log_operation(ESXTool.ESX_OP_TEMPSNAPCREATED);
             // snapMor is the snapshot created here, and downloadVmDiskFiles uses it to pick which
             // snapshot's files to take from index 1 onward.
             ESXTool.snapMor = (VimApi.ManagedObjectReference)ESXTool.cb.getServiceUtil().GetDynamicProperty(_snapTaskMor, "info.result");
@@ -665,9 +665,9 @@ namespace PrireVan
 
                 if (ESXTool.iErrorType != 16)
                 {
-                    ESXTool.iErrorType = 7;
+                    ESXTool.iErrorType = ESXTool.ERR_DOWNLOADDISK;
                 }
-                Log.log_operation("OER|" + Conversions.ToString(ESXTool.iErrorType) + "|" + ex.Message);
+                Log.log_operation(ESXTool.ESX_OP_OER + "|" + ESXTool.iErrorType + "|" + ex.Message);
                 return;
             }
 
@@ -677,7 +677,7 @@ namespace PrireVan
                 return;
             }
 
-            Log.log_operation("DVC");
+            Log.log_operation(ESXTool.ESX_OP_DLVMFILESDONE);
 
             // Check if the operation has been aborted.
             if (ESXTool.abortCheck)
@@ -685,7 +685,7 @@ namespace PrireVan
                 return;
             }
 
-            Log.log_operation("DTS");
+            Log.log_operation(ESXTool.ESX_OP_DELTEMPSNAP);
             _snapTaskMor = ESXTool.cb.getConnection()._service.RemoveSnapshot_Task(ESXTool.snapMor, false);
             if (!waitForSnapTask(_snapTaskMor, "delete"))
             {
@@ -698,7 +698,7 @@ namespace PrireVan
                 return;
             }
 
-            Log.log_operation("TSD");
+            Log.log_operation(ESXTool.ESX_OP_TEMPSNAPDELETED);
 
             // Disconnect from the ESXi/vCenter host.
             // Disconnect operation needs to be done after snapshot deletion to avoid ESXi error
@@ -710,7 +710,7 @@ namespace PrireVan
                 return;
             }
 
-            Log.log_operation("DDS|" + ESXTool.cli_url.Host);
+            Log.log_operation(ESXTool.ESX_OP_DISCONNECTING + "|" + ESXTool.cli_url.Host);
 
             try
             {
@@ -744,7 +744,7 @@ namespace PrireVan
                 return;
             }
 
-            Log.log_operation("DOB|" + iBackupToDelete.ToString());
+            Log.log_operation(ESXTool.ESX_OP_DELOLDBACK + "|" + iBackupToDelete.ToString());
 
             // Check if the operation has been aborted.
             if (ESXTool.abortCheck)

@@ -58,8 +58,7 @@ namespace PrireVan
             {
                 datacenter = ESXTool.cb.getServiceUtil().GetMoRefProp(datacenter, "parent");
             }
-            object datacentername = ESXTool.cb.getServiceUtil().GetDynamicProperty(datacenter, "name");
-            return datacentername.ToString();
+            return ESXTool.cb.getServiceUtil().GetDynamicProperty(datacenter, "name").ToString();
         }
 
         public static void ReplaceString(string filepath, string oldstring, string newstring)
@@ -96,7 +95,7 @@ namespace PrireVan
         public static void CheckName(string[] objectName)
         {
             // Names holding these characters would break the "?dcPath=&dsName=" query of the
-            // download URL. Error 16 is set before throwing so that callers keep it.
+            // download URL. ERR_NOTVALIDCHARACTERS is set before throwing so that callers keep it.
             string[] invalidChars = new[] { "+", "&", "#", "%" };
             foreach (string name in objectName)
             {
@@ -104,7 +103,7 @@ namespace PrireVan
                 {
                     if (name.Contains(invalid))
                     {
-                        ESXTool.iErrorType = 16;
+                        ESXTool.iErrorType = ESXTool.ERR_NOTVALIDCHARACTERS;
                         throw new Exception("Invalid char: \"" + invalid + "\" in \"" + name + "\"");
                     }
                 }

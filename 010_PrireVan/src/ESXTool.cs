@@ -94,19 +94,19 @@ namespace PrireVan
         /// The two tables are kept index-aligned: entry k of one corresponds to entry k of the
         /// other.
         /// </summary>
-        public static string[] sESXVersion = { Convert.ToString(1), Convert.ToString(2), Convert.ToString(3), Convert.ToString(4), Convert.ToString(5) };
-        public static string[] sVMHVersion = { Convert.ToString(4), Convert.ToString(5), Convert.ToString(6), Convert.ToString(7), Convert.ToString(8) };
+        public static string[] sESXVersion = { "1", "2", "3", "4", "5" };
+        public static string[] sVMHVersion = { "4", "5", "6", "7", "8" };
 
         private AppUtil.OptionSpec[] constructOptions()
         {
-            AppUtil.OptionSpec[] optionSpecArr = new AppUtil.OptionSpec[8]{ new AppUtil.OptionSpec("vmname", "String", 0, "Error", (string) null), 
-                                                                            new AppUtil.OptionSpec("localpath", "String", 0, "Error", (string) null), 
-                                                                            new AppUtil.OptionSpec("datastore", "String", 0, "Error", (string) null), 
-                                                                            new AppUtil.OptionSpec("operation", "String", 0, "Error", (string) null),  
-                                                                            new AppUtil.OptionSpec("datacenter", "String", 0, "Error", (string) null),
-                                                                            new AppUtil.OptionSpec("check", "String", 0, "Error", (string) null),
-                                                                            new AppUtil.OptionSpec("keep", "String", 0, "Error", (string) null),
-                                                                            new AppUtil.OptionSpec("hostsystem", "String", 0, "Error", (string) null)};
+            AppUtil.OptionSpec[] optionSpecArr = new AppUtil.OptionSpec[8]{ new AppUtil.OptionSpec("vmname", "String", 0, "Error", null), 
+                                                                            new AppUtil.OptionSpec("localpath", "String", 0, "Error", null), 
+                                                                            new AppUtil.OptionSpec("datastore", "String", 0, "Error", null), 
+                                                                            new AppUtil.OptionSpec("operation", "String", 0, "Error", null),  
+                                                                            new AppUtil.OptionSpec("datacenter", "String", 0, "Error", null),
+                                                                            new AppUtil.OptionSpec("check", "String", 0, "Error", null),
+                                                                            new AppUtil.OptionSpec("keep", "String", 0, "Error", null),
+                                                                            new AppUtil.OptionSpec("hostsystem", "String", 0, "Error", null)};
             return optionSpecArr;
         }
 
@@ -198,12 +198,9 @@ namespace PrireVan
                      return;
                  }
 
-                 string s = cli_vmname;
-                 string[] vmsbackup;
-
                  // "vmname" may hold several machines separated by ';'. Each one is backed up in
                  // turn, and the shared static state is reset after each.
-                 vmsbackup = s.Split(';');
+                 string[] vmsbackup = cli_vmname.Split(';');
 
                  foreach (string sB in vmsbackup)
                  {

@@ -19,8 +19,7 @@ namespace PrireVan
         private static int hostsystemConnectionState(VimApi.ManagedObjectReference _hostsystem)
         {
 
-            string connectionState;
-            connectionState = ESXTool.cb.getServiceUtil().GetDynamicProperty(_hostsystem, "summary.runtime.connectionState").ToString();
+            string connectionState = ESXTool.cb.getServiceUtil().GetDynamicProperty(_hostsystem, "summary.runtime.connectionState").ToString();
 
             if (connectionState == "connected")
             { return (HOST_CONNECTED); }
@@ -40,8 +39,7 @@ namespace PrireVan
         private static int virtualMachineConnectionState(VimApi.ManagedObjectReference _virtualMachine)
         {
 
-            string powerState;
-            powerState = ESXTool.cb.getServiceUtil().GetDynamicProperty(_virtualMachine, "runtime.powerState").ToString();
+            string powerState = ESXTool.cb.getServiceUtil().GetDynamicProperty(_virtualMachine, "runtime.powerState").ToString();
 
             if (powerState == "poweredOff")
             { return (VM_POWEREDOFF); }
@@ -70,7 +68,7 @@ namespace PrireVan
 
             try { ESXTool.cb.connect(); }
             catch (Exception e)
-            { Log.log_operation("OER|" + ESXTool.ERR_CONNECTION); ESXTool.iErrorType = ESXTool.ERR_CONNECTION; return; }
+            { Log.log_operation(ESXTool.ESX_OP_OER + "|" + ESXTool.ERR_CONNECTION); ESXTool.iErrorType = ESXTool.ERR_CONNECTION; return; }
             Log.log_operation("Connesso al server vSphere " + ESXTool.cli_url.Host + "!");
 
             Log.log_operation("Ricerca degli Hostsystem in corso...");
@@ -134,7 +132,7 @@ namespace PrireVan
 
             try { ESXTool.cb.connect(); }
             catch (Exception e)
-            { Log.log_operation("OER|" + ESXTool.ERR_CONNECTION); ESXTool.iErrorType = ESXTool.ERR_CONNECTION; return; }
+            { Log.log_operation(ESXTool.ESX_OP_OER + "|" + ESXTool.ERR_CONNECTION); ESXTool.iErrorType = ESXTool.ERR_CONNECTION; return; }
             Log.log_operation("Connesso al server vSphere " + ESXTool.cli_url.Host + "!");
 
             Log.log_operation("Ricerca degli Hostsystem in corso...");

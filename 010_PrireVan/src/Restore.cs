@@ -292,14 +292,14 @@ namespace PrireVan
             {
                 ProjectData.SetProjectError(ex);
                 Exception err_1 = ex;
-                ESXTool.iErrorType = 16;
-                Log.log_operation("OER|" + Convert.ToString(ESXTool.iErrorType) + "|" +
+                ESXTool.iErrorType = ESXTool.ERR_NOTVALIDCHARACTERS;
+                Log.log_operation(ESXTool.ESX_OP_OER + "|" + ESXTool.iErrorType + "|" +
                                   err_1.Message);
                 ProjectData.ClearProjectError();
                 return;
             }
 
-            Log.log_operation("VEM|" + ESXTool.cli_vmname);
+            Log.log_operation(ESXTool.ESX_OP_VERVMEXISTS + "|" + ESXTool.cli_vmname);
 
             // Comprovar si existe la maquina
             try
@@ -310,25 +310,25 @@ namespace PrireVan
                 preAuth_request(convURL + "/" + ESXTool.cli_vmname +
                                 "?dcPath=" + ESXTool.cli_datacenter +
                                 "&dsName=" + ESXTool.cli_datastore);
-                Log.log_operation("OER|" + Convert.ToString(9) + "|" +
+                Log.log_operation(ESXTool.ESX_OP_OER + "|" + ESXTool.ERR_VMEXISTS + "|" +
                                   ESXTool.cli_vmname);
-                ESXTool.iErrorType = 9;
+                ESXTool.iErrorType = ESXTool.ERR_VMEXISTS;
                 return;
             }
             catch (Exception ex)
             {
                 ProjectData.SetProjectError(ex);
                 Exception err_2 = ex;
-                Log.log_operation("VEC");
+                Log.log_operation(ESXTool.ESX_OP_VERVMOK);
                 ProjectData.ClearProjectError();
             }
 
             // Comprovar si existe el backup
             if (!Directory.Exists(ESXTool.cli_localpath))
             {
-                Log.log_operation("OER|" + Convert.ToString(4) + "|" +
+                Log.log_operation(ESXTool.ESX_OP_OER + "|" + ESXTool.ERR_PATHNOTFOUND + "|" +
                                   ESXTool.cli_localpath);
-                ESXTool.iErrorType = 4;
+                ESXTool.iErrorType = ESXTool.ERR_PATHNOTFOUND;
                 return;
             }
 
@@ -336,8 +336,8 @@ namespace PrireVan
             alFiles = Directory.GetFiles(ESXTool.cli_localpath, "UraniumBackup*.xml");
             if (alFiles.Length != 1)
             {
-                Log.log_operation("OER|" + Convert.ToString(8));
-                ESXTool.iErrorType = 8;
+                Log.log_operation(ESXTool.ESX_OP_OER + "|" + ESXTool.ERR_XMLNOTFOUND);
+                ESXTool.iErrorType = ESXTool.ERR_XMLNOTFOUND;
                 return;
             }
 
@@ -352,10 +352,10 @@ namespace PrireVan
                 // sVMHVersion than the host's first version character does in sESXVersion. A
                 // character missing from an array gives -1: on the backup side this never fails,
                 // on the host side it fails whenever the backup's is found.
-                Log.log_operation("OER|" + Convert.ToString(14) + "|" +
+                Log.log_operation(ESXTool.ESX_OP_OER + "|" + ESXTool.ERR_VMNOTCOMPATIBLE + "|" +
                                   ESXTool.sESXVersion[Array.IndexOf(ESXTool.sVMHVersion,
                                   ESXTool.dsXML.Tables[0].Rows[0][1].ToString().Substring(5, 1))]);
-                ESXTool.iErrorType = 14;
+                ESXTool.iErrorType = ESXTool.ERR_VMNOTCOMPATIBLE;
                 return;
             }
 
@@ -370,7 +370,7 @@ namespace PrireVan
             if (ESXTool.abortCheck)
                 return;
 
-            Log.log_operation("CDS");
+            Log.log_operation(ESXTool.ESX_OP_MAKINGSERVERDIR);
 
             // Generar el fichero remoto para backup
             try
@@ -383,9 +383,9 @@ namespace PrireVan
             {
                 ProjectData.SetProjectError(ex);
                 Exception err_3 = ex;
-                Log.log_operation("OER|" + Convert.ToString(10) + "|" +
+                Log.log_operation(ESXTool.ESX_OP_OER + "|" + ESXTool.ERR_MAKINGDIR + "|" +
                                   err_3.Message);
-                ESXTool.iErrorType = 10;
+                ESXTool.iErrorType = ESXTool.ERR_MAKINGDIR;
                 ProjectData.ClearProjectError();
                 return;
             }
@@ -393,12 +393,12 @@ namespace PrireVan
             if (ESXTool.abortCheck)
                 return;
 
-            Log.log_operation("CDC");
+            Log.log_operation(ESXTool.ESX_OP_SERVERDIRCREATED);
 
             if (ESXTool.abortCheck)
                 return;
 
-            Log.log_operation("RMI|" + ESXTool.dsXML.Tables[1].TableName + "|" +
+            Log.log_operation(ESXTool.ESX_OP_RESTORINGVM + "|" + ESXTool.dsXML.Tables[1].TableName + "|" +
                               ESXTool.cli_vmname);
             try
             {
@@ -413,9 +413,9 @@ namespace PrireVan
             {
                 ProjectData.SetProjectError(ex);
                 Exception err_4 = ex;
-                Log.log_operation("OER|" + Convert.ToString(11) + "|" +
+                Log.log_operation(ESXTool.ESX_OP_OER + "|" + ESXTool.ERR_AUTHENTICATION + "|" +
                                   err_4.Message);
-                ESXTool.iErrorType = 11;
+                ESXTool.iErrorType = ESXTool.ERR_AUTHENTICATION;
                 ProjectData.ClearProjectError();
                 return;
             }
@@ -458,9 +458,9 @@ namespace PrireVan
                     {
                         ProjectData.SetProjectError(ex);
                         Exception err_5 = ex;
-                        Log.log_operation("OER|" + Convert.ToString(12) + "|" +
+                        Log.log_operation(ESXTool.ESX_OP_OER + "|" + ESXTool.ERR_RESTORINGVM + "|" +
                                           err_5.Message);
-                        ESXTool.iErrorType = 12;
+                        ESXTool.iErrorType = ESXTool.ERR_RESTORINGVM;
                         ProjectData.ClearProjectError();
                         _progressTimer.Dispose();
                         return;
@@ -478,13 +478,13 @@ namespace PrireVan
             if (ESXTool.abortCheck)
                 return;
 
-            Log.log_operation("RMC");
+            Log.log_operation(ESXTool.ESX_OP_VMRESTOREDOK);
 
             /*DC vm*/
             if (ESXTool.abortCheck)
                 return;
 
-            Log.log_operation("CIC|" + ESXTool.cli_url.Host);
+            Log.log_operation(ESXTool.ESX_OP_CONNECTING + "|" + ESXTool.cli_url.Host);
             try
             {
                 // Earlier steps use plain HTTP with the CLI credentials. From here on, calls go
@@ -495,8 +495,8 @@ namespace PrireVan
             {
                 ProjectData.SetProjectError(ex);
                 Exception err_5 = ex;
-                Log.log_operation("OER|" + Convert.ToString(5));
-                ESXTool.iErrorType = 5;
+                Log.log_operation(ESXTool.ESX_OP_OER + "|" + ESXTool.ERR_CONNECTION);
+                ESXTool.iErrorType = ESXTool.ERR_CONNECTION;
                 ProjectData.ClearProjectError();
                 return;
             }
@@ -504,21 +504,21 @@ namespace PrireVan
             if (ESXTool.abortCheck)
                 return;
 
-            Log.log_operation("CEF|" + ESXTool.cli_url.Host);
+            Log.log_operation(ESXTool.ESX_OP_CONNECTED + "|" + ESXTool.cli_url.Host);
 
             /*Datacenter Connection*/
             if (ESXTool.abortCheck)
                 return;
 
-            Log.log_operation("RDI|" + ESXTool.cli_datacenter);
+            Log.log_operation(ESXTool.ESX_OP_SEARCHINGDC + "|" + ESXTool.cli_datacenter);
             moref_vmo = ESXTool.cb.getServiceUtil().GetDecendentMoRef(null, "Datacenter",
                                                                       ESXTool.cli_datacenter);
               // The session opened above is closed before returning with error 13.
               if (moref_vmo == null)
               {
-                  Log.log_operation("OER|" + Convert.ToString(13) + "|" +
+                  Log.log_operation(ESXTool.ESX_OP_OER + "|" + ESXTool.ERR_DCNOTFOUND + "|" +
                                     ESXTool.cli_datacenter);
-                  ESXTool.iErrorType = 13;
+                  ESXTool.iErrorType = ESXTool.ERR_DCNOTFOUND;
                   ESXTool.cb.disConnect();
                   return;
               }
@@ -526,7 +526,7 @@ namespace PrireVan
             if (ESXTool.abortCheck)
                 return;
 
-            Log.log_operation("DCT|" + ESXTool.cli_datacenter);
+            Log.log_operation(ESXTool.ESX_OP_DCFOUND + "|" + ESXTool.cli_datacenter);
 
             //Getting all the Host Off the Datacenter DC, Geting the HostFolder, and all the hosts
             if (ESXTool.abortCheck)
@@ -593,7 +593,7 @@ namespace PrireVan
             if (ESXTool.abortCheck)
                 return;
 
-            Log.log_operation("RMS|" + ESXTool.cli_vmname);
+            Log.log_operation(ESXTool.ESX_OP_REGVM + "|" + ESXTool.cli_vmname);
             // The path has the form "[datastore] folder/file.vmx". The machine is registered as a
             // regular machine, not a template, in the datacenter's default VM folder and the
             // host's resource pool.
@@ -608,12 +608,12 @@ namespace PrireVan
             if (ESXTool.abortCheck)
                 return;
 
-            Log.log_operation("RMC|" + ESXTool.cli_vmname);
+            Log.log_operation(ESXTool.ESX_OP_REGVMDONE + "|" + ESXTool.cli_vmname);
             // End DC vm
             if (ESXTool.abortCheck)
                 return;
 
-            Log.log_operation("DDS|" + ESXTool.cli_url.Host);
+            Log.log_operation(ESXTool.ESX_OP_DISCONNECTING + "|" + ESXTool.cli_url.Host);
             // A failed disconnect is ignored because the machine is already registered.
             try
             {
