@@ -38,7 +38,7 @@ namespace Tests
 
     public class ESXToolTests : IClassFixture<EsxHostFixture>, IDisposable
     {
-        static readonly string ToolFolder = Path.Combine(Repository.Root, "010_PrireVan", "bin", "Debug");
+        static readonly string ToolFolder = Path.Combine(Repository.Root, "PrireVan", "bin", "Debug");
         readonly EsxHostFixture host;
         readonly string backups = Path.Combine(Path.GetTempPath(), "backups-" + Guid.NewGuid().ToString("N"));
 
