@@ -35,21 +35,12 @@ namespace CommonUtility
             RegistryKey rkCCF, rkMachine;
             Object objValue;
             String strAssemblyName;
-            String strReturnValue;
-
-            rkMachine = null;
-            rkCCF = null;
-            objValue = null;
-            selfType = null;
-            strAssemblyName = null;
 
             // The install path is cached process-wide after the first lookup, so registry changes
             // afterwards are not seen.
             if (m_strInstallPath == null)
             {
                 objValue = null;
-                rkMachine = null;
-                rkCCF = null;
                 rkMachine = Registry.LocalMachine;
                 if (rkMachine != null)
                 {
@@ -78,8 +69,7 @@ namespace CommonUtility
                 }
             }
 
-            strReturnValue = m_strInstallPath;
-            return strReturnValue;
+            return m_strInstallPath;
         }
 
         ////////////////////////////////////////////////////////////////////
@@ -91,9 +81,6 @@ namespace CommonUtility
             String strFolder;
             StringBuilder strPathBuilder;
 
-            strFolder = null;
-            strPathBuilder = null;
-
             //first get the folder where the resource dll for the particular module is located
             // for the given language id
             strFolder = GetResourceFolderPath(i_iLCID);
@@ -101,8 +88,7 @@ namespace CommonUtility
             strPathBuilder = new StringBuilder();
             // The folder already ends in a backslash, e.g. "<install>ENU\\Mod_res.dll".
             strPathBuilder.AppendFormat("{0}{1}_res.dll", strFolder, i_strModuleName);
-            String strReturnValue = strPathBuilder.ToString();
-            return strReturnValue;
+            return strPathBuilder.ToString();
         }
 
         ////////////////////////////////////////////////////////////////////
@@ -120,7 +106,6 @@ namespace CommonUtility
             cInfo = null;
 
             IEnumerator enumerator = null;
-            strResHelperPath = null;
 
             //
             // Get the install directory
@@ -150,11 +135,11 @@ namespace CommonUtility
 
             if (cInfo != null)
             {
-                strFolderPath = (String)strInstalledLocaleDir + cInfo.ThreeLetterWindowsLanguageName;
+                strFolderPath = strInstalledLocaleDir + cInfo.ThreeLetterWindowsLanguageName;
             }
             else
             {
-                strFolderPath = (String)strInstalledLocaleDir + (String)"ENU";
+                strFolderPath = strInstalledLocaleDir + "ENU";
             }
 
             // check if the resource folder exists for that language	
@@ -167,13 +152,11 @@ namespace CommonUtility
             if (!folderInfo.Exists)
             {
                 // The ENU fallback is not itself checked for existence.
-                strResHelperPath = (String)strInstalledLocaleDir + (String)"ENU";
+                strResHelperPath = strInstalledLocaleDir + "ENU";
             }
 
             // Folder + file name of the resource folder
-            strResHelperPath = strResHelperPath + (String)"\\";
-            String strReturnValue = strResHelperPath;
-            return strReturnValue;
+            return strResHelperPath + "\\";
         }
 
         ////////////////////////////////////////////////////////////////////
@@ -186,9 +169,6 @@ namespace CommonUtility
             String strHelpPath = null;
             DirectoryInfo dInfo = null;
             DirectoryInfo hInfo = null;
-
-            strHelpPath = null;
-            strInstalledPath = null;
 
             //
             // Get the install directory
@@ -208,7 +188,7 @@ namespace CommonUtility
             strInstalledPath = strInstalledPath + "docs\\";
 
             // Help always follows the current UI culture, not a requested LCID.
-            strHelpPath = strInstalledPath + (String)CultureInfo.CurrentCulture.ThreeLetterWindowsLanguageName;
+            strHelpPath = strInstalledPath + CultureInfo.CurrentCulture.ThreeLetterWindowsLanguageName;
 
             hInfo = new DirectoryInfo(strHelpPath);
 
@@ -216,11 +196,10 @@ namespace CommonUtility
             // folder does not exist; fall back on US english for help files
             if (!hInfo.Exists)
             {
-                strHelpPath = strInstalledPath + (String)"enu";
+                strHelpPath = strInstalledPath + "enu";
             }
 
-            String strReturnValue = strHelpPath;
-            return strReturnValue;
+            return strHelpPath;
         }
 
         //This method returns the temporary file with the specified extension.
@@ -229,9 +208,6 @@ namespace CommonUtility
             String tempFile = null;
             String strPath = null;
             bool bDone = false;
-            tempFile = null;
-            bDone = false;
-            strPath = "";
 
             // Retries random names until one does not exist; the file is not created, so another
             // process could still take the name before the caller uses it.
@@ -244,8 +220,7 @@ namespace CommonUtility
                 strPath = String.Format("{0}{1}", strPath, tempFile);
                 bDone = System.IO.File.Exists(strPath) == false;
             } while (!bDone);
-            String strReturnValue = strPath;
-            return strReturnValue;
+            return strPath;
         }
     }
 }

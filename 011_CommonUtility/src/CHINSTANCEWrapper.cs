@@ -1,7 +1,7 @@
 namespace CommonUtility
 {
     /// <summary>
-    /// 네이티브 인스턴스 핸들을 보관하는 래퍼
+    /// Wrapper that holds a native instance handle
     /// </summary>
     public class CHINSTANCEWrapper
     {
@@ -17,8 +17,7 @@ namespace CommonUtility
 
         public unsafe void* GetInstance()
         {
-            void* hInstance = m_hInstance;
-            return hInstance;
+            return m_hInstance;
         }
 
         /// <summary>
@@ -27,8 +26,7 @@ namespace CommonUtility
         public unsafe int SetInstance(void* hInstance)
         {
             m_hInstance = hInstance;
-            int nReturn = 0;
-            return nReturn;
+            return 0;
         }
     }
 }

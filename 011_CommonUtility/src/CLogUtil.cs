@@ -70,8 +70,6 @@ namespace CommonUtility
             String strReplaceWith = null;
             String strToBeReplace = null;
             String strContent = null;
-            strToBeReplace = null;
-            strReplaceWith = null;
 
             strReturnValue = pStrSensitiveInformation;
             //loop through each fatal tag to mask
@@ -140,20 +138,10 @@ namespace CommonUtility
         public static void DumpRepositoryForDiag(DataSet dsDataSet, String strFileName)
         {
             String strLogdir ;
-            RegistryKey rkCCF, rkLog, rkMachine ; 
+            RegistryKey rkLog, rkMachine ; 
             Object objValue2, objValue1;
             objValue2=null;
             objValue1=null;
-            rkLog = null;
-            rkCCF = null;
-            rkMachine = null;
-            strLogdir=null;
-            strLogdir=null;
-            objValue2=null;
-            objValue1=null;
-            rkLog = null;
-            rkCCF = null;
-            rkMachine = null;
             // Reads the local machine hive.
             rkMachine = Registry.LocalMachine;
             if (rkMachine != null)
@@ -207,7 +195,6 @@ namespace CommonUtility
         private static String CreatehostDatetimeContext()
         {
             StringBuilder cxtName = null;
-            cxtName = null;
             // The context starts with the first local address, which may be IPv6 and then contains
             // ':' that the replacements below turn into '_'.
             IPHostEntry ipHost = Dns.GetHostEntry(Dns.GetHostName());
@@ -222,8 +209,7 @@ namespace CommonUtility
             cxtName.Replace('/', '_');
             cxtName.Replace(':', '_');
             cxtName.Replace(' ', '_');
-            String strContext = cxtName.ToString();
-            return strContext;
+            return cxtName.ToString();
         }
 
         #region IDisposable Members

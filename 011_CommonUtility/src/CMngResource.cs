@@ -25,8 +25,7 @@ namespace CommonUtility
         /// </summary>
         unsafe public int GetMessageString(int msgID, ref string msg, object[] objs)
         {
-            int ret = CMngResourceUtil.GetMessageString(m_ModInstance, msgID, ref msg, objs); ;
-            return ret;
+            return CMngResourceUtil.GetMessageString(m_ModInstance, msgID, ref msg, objs);
         }
 
         private void free_all_resources_()
@@ -63,7 +62,7 @@ namespace CommonUtility
             if (m_ModInstance != null)
             {
                 bRetVal = CMngResourceUtil.ReleaseResource(m_ModInstance);
-                m_ModInstance = (HINSTANCE__*)0;
+                m_ModInstance = null;
             }
             return bRetVal;
         }

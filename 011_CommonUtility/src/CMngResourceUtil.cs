@@ -38,15 +38,13 @@ namespace CommonUtility
         {
             // Forwards to the overload taking the typed module handle; the void pointer must be
             // such a handle.
-            int ret = CMngResourceUtil.GetMessageString((HINSTANCE__*)modHndl, msgID, ref msg, strArray);
-            return ret;
+            return CMngResourceUtil.GetMessageString((HINSTANCE__*)modHndl, msgID, ref msg, strArray);
         }
 
         unsafe static public bool ReleaseResource(HINSTANCE__*  mod)
         {
             // Returns the native result; the handle must not be used afterwards.
-            bool bRetVal = ( ReleaseResourceC((IntPtr)mod) );
-            return bRetVal;
+            return ReleaseResourceC((IntPtr)mod);
         }
     }
 }

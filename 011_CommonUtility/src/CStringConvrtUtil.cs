@@ -21,7 +21,7 @@ namespace CommonUtility
 
         unsafe public static void ConvertStringToSString(String source, mngwstring *dest)
         {
-            uint sLen = ((uint)source.Length);
+            uint sLen = (uint)source.Length;
             _tstring* tStr =(_tstring*) dest;
             // The destination is resized to the source length before the characters are copied one
             // by one.
@@ -39,7 +39,7 @@ namespace CommonUtility
             IntPtr srcPtr =  Marshal.StringToHGlobalAnsi(source); 
 
             // The destination must hold at least destLength bytes including the terminator.
-            strcpy_s((sbyte*)dest, (uint)destLength, (sbyte*)srcPtr.ToPointer() );
+            strcpy_s(dest, (uint)destLength, (sbyte*)srcPtr.ToPointer() );
             Marshal.FreeHGlobal(srcPtr);
             return ;
         }

@@ -24,8 +24,7 @@ namespace CommonUtility
         {
             String strOnlineURL = "";
             // Passing false skips all resource lookups, so only the code and text are returned.
-            String strResult = GetUMIMessageWithHelpURL(strMessageText, dwUmiID, lcid, false, ref strOnlineURL, productID);
-            return strResult;
+            return GetUMIMessageWithHelpURL(strMessageText, dwUmiID, lcid, false, ref strOnlineURL, productID);
         }
 
         ///
@@ -97,8 +96,7 @@ namespace CommonUtility
                     strBuilder.Append(strUrlBuilder.ToString());
             }
             //resolve the string builder
-            String strReturnValue = strBuilder.ToString();
-            return strReturnValue;
+            return strBuilder.ToString();
         }
 
         /// GetUMIMessageWithHelpURL
@@ -114,8 +112,7 @@ namespace CommonUtility
             // A null holder puts the URL into the message.
             strOnlineURL = null;
 
-            String strReturnValue = GetUMIMessageWithHelpURL(strMessageText, dwUmiID, lcid, true, ref strOnlineURL, productID);
-            return strReturnValue;
+            return GetUMIMessageWithHelpURL(strMessageText, dwUmiID, lcid, true, ref strOnlineURL, productID);
         }
 
         ///
@@ -123,11 +120,8 @@ namespace CommonUtility
         ///
         public static int GetUMISeverity(uint dwUmiID)
         {
-            int iSeverity;
             // The top two bits of the code are the severity, 0 to 3; e.g. 0xC0000000 gives 3.
-            iSeverity = (0 | (int)((dwUmiID >> 30) & 3));
-
-            return iSeverity;
+            return (int)((dwUmiID >> 30) & 3);
         }
 
         /// GetUmiDialogParameters
@@ -148,8 +142,7 @@ namespace CommonUtility
         {
             // strMessageText is both the input text and the formatted result.
             strMessageText = GetUMIMessageWithHelpURL(strMessageText, dwUmiID, lcid, true, ref strHelpURL, productID);
-            int iReturn = 0;
-            return iReturn;
+            return 0;
         }
 
         /// GetUmiDialogParameters
@@ -171,8 +164,6 @@ namespace CommonUtility
         ///
         unsafe public static int GetUmiDialogParameters(ref String strMessageText, ref String strHelpURL, int* nMessageIcon, uint dwUmiID, uint lcid, uint productID)
         {
-            int iReturn;
-
             int iErrorCodeSeverity = GetUMISeverity(dwUmiID);
             // Severities 0 and 1 use the information icon (64), 2 the warning icon (48) and 3 the
             // error icon (16) of the MessageBox flags; existing bits in *nMessageIcon are kept.
@@ -197,8 +188,7 @@ namespace CommonUtility
 
             GetUmiDialogParameters(ref strMessageText, ref strHelpURL, dwUmiID, lcid, productID);
 
-            iReturn = 0;
-            return iReturn;
+            return 0;
         }
 
         ///
@@ -206,15 +196,13 @@ namespace CommonUtility
         /// example : V-1-10285-6005 ; format = V-%d-%d-%d
         public static String GetUMIErrorCode(uint dwUmiID, uint productID)
         {
-            String strIdentifier;
             int iErrId, iModuleId, iProductID;
-            iProductID = ((int)productID);
+            iProductID = (int)productID;
             // The high 16 bits include the severity bits, so a code with severity set gives a
             // module number above 16383; e.g. 0x4000000A gives V-p-16384-10.
             iModuleId = (int)(dwUmiID >> 16);
             iErrId = (int)(dwUmiID & 65535);
-            strIdentifier = String.Format("V-{0}-{1}-{2}", iProductID, iModuleId, iErrId);
-            return strIdentifier;
+            return String.Format("V-{0}-{1}-{2}", iProductID, iModuleId, iErrId);
         }
     }
 }

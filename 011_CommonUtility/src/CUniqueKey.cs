@@ -15,7 +15,7 @@ namespace CommonUtility
     public class CUniqueKey : IDisposable
     {
         private static long m_curTimeSeed =0;
-        static object m_monitorOgj=new object();
+        static object m_monitorObj=new object();
 
         String m_Seed;
         String m_IP;
@@ -31,11 +31,11 @@ namespace CommonUtility
             m_IP = IP;
             m_number = 0;
             // lock the monitor object
-            if (m_monitorOgj == null)
+            if (m_monitorObj == null)
             {
-                m_monitorOgj = new object();
+                m_monitorObj = new object();
             }
-            System.Threading.Monitor.Enter(m_monitorOgj);
+            System.Threading.Monitor.Enter(m_monitorObj);
             try
             {
 
@@ -79,7 +79,7 @@ namespace CommonUtility
             }
             finally
             {
-                System.Threading.Monitor.Exit(m_monitorOgj);
+                System.Threading.Monitor.Exit(m_monitorObj);
             }
 
         }
@@ -87,20 +87,17 @@ namespace CommonUtility
         /// Gets a unique key based on seed , IP, Number (if not already configured).
         public String GetUniqueKey()
         {
-            String strToken=null;
             // cookies are unique accross one instance of the application only.
-            StringBuilder tokenBld = null;
-            tokenBld = new StringBuilder(64);
+            StringBuilder tokenBld = new StringBuilder(64);
             tokenBld.Append(m_IP);
             // Only the dots of an IPv4 address are replaced; IPv6 colons stay in the key.
             tokenBld.Replace('.', '_');
             tokenBld.Append(m_Seed);
-            System.Threading.Monitor.Enter(m_monitorOgj);
+            System.Threading.Monitor.Enter(m_monitorObj);
             // The counter is per instance, so keys from one instance differ only in this number.
             tokenBld.Append(m_number++.ToString());
-            System.Threading.Monitor.Exit(m_monitorOgj);
-            strToken = tokenBld.ToString();
-            return strToken;
+            System.Threading.Monitor.Exit(m_monitorObj);
+            return tokenBld.ToString();
         }
 
         #region IDisposable Members

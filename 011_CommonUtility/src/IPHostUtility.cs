@@ -4,7 +4,7 @@ using System.Net;
 namespace CommonUtility
 {
     /// <summary>
-    /// IP 또는 HostName을 체크하는 유틸리티
+    /// Utility that checks IP addresses and host names
     /// </summary>
     public class IPHostUtility
     {
@@ -23,10 +23,10 @@ namespace CommonUtility
 
 
         /// <summary>
-        /// 호스트이름이 유효한지 체크한다
+        /// Checks whether the host name is valid
         /// </summary>
-        /// <param name="strHostName">검사할 호스트 이름</param>
-        /// <returns>0 : 유효 | -1 신뢰할 수 없음</returns>
+        /// <param name="strHostName">the host name to check</param>
+        /// <returns>0 : valid | -1 not reliable</returns>
         public static int IsValidHostName(string strHostName)
         {
             int nReturn = 0;
@@ -101,10 +101,10 @@ namespace CommonUtility
 
 
         /// <summary>
-        /// IP Address가 유효한지 체크한다
+        /// Checks whether the IP address is valid
         /// </summary>
-        /// <param name="strIP">검사할 IPAddress</param>
-        /// <returns>0 : 유효 | -1 신뢰할 수 없음</returns>
+        /// <param name="strIP">the IP address to check</param>
+        /// <returns>0 : valid | -1 not reliable</returns>
         public static int IsValidIP(string strIP)
         {
             int nReturn = 0;
@@ -146,10 +146,10 @@ namespace CommonUtility
 
 
         /// <summary>
-        /// IP or HostName이 유효한지 체크한다
+        /// Checks whether the IP address or host name is valid
         /// </summary>
-        /// <param name="strIPorHost">검사할 IP 또는  HostName</param>
-        /// <returns>0 : 유효 | -1 신뢰할 수 없음</returns>
+        /// <param name="strIPorHost">the IP address or host name to check</param>
+        /// <returns>0 : valid | -1 not reliable</returns>
         public static int IsValidIPorHostName(string strIPorHost)
         {
             int nReturn = 0;
