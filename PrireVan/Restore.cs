@@ -231,7 +231,6 @@ namespace PrireVan
                     catch (Exception ex)
                     {
                         ProjectData.SetProjectError(ex);
-                        Exception err_2 = ex;
                         ProjectData.ClearProjectError();
                     }
                     return;
@@ -291,10 +290,9 @@ namespace PrireVan
             catch (Exception ex)
             {
                 ProjectData.SetProjectError(ex);
-                Exception err_1 = ex;
                 ESXTool.iErrorType = ESXTool.ERR_NOTVALIDCHARACTERS;
                 Log.log_operation(ESXTool.ESX_OP_OER + "|" + ESXTool.iErrorType + "|" +
-                                  err_1.Message);
+                                  ex.Message);
                 ProjectData.ClearProjectError();
                 return;
             }
@@ -318,7 +316,6 @@ namespace PrireVan
             catch (Exception ex)
             {
                 ProjectData.SetProjectError(ex);
-                Exception err_2 = ex;
                 Log.log_operation(ESXTool.ESX_OP_VERVMOK);
                 ProjectData.ClearProjectError();
             }
@@ -382,9 +379,8 @@ namespace PrireVan
             catch (Exception ex)
             {
                 ProjectData.SetProjectError(ex);
-                Exception err_3 = ex;
                 Log.log_operation(ESXTool.ESX_OP_OER + "|" + ESXTool.ERR_MAKINGDIR + "|" +
-                                  err_3.Message);
+                                  ex.Message);
                 ESXTool.iErrorType = ESXTool.ERR_MAKINGDIR;
                 ProjectData.ClearProjectError();
                 return;
@@ -412,9 +408,8 @@ namespace PrireVan
             catch (Exception ex)
             {
                 ProjectData.SetProjectError(ex);
-                Exception err_4 = ex;
                 Log.log_operation(ESXTool.ESX_OP_OER + "|" + ESXTool.ERR_AUTHENTICATION + "|" +
-                                  err_4.Message);
+                                  ex.Message);
                 ESXTool.iErrorType = ESXTool.ERR_AUTHENTICATION;
                 ProjectData.ClearProjectError();
                 return;
@@ -457,9 +452,8 @@ namespace PrireVan
                     catch (Exception ex)
                     {
                         ProjectData.SetProjectError(ex);
-                        Exception err_5 = ex;
                         Log.log_operation(ESXTool.ESX_OP_OER + "|" + ESXTool.ERR_RESTORINGVM + "|" +
-                                          err_5.Message);
+                                          ex.Message);
                         ESXTool.iErrorType = ESXTool.ERR_RESTORINGVM;
                         ProjectData.ClearProjectError();
                         _progressTimer.Dispose();
@@ -494,7 +488,6 @@ namespace PrireVan
             catch (Exception ex)
             {
                 ProjectData.SetProjectError(ex);
-                Exception err_5 = ex;
                 Log.log_operation(ESXTool.ESX_OP_OER + "|" + ESXTool.ERR_CONNECTION);
                 ESXTool.iErrorType = ESXTool.ERR_CONNECTION;
                 ProjectData.ClearProjectError();
@@ -622,7 +615,6 @@ namespace PrireVan
             catch (Exception ex)
             {
                 ProjectData.SetProjectError(ex);
-                Exception err_36 = ex;
                 ProjectData.ClearProjectError();
             }
         }
