@@ -422,7 +422,7 @@ namespace Alvovio.CCF.Controls
 
             // getting the node we wanto to lookup
 
-            TreeNode dirNode = (TreeNode)node;
+            TreeNode dirNode = node;
 
             // before expanding the directory, check if we have already looked for it
             string foundPath = "";
