@@ -1508,12 +1508,12 @@ namespace SRTM
     /// </summary>
     private void ExpanderMenu_Click(object sender, RoutedEventArgs e)
     {
-      var t = (sender as MenuItem).Tag.ToString() == "1";
+      var expand = (sender as MenuItem).Tag.ToString() == "1";
       if (prevHtdItems != null)
       {
         foreach (var htdItem in prevHtdItems)
         {
-          htdItem.IsItemExpanded = t;
+          htdItem.IsItemExpanded = expand;
         }
       }
     }

@@ -151,7 +151,7 @@ public class VMDataProvider
 			{
                 if (string.IsNullOrEmpty(datastore.UUID) && datastore.Type == "NFS")
 				{
-                    var hosts = _hosts.Values.Where(h => h.Datastores.Contains(datastore.MOR, morComparer)).Select(h => h);
+                    var hosts = _hosts.Values.Where(h => h.Datastores.Contains(datastore.MOR, morComparer));
 
 					foreach (VMWareHost host in hosts)
 					{
