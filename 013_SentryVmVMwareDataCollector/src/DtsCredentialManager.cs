@@ -88,8 +88,7 @@ namespace SentryVmVMwareDataCollector {
 		XmlNamespaceManager nsmgr = new XmlNamespaceManager(doc.NameTable);
 		nsmgr.AddNamespace("vm", "urn:vm-schema");
 		XmlElement root = doc.DocumentElement;
-		XmlNodeList nodes;
-		nodes = root.SelectNodes("ESXHostCredential", nsmgr);
+		XmlNodeList nodes = root.SelectNodes("ESXHostCredential", nsmgr);
 
 		// Each element is handled by addCredential, which catches its own failures. One bad entry
 		// is logged and skipped while the others still load.

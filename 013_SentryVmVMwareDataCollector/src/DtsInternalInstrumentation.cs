@@ -16,8 +16,7 @@ namespace SentryVmVMwareDataCollector {
 	/// </summary>
 	internal TimeSpan GetDuration(DateTime minuend, DateTime subtrahend)
 	{
-	    TimeSpan duration = minuend.Subtract(subtrahend);
-	    return duration;
+	    return minuend.Subtract(subtrahend);
 	}
 
 	/// <summary>

@@ -412,7 +412,7 @@ namespace SentryVmVMwareDataCollector
                 {
                     int key = counterinfo[loop].key;
                     string sgroup = counterinfo[loop].groupInfo.key;
-                    string slabel = ((VimApi.Description)counterinfo[loop].nameInfo).label;
+                    string slabel = counterinfo[loop].nameInfo.label;
                     CheckForNewCountersOrGroups(counterinfo[loop]); // check for unmapped counters or groups
                     PerfById.Add(key, sgroup);
                     if (smfDataOut)
@@ -561,7 +561,7 @@ namespace SentryVmVMwareDataCollector
 
                 // The interval header comes before all data lines of this pass.
                 if (smfDataOut)
-                    DtsDataLog.WriteSentryVmIntervalHeader("VMware.Host", interval);
+                    DtsDataLog.WriteSentryVmIntervalHeader(CollectorUtils.hostVMwareName, interval);
 
                 // for each p-metric type
                 for (int ii = 0; ii < pValArray.Length; ii++)
@@ -593,32 +593,32 @@ namespace SentryVmVMwareDataCollector
                             // The instance may have been renamed just above, so the counter, its
                             // bases and the .smfdata line all carry the datastore's canonical
                             // name.
-                            DtsPerfLibUpdater.UpdateCounterSetCounter(this, "VMware.Host", dnsHostName, group, counterId, instance, lValue, this.activeInstances, this.activeInterval);
+                            DtsPerfLibUpdater.UpdateCounterSetCounter(this, CollectorUtils.hostVMwareName, dnsHostName, group, counterId, instance, lValue, this.activeInstances, this.activeInterval);
                             // Percentage counters get a companion base of 10000. vSphere reports
                             // percentages in hundredths of a percent, so a value of 2500 over base
                             // 10000 reads as 25%.
                             if (DtsPerf.IsHostCpuUsage(counterId))
                             {   // host cpu usage base value
-                                DtsPerfLibUpdater.UpdateCounterSetCounter(this, "VMware.Host", dnsHostName, group, DtsPerf.GetHostCpuBase(counterId), instance, 10000, this.activeInstances, this.activeInterval);
+                                DtsPerfLibUpdater.UpdateCounterSetCounter(this, CollectorUtils.hostVMwareName, dnsHostName, group, DtsPerf.GetHostCpuBase(counterId), instance, 10000, this.activeInstances, this.activeInterval);
                             }
                             else if (DtsPerf.IsSysCpuPct(counterId))
                             {   // ESX service console usage base value
                                 int counterIdB = DtsPerf.GetSysCpuBase(counterId);
 
-                                DtsPerfLibUpdater.UpdateCounterSetCounter(this, "VMware.Host", dnsHostName, group, counterIdB, instance, 10000, this.activeInstances, this.activeInterval);
+                                DtsPerfLibUpdater.UpdateCounterSetCounter(this, CollectorUtils.hostVMwareName, dnsHostName, group, counterIdB, instance, 10000, this.activeInstances, this.activeInterval);
                             }
                             else if (DtsPerf.IsRescpuPct(counterId))
                             {   // VMkernal core usage base value
                                 int counterIdB = DtsPerf.GetRescpuBase(counterId);
-                                DtsPerfLibUpdater.UpdateCounterSetCounter(this, "VMware.Host", dnsHostName, group, counterIdB, instance, 10000, this.activeInstances, this.activeInterval);
+                                DtsPerfLibUpdater.UpdateCounterSetCounter(this, CollectorUtils.hostVMwareName, dnsHostName, group, counterIdB, instance, 10000, this.activeInstances, this.activeInterval);
                             }
                             else if (DtsPerf.IsVmMemoryUsage(counterId))
                             {   // host memory usage base value
-                                DtsPerfLibUpdater.UpdateCounterSetCounter(this, "VMware.Host", dnsHostName, group, DtsPerf.GetVmMemoryBase(counterId), instance, 10000, this.activeInstances, this.activeInterval);
+                                DtsPerfLibUpdater.UpdateCounterSetCounter(this, CollectorUtils.hostVMwareName, dnsHostName, group, DtsPerf.GetVmMemoryBase(counterId), instance, 10000, this.activeInstances, this.activeInterval);
                             }
                             else if (DtsPerf.IsHostDatastoreBase(counterId)) // datastore base
                             {   // report disk %used as (used/total * 10,000)
-                                DtsPerfLibUpdater.UpdateCounterSetCounter(this, "VMware.Host", dnsHostName, group, DtsPerf.GetHostDatastoreBase(counterId), 
+                                DtsPerfLibUpdater.UpdateCounterSetCounter(this, CollectorUtils.hostVMwareName, dnsHostName, group, DtsPerf.GetHostDatastoreBase(counterId), 
                                                                                          instance, // override name of instance
                                                                                         10000, this.activeInstances, this.activeInterval);
                             }
@@ -629,12 +629,12 @@ namespace SentryVmVMwareDataCollector
                             // line is written for that sample.
                             if (DtsPerf.IsVSANBase(counterId)) // max capacity
                             {
-                                DtsPerfLibUpdater.UpdateCounterSetCounter(this, "VMware.Host", dnsHostName, group, DtsPerf.GetVSANBase(counterId), instance,
+                                DtsPerfLibUpdater.UpdateCounterSetCounter(this, CollectorUtils.hostVMwareName, dnsHostName, group, DtsPerf.GetVSANBase(counterId), instance,
                                                                        10000, this.activeInstances, this.activeInterval);  // base is 10,000
                             }
                             else if (smfDataOut)
                             {
-                                DtsDataLog.WriteSentryVmData("VMware.Host", interval, PerfByIdSmf[counterId], counterId, instance, lValue);
+                                DtsDataLog.WriteSentryVmData(CollectorUtils.hostVMwareName, interval, PerfByIdSmf[counterId], counterId, instance, lValue);
                             }
                         }
                     }
@@ -794,7 +794,7 @@ namespace SentryVmVMwareDataCollector
         /// <summary>
         /// Reads the parallel lists filled by GetVirtualMachineIntervalData. Both are cleared in
         /// the finally, even after an exception or early return, so no data carries into the next
-        /// interval. A null pSeries ends the whole pass and skips the remaining VMs.
+        /// interval. An entity with a null pSeries is logged and skipped; the other VMs go on.
         /// </summary>
         internal void UpdateVirtualMachineDataCounters()
         {
@@ -805,7 +805,7 @@ namespace SentryVmVMwareDataCollector
             try
             {
                 if (smfDataOut)
-                    DtsDataLog.WriteSentryVmIntervalHeader("VMware.VM", interval);
+                    DtsDataLog.WriteSentryVmIntervalHeader(CollectorUtils.vmVMwareName, interval);
 
                 for (int ix = 0; ix < this.virtualMachineData.Count; ix++)
                 {
@@ -852,28 +852,28 @@ namespace SentryVmVMwareDataCollector
                                         OverrideInstanceNamesIfNecessary(group, ref instance);
 
                                         // reports the metric
-                                        DtsPerfLibUpdater.UpdateCounterSetCounter(this, "VMware.VM", dnsHostName, gos, group, counterId, instance, lValue, this.activeInstances, this.activeInterval);
+                                        DtsPerfLibUpdater.UpdateCounterSetCounter(this, CollectorUtils.vmVMwareName, dnsHostName, gos, group, counterId, instance, lValue, this.activeInstances, this.activeInterval);
 
                                         // Same base-10000 rule as the host pass. The VM pass has
                                         // no datastore or VSAN base.
                                         if (DtsPerf.IsVmCpuUsage(counterId))
                                         {
                                             // special case base - report the base
-                                            DtsPerfLibUpdater.UpdateCounterSetCounter(this, "VMware.VM", dnsHostName, gos, group, DtsPerf.GetVmCpuBase(counterId), instance, 10000, this.activeInstances, this.activeInterval);
+                                            DtsPerfLibUpdater.UpdateCounterSetCounter(this, CollectorUtils.vmVMwareName, dnsHostName, gos, group, DtsPerf.GetVmCpuBase(counterId), instance, 10000, this.activeInstances, this.activeInterval);
                                         }
                                         else if (DtsPerf.IsRescpuPct(counterId))
                                         {   // store VMkernal core usage
                                             int counterIdB = DtsPerf.GetRescpuBase(counterId);
-                                            DtsPerfLibUpdater.UpdateCounterSetCounter(this, "VMware.VM", dnsHostName, gos, group, counterIdB, instance, 10000, this.activeInstances, this.activeInterval);
+                                            DtsPerfLibUpdater.UpdateCounterSetCounter(this, CollectorUtils.vmVMwareName, dnsHostName, gos, group, counterIdB, instance, 10000, this.activeInstances, this.activeInterval);
                                         }
                                         else if (DtsPerf.IsVmMemoryUsage(counterId))
                                         {   // store VM memory usage versus memory (un)granted
-                                            DtsPerfLibUpdater.UpdateCounterSetCounter(this, "VMware.VM", dnsHostName, gos, group, DtsPerf.GetVmMemoryBase(counterId), instance, 10000, this.activeInstances, this.activeInterval);
+                                            DtsPerfLibUpdater.UpdateCounterSetCounter(this, CollectorUtils.vmVMwareName, dnsHostName, gos, group, DtsPerf.GetVmMemoryBase(counterId), instance, 10000, this.activeInstances, this.activeInterval);
                                         }
 
                                         // emit .smfdata if its enabled
                                         if (smfDataOut)
-                                            DtsDataLog.WriteSentryVmData("VMware.VM", interval, gos, PerfByIdSmf[counterId], counterId, instance, lValue);
+                                            DtsDataLog.WriteSentryVmData(CollectorUtils.vmVMwareName, interval, gos, PerfByIdSmf[counterId], counterId, instance, lValue);
                                     }
                                 }
                             }
@@ -1037,7 +1037,7 @@ namespace SentryVmVMwareDataCollector
                 }
 
                 if (smfDataOut)
-                    DtsDataLog.WriteSentryVmIntervalHeader("VMware.ResPool", interval);
+                    DtsDataLog.WriteSentryVmIntervalHeader(CollectorUtils.respoolVMwareName, interval);
 
                 //  loop over metric results and update counterset base instance
                 for (int ii = 0; ii < pValArray.Length; ii++)
@@ -1063,10 +1063,10 @@ namespace SentryVmVMwareDataCollector
                             counterId = pSeries[ai].id.counterId;
                             group = PerfById[counterId].ToString();  // mapping done when attributes attained
                             
-                            DtsPerfLibUpdater.UpdateCounterSetCounter(this, "VMware.ResPool", dnsHostName, group, counterId, instance, lValue, this.activeInstances, this.activeInterval);
+                            DtsPerfLibUpdater.UpdateCounterSetCounter(this, CollectorUtils.respoolVMwareName, dnsHostName, group, counterId, instance, lValue, this.activeInstances, this.activeInterval);
 
                             if (smfDataOut)
-                                DtsDataLog.WriteSentryVmData("VMware.ResPool", interval, PerfByIdSmf[counterId], counterId, instance, lValue);
+                                DtsDataLog.WriteSentryVmData(CollectorUtils.respoolVMwareName, interval, PerfByIdSmf[counterId], counterId, instance, lValue);
                         }
                     }
                 }

@@ -438,9 +438,8 @@ namespace SentryVmVMwareDataCollector
           ServiceContent serviceContent = service.RetrieveServiceContent(sic);
 
           
-          ObjectContent[] ocs = new ObjectContent[ 20 ];
           // Retrieveing the result
-          ocs = service.RetrieveProperties(serviceContent.propertyCollector, new PropertyFilterSpec[] { pfSpec });
+          ObjectContent[] ocs = service.RetrieveProperties(serviceContent.propertyCollector, new PropertyFilterSpec[] { pfSpec });
           if( ocs != null)
           {
               for(int i=0; i < ocs.Length; i++)

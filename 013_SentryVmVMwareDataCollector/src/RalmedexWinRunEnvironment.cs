@@ -111,7 +111,7 @@ namespace SentryVmVMwareDataCollector
         private static void WinEnvOSandNetValues() {
 		    /// Win App environment
 		    string logstring = "OS Version: " + Environment.OSVersion.ToString()
-				    + "\r\n\t\tOS Platform: " + ((object)Environment.OSVersion.Platform).ToString()
+				    + "\r\n\t\tOS Platform: " + Environment.OSVersion.Platform.ToString()
 				    + "\r\n\t\tOS Service Pack: " + Environment.OSVersion.ServicePack.ToString()
 				    + "\r\n\t\tCLR Version: " + Environment.Version.ToString() + "\r\n";
 		    log.Event(3, logstring);  DtsConsole.CmdConsole(logstring);

@@ -232,22 +232,19 @@ namespace SentryVmVMwareDataCollector
 
 	internal static String GetDuration(DateTime minuend, DateTime subtrahend) {
 
-	    DateTime tNow = DateTime.Now;
 	    TimeSpan tDuration = minuend.Subtract(subtrahend);
 
-	    // a is a string that returns a time diff. in 00:00:000 format
-	    String r = ((int)tDuration.TotalMinutes).ToString() + ":" +
+	    // the time difference in 00:00:000 format
+	    return ((int)tDuration.TotalMinutes).ToString() + ":" +
 		tDuration.Seconds.ToString() + ":" +
 		tDuration.Milliseconds.ToString() ;
-	    return r;
 	}
 
 	internal static void LogDuration(int type, String msg, DateTime minuend, DateTime subtrahend) {
 
-	    DateTime tNow = DateTime.Now;
 	    TimeSpan tDuration = minuend.Subtract(subtrahend);
 
-	    // a is a string that returns a time diff. in 00:00:000 format
+	    // the message, then the time difference in 00:00:000 format
 	    String t = msg
 		+ ((int)tDuration.TotalMinutes).ToString() + ":" +
 		tDuration.Seconds.ToString() + ":" +
