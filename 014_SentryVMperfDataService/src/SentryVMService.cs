@@ -176,7 +176,7 @@ namespace SentryVMperfDataService
         /// </summary>
         internal static string GetFormattedDateTimeEx()
         {
-            string csNow, month, day, hour, min, sec, mSec=null;
+            string month, day, hour, min, sec, mSec=null;
 
 
             DateTime n = DateTime.Now;
@@ -217,8 +217,7 @@ namespace SentryVMperfDataService
             else
                 mSec = n.Millisecond.ToString();
 
-            csNow = month + "/" + day + "/" + n.Year + " " + hour + ":" + min + ":" + sec + ":" + mSec + " - ";
-            return csNow;
+            return month + "/" + day + "/" + n.Year + " " + hour + ":" + min + ":" + sec + ":" + mSec + " - ";
         }
 
         //- used to generate error log
