@@ -299,7 +299,7 @@ namespace Alvovio.VCSControl
                     if (null != hostSelectionPage)
                     {
                         DataSet dsHostSelectionPage = null;
-                        ((WizardPageStep)hostSelectionPage).GetDataRW(ref dsHostSelectionPage);
+                        hostSelectionPage.GetDataRW(ref dsHostSelectionPage);
                         HostSelectionPageRepository hostSelectionPageRepository = dsHostSelectionPage as HostSelectionPageRepository;
 
                         VCenterDiscoveryRepository vmDiscoveryRepository = vCenterDiscoveryHelper.ds;

@@ -599,23 +599,23 @@ namespace Alvovio.VCSControl
             // ErrorCode 1 marks a VM whose tools are not installed or not running. Such a VM
             // cannot be configured. Apart from "not installed" and "needs upgrade", the tools
             // column shows the running status instead of the version status.
-            int temp = 0;
+            int errorCode = 0;
             if (vmwareTools.Equals("guestToolsNotInstalled"))
             {
-                temp = 1;
+                errorCode = 1;
             }
             else if (guestToolsRunningStatus.Equals("guestToolsNotRunning"))
             {
-                temp = 1;
+                errorCode = 1;
                 vmwareTools = guestToolsRunningStatus;
             }
             else if (vmwareTools.Equals("guestToolsNeedUpgrade"))
             {
-                temp = 0;
+                errorCode = 0;
             }
             else
             {
-                temp = 0;
+                errorCode = 0;
                 vmwareTools = guestToolsRunningStatus;
             }
 
@@ -625,7 +625,7 @@ namespace Alvovio.VCSControl
                 (VCenterDiscoveryRepository.VirtualMachineRow[])ds.VirtualMachine.Select(filter);
             if (vmRow.Length == 0)
             {
-                ds.VirtualMachine.AddVirtualMachineRow(ip, vmName, hostName, vmwareTools, osType, parent, mor.Value, guestState, temp);
+                ds.VirtualMachine.AddVirtualMachineRow(ip, vmName, hostName, vmwareTools, osType, parent, mor.Value, guestState, errorCode);
             }
             else
             {
@@ -635,7 +635,7 @@ namespace Alvovio.VCSControl
                 vmRow[0].vmwareTools = vmwareTools;
                 vmRow[0].Platform = osType;
                 vmRow[0].GuestState = guestState;
-                vmRow[0].ErrorCode = temp;
+                vmRow[0].ErrorCode = errorCode;
             }
         }
 
