@@ -18,8 +18,7 @@ namespace VMCmd
             try
             {
 
-                XmlDocument xDoc;
-                xDoc = new XmlDocument();
+                XmlDocument xDoc = new XmlDocument();
                 xDoc.Load(XmlFilePath);
                 xDoc.PreserveWhitespace = false;
 
@@ -77,8 +76,7 @@ namespace VMCmd
             try
             {
 
-                XmlDocument xDoc;
-                xDoc = new XmlDocument();
+                XmlDocument xDoc = new XmlDocument();
                 xDoc.Load(XmlFilePath);
                 xDoc.PreserveWhitespace = false;
 
