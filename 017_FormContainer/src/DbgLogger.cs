@@ -35,22 +35,22 @@ namespace FormContainer
 
         public static void LogInfo(string who, string msg)
         {
-            // The first argument is always 0 for every level.
-            logger.LogDebugMsg(0, LogLevelInfo, who, msg);
+            // The flags are always LOG_NOFLAGS, for every level.
+            logger.LogDebugMsg((int)LogFrmWork.LOG_FLAG.LOG_NOFLAGS, LogLevelInfo, who, msg);
         }
 
         public static void LogWarning(string who, string msg)
         {
-            logger.LogDebugMsg(0, LogLevelWarning, who, msg);
+            logger.LogDebugMsg((int)LogFrmWork.LOG_FLAG.LOG_NOFLAGS, LogLevelWarning, who, msg);
         }
         public static void LogError(string who, string msg)
         {
-            logger.LogDebugMsg(0, LogLevelError, who, msg);
+            logger.LogDebugMsg((int)LogFrmWork.LOG_FLAG.LOG_NOFLAGS, LogLevelError, who, msg);
         }
 
         public static void LogFatalError(string who, string msg)
         {
-            logger.LogDebugMsg(0, LogLevelFatal, who, msg);
+            logger.LogDebugMsg((int)LogFrmWork.LOG_FLAG.LOG_NOFLAGS, LogLevelFatal, who, msg);
         }
 
         public static string GetLogFile()

@@ -172,7 +172,7 @@ namespace FormContainer
                         this.isWizardClosed = false;
                         ParameterizedThreadStart threadStart = new ParameterizedThreadStart(FormWizard.ShowWizard);
                         this.wizardFormThread = new Thread(threadStart);
-                        wizardFormThread.Name = "FormSheet";
+                        wizardFormThread.Name = ConstantValues.ThreadName;
                         // Windows Forms needs a single-threaded apartment; the state has to be set
                         // before Start, because it cannot change once the thread runs.
                         wizardFormThread.TrySetApartmentState(ApartmentState.STA);
@@ -254,9 +254,9 @@ namespace FormContainer
             // This assumes the step's own key is present in its step info; a missing row makes row
             // null and IsNull throws.
             DataRow row = (DataRow)stepInfo[stepKey];
-            if (!row.IsNull("MasterCompleteMode"))
+            if (!row.IsNull(ConstantValues.MasterCompleteMode))
             {
-                int buttonMode = (int)row["MasterCompleteMode"];
+                int buttonMode = (int)row[ConstantValues.MasterCompleteMode];
                 this.buttonLayout = buttonMode;
                 FireChangeBtnEvent();
             }
@@ -466,15 +466,15 @@ namespace FormContainer
                 Type solnType = solutionStep.GetType();
                 // The default strings come from the "Strings" resource in the solution step's
                 // namespace and assembly.
-                string resName = string.Format("{0}.{1}", solnType.Namespace, "Strings");
+                string resName = string.Format("{0}.{1}", solnType.Namespace, ConstantValues.StringRes);
                 this.solnStepDefaultResManager = new ResourceManager(resName, solnType.Assembly);
 
                 int iLcid = solutionStep.GetLCID();
                 culture = new CultureInfo(iLcid);
 
-                if (!solnInfoRow.IsNull("ResourceContext"))
+                if (!solnInfoRow.IsNull(ConstantValues.ResourceContext))
                 {
-                    string resContext = this.solnInfoRow["ResourceContext"] as string;
+                    string resContext = this.solnInfoRow[ConstantValues.ResourceContext] as string;
                     // The override manager is rebuilt only when the resource context name changes
                     // from the one last loaded; userSpecifiedResName starts empty so the first
                     // name always differs.
@@ -496,9 +496,9 @@ namespace FormContainer
                     }
                 }
 
-                if (!solnInfoRow.IsNull("FeatureTitle"))
+                if (!solnInfoRow.IsNull(ConstantValues.FeatureTitle))
                 {
-                    string wizardTitleId = this.solnInfoRow["FeatureTitle"] as string;
+                    string wizardTitleId = this.solnInfoRow[ConstantValues.FeatureTitle] as string;
                     if (wizardTitleId != null)
                     {
                         this.wizardTitle = GetSolnStepResourceString(wizardTitleId);
@@ -508,19 +508,19 @@ namespace FormContainer
                 // Without a facility code in the row, the message box is built from the fixed pair
                 // of codes below.
                 uint ccfFacilityCode = 0;
-                if (!solnInfoRow.IsNull("CCFFacilityCode"))
+                if (!solnInfoRow.IsNull(ConstantValues.CCFFacilityCode))
                 {
-                    ccfFacilityCode = (UInt32)solnInfoRow["CCFFacilityCode"];
+                    ccfFacilityCode = (UInt32)solnInfoRow[ConstantValues.CCFFacilityCode];
                     umiMessageBox = new UMIMessageBox(ccfFacilityCode);
                 }
                 else
                 {
-                    umiMessageBox = new UMIMessageBox(320u, 52410u);
+                    umiMessageBox = new UMIMessageBox(ConstantValues.GuiContainerFacility, (uint)enumCCFGlobals.CCF_PROD_ID);
                 }
 
-                if (!solnInfoRow.IsNull("GuiContainerConfiguration"))
+                if (!solnInfoRow.IsNull(ConstantValues.GuiContainerConfiguration))
                 {
-                    string wizardConfFilePath = solnInfoRow["GuiContainerConfiguration"] as string;
+                    string wizardConfFilePath = solnInfoRow[ConstantValues.GuiContainerConfiguration] as string;
                     if (wizardConfFilePath != null)
                     {
                         // A name without a backslash is taken as relative to the folder of the
@@ -622,10 +622,10 @@ namespace FormContainer
                 DataRow row = (DataRow)stepInfo[lstLhsInfo[i]];
                 // A step without an LHSEntry always gets its own "No LHS" entry and does not reset
                 // prevStepLhsString.
-                string LHSString = "No LHS";
-                if ((row != null) && !row.IsNull("LHSEntry"))
+                string LHSString = ConstantValues.NoLhs;
+                if ((row != null) && !row.IsNull(ConstantValues.LhsEntry))
                 {
-                    string resString = row["LHSEntry"] as string;
+                    string resString = row[ConstantValues.LhsEntry] as string;
                     resString = GetSolnStepResourceString(resString);
 
                     if (String.Compare(prevStepLhsString, resString) != 0)
@@ -667,9 +667,9 @@ namespace FormContainer
             DbgLogger.LogEntry("LoadSolutionStepChanges");
             // Load the solution help file name. We could also use the solution context object but
             // that does not abstract the logic for us
-            if (!solnInfoRow.IsNull("HelpFileName"))
+            if (!solnInfoRow.IsNull(ConstantValues.HelpFileName))
             {
-                string helpFileName = solnInfoRow["HelpFileName"] as string;
+                string helpFileName = solnInfoRow[ConstantValues.HelpFileName] as string;
                 // The help path is rebuilt for every page from the folder given by the context and
                 // the file name in the solution row.
                 helpFilePath = helpFileFolderPath + @"\" + helpFileName;
@@ -677,9 +677,9 @@ namespace FormContainer
 
             if (solutionStep != null)
             {
-                if (!solnInfoRow.IsNull("ResourceContext"))
+                if (!solnInfoRow.IsNull(ConstantValues.ResourceContext))
                 {
-                    string resContext = this.solnInfoRow["ResourceContext"] as string;
+                    string resContext = this.solnInfoRow[ConstantValues.ResourceContext] as string;
                     if (resContext != this.userSpecifiedResName)
                     {
                         try
@@ -712,15 +712,15 @@ namespace FormContainer
             // This is the default button layout when the step row gives no Mode.
             this.buttonLayout = 11121;
 
-            if (!row.IsNull("Mode"))
+            if (!row.IsNull(ConstantValues.Mode))
             {
-                int buttonMode = (int)row["Mode"];
+                int buttonMode = (int)row[ConstantValues.Mode];
                 this.buttonLayout = buttonMode;
             }
 
-            if (!row.IsNull("Title"))
+            if (!row.IsNull(ConstantValues.Title))
             {
-                string titleResName = row["Title"] as string;
+                string titleResName = row[ConstantValues.Title] as string;
                 this.title = GetSolnStepResourceString(titleResName);
             }
             else
@@ -728,9 +728,9 @@ namespace FormContainer
                 this.title = null;
             }
 
-            if (!row.IsNull("SubTitle"))
+            if (!row.IsNull(ConstantValues.SubTitle))
             {
-                string subTitleResName = row["SubTitle"] as string;
+                string subTitleResName = row[ConstantValues.SubTitle] as string;
                 this.subTitle = GetSolnStepResourceString(subTitleResName);
             }
             else
@@ -741,15 +741,15 @@ namespace FormContainer
             // The Next caption falls back to the container's own resource for each page unless the
             // row overrides it.
             this.nextBtnText = global::FormContainer.Properties.Resources.Next;
-            if (!row.IsNull("NextBtnCaption"))
+            if (!row.IsNull(ConstantValues.NextBtnCaption))
             {
-                string nextBtnTextResName = row["NextBtnCaption"] as string;
+                string nextBtnTextResName = row[ConstantValues.NextBtnCaption] as string;
                 this.nextBtnText = GetSolnStepResourceString(nextBtnTextResName);
             }
 
-            if (!row.IsNull("HelpID"))
+            if (!row.IsNull(ConstantValues.HelpID))
             {
-                this.helpID = row["HelpID"] as string;
+                this.helpID = row[ConstantValues.HelpID] as string;
             }
             else
             {
@@ -801,7 +801,7 @@ namespace FormContainer
                 DisableWizardOnNavigation();
 
                 //Inform engine of the action taken
-                this.engineCallback.OnGUIStepDone((currentStep as IStep), 1, null);
+                this.engineCallback.OnGUIStepDone(currentStep, (int)enumGUIEvent.Next, null);
             }
             DbgLogger.LogExit("HandleNext");
             return 0;
@@ -817,7 +817,7 @@ namespace FormContainer
                 DisableWizardOnNavigation();
 
                 //Inform engine of the action taken
-                this.engineCallback.OnGUIStepDone((currentStep as IStep), 2, null);
+                this.engineCallback.OnGUIStepDone(currentStep, (int)enumGUIEvent.Back, null);
             }
             DbgLogger.LogExit("HandleBack");
             return 0;
@@ -834,7 +834,7 @@ namespace FormContainer
 
             // Dont disable the wizard. The soln may show more controls on the same wizard form
             // depending upon the soln logic.
-            this.engineCallback.OnGUIStepDone((currentStep as IStep), 3, null);
+            this.engineCallback.OnGUIStepDone(currentStep, (int)enumGUIEvent.Cancel, null);
 
             DbgLogger.LogError(methodName, "marking wizard as closed");
             // The flag is set after the engine callback, so a message or page triggered during
@@ -857,12 +857,12 @@ namespace FormContainer
                 if (treatFinishAsNext)
                 {
                     DbgLogger.LogInfo(methodName, "Sending contiue event to engine");
-                    this.engineCallback.OnGUIStepDone((currentStep as IStep), 1, null);
+                    this.engineCallback.OnGUIStepDone(currentStep, (int)enumGUIEvent.Next, null);
                 }
                 else
                 {
                     DbgLogger.LogInfo(methodName, "Sending finish event to engine");
-                    this.engineCallback.OnGUIStepDone((currentStep as IStep), 4, null);
+                    this.engineCallback.OnGUIStepDone(currentStep, (int)enumGUIEvent.Finish, null);
 
                     DbgLogger.LogError(methodName, "marking wizard as closed");
                     this.isWizardClosed = true;
@@ -1033,15 +1033,14 @@ namespace FormContainer
                 // Add other objects needed for posting messages on the GUI thread
                 foreach (ShowPageEventHandler handler in eventHandler.GetInvocationList())
                 {
-                    ShowPageEventHandler syncInvoker = (ShowPageEventHandler)handler;
-                    ISynchronizeInvoke invoke = syncInvoker.Target as ISynchronizeInvoke;
+                    ISynchronizeInvoke invoke = handler.Target as ISynchronizeInvoke;
                     if ((invoke != null) && invoke.InvokeRequired)
                     {
-                        invoke.Invoke(syncInvoker, new object[] { this, eventArg });
+                        invoke.Invoke(handler, new object[] { this, eventArg });
                     }
                     else
                     {
-                        syncInvoker(this, eventArg);
+                        handler(this, eventArg);
                     }
                 }
             }

@@ -535,7 +535,7 @@ namespace FormContainer
 
 				//No LHS matches with the string declared in FormGuiContainer class, 
 				//the LHS is from GUi Page ...get that string
-				if (current == "No LHS")
+				if (current == ConstantValues.NoLhs)
 				{
                     current = (lhsGuiStepEntries[i] as IWizardStep).GetPage().GetLhsString();
 				}
@@ -829,7 +829,7 @@ namespace FormContainer
 		private void btnHelp_Click(object sender, System.EventArgs eventArg)
 		{
 			//call to help API
-			Help.ShowHelp(this, ownerContainer.GetHelpFilePath(), HelpNavigator.TopicId, (object)ownerContainer.GetHelpId());
+			Help.ShowHelp(this, ownerContainer.GetHelpFilePath(), HelpNavigator.TopicId, ownerContainer.GetHelpId());
 
 			ownerContainer.NotifyButtonEvent(ButtonEvents.Help, treatFinishAsNext);
 		}
@@ -1081,7 +1081,7 @@ namespace FormContainer
             // The message box is owned by this form unless the caller names another window.
             if (eventArg.ParentWnd != null && eventArg.ParentWnd.WndHandle != null)
             {
-                winHandle = (IWin32Window)eventArg.ParentWnd.WndHandle;
+                winHandle = eventArg.ParentWnd.WndHandle;
             }
 
             ButtonClickInfo btnClick = new ButtonClickInfo();

@@ -174,7 +174,7 @@ public class WizardPage : System.Windows.Forms.UserControl,
         errorProvider.SetError(control, errString);
         // Needs SetParentContainer to have run first, since guiContainer is used here without a
         // null check.
-        guiContainer.UpdateStatus(errString, ((Bitmap)errorProvider.Icon.ToBitmap()));
+        guiContainer.UpdateStatus(errString, errorProvider.Icon.ToBitmap());
         // Moves focus to the control in error so the user lands on the field to correct.
         control.Select();
     }
@@ -206,7 +206,7 @@ public class WizardPage : System.Windows.Forms.UserControl,
     public virtual void UpdateError(String errString)
     {
         // Sets only the status bar with no field marked, and also needs the container to be set.
-        guiContainer.UpdateStatus(errString, ((Bitmap)errorProvider.Icon.ToBitmap()));
+        guiContainer.UpdateStatus(errString, errorProvider.Icon.ToBitmap());
     }
 
     /// <summary>
