@@ -34,7 +34,7 @@ namespace WizardHost
         public WizardEngine(string logFolder)
         {
             CLogContext log = new CLogContext(ProductId, 194, "WizardHost", logFolder, "WizardHost.log", @"SOFTWARE\WizardHost\Log", "LogDir", "LogLevel", "WZH");
-            // The solution step is 005's DefaultStep, loaded the way the engine loads plug-ins.
+            // The solution step is Alvovio.Installer.Common's DefaultStep, loaded the way the engine loads plug-ins.
             DefaultStep = (CStep)Activator.CreateInstance(Type.GetType("Alvovio.Installer.Common.DefaultStep, Alvovio.Installer.Common", true), true);
 
             DataTable solution = new DataTable("SolnInfo");

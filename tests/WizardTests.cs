@@ -98,7 +98,7 @@ namespace Tests
 
             wizard.Start();
             WaitFor(() => container.GetFormWizard() != null && container.GetFormWizard().IsHandleCreated);
-            // The title and the left-hand entries are the solution's (005's) strings.
+            // The title and the left-hand entries are the solution's (Alvovio.Installer.Common's) strings.
             Assert.Equal("Alvovio Endpoint Protection Installation Wizard", OnWindow(w => w.Text));
             string[] entries = container.GetLhsEntries().Cast<string>().ToArray();
             Assert.Equal(2, entries.Length);

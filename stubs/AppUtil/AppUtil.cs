@@ -1,5 +1,5 @@
 // Stand-in for AppUtil, the vSphere SDK's sample helper library, written from its callers in
-// 010 ESXTool: "--name value" options (and acceptance of the hosts' self-signed certificates),
+// ESXTool: "--name value" options (and acceptance of the hosts' self-signed certificates),
 // the connection (VimService and Login) and property, descendant and task look-ups through
 // RetrieveProperties.
 using System;

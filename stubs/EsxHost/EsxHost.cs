@@ -1,4 +1,4 @@
-// Stand-in for the HTTPS side of an ESX/vCenter host, for 010 ESXTool: datastore files under
+// Stand-in for the HTTPS side of an ESX/vCenter host, for ESXTool: datastore files under
 // /folder (GET, HEAD, PUT), and the managed object browser under /mob (content.about, and the file
 // manager's makeDirectory/deleteFile form with its session nonce). It serves the datastores and
 // users of the vSphere stand-in's inventory (VIMAPI_INVENTORY): a Datastore object's folder

@@ -1,4 +1,4 @@
-// Stand-in for the native C++ half that 004 ExchUtilDLNet and 011 CommonUtility were linked with:
+// Stand-in for the native C++ half that ExchUtilDLNet and CommonUtility were linked with:
 // the std string shapes they fill and the copy routines (Module1) they call. The strings live in
 // unmanaged memory, as the native ones did.
 using System;
@@ -18,7 +18,7 @@ namespace std
         }
     }
 
-    /// <summary>011's names for the same shapes: its strings are used only through pointers.</summary>
+    /// <summary>CommonUtility's names for the same shapes: its strings are used only through pointers.</summary>
     public struct mngstring { public SAnsiString Value; }
     public struct mngwstring { public _tstring Value; }
     public struct SWideString { public _tstring Value; }

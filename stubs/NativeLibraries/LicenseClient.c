@@ -1,4 +1,4 @@
-/* Stand-in for the licence server's client library LicenseClient.dll (013's License.cs): the
+/* Stand-in for the licence server's client library LicenseClient.dll (the collector's License.cs): the
  * licence server is not here, so every install and every licence request is refused. */
 int Install(void)
 {

@@ -1,4 +1,4 @@
-/* Stand-in for the product's native message library VxGetMsgsClr.dll (011 CommonUtility).
+/* Stand-in for the product's native message library VxGetMsgsClr.dll (CommonUtility).
  * Its message texts are not in the repository, so every message is "<module> message <id>"
  * followed by one insert (%1, %2, ...) per argument that the caller passes. */
 #include <stdio.h>

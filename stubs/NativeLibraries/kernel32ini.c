@@ -1,5 +1,5 @@
 /* Stand-in for kernel32's profile (INI file) call WritePrivateProfileStringW, which Mono lacks
- * (010 ESXTool's list.txt; nothing calls its GetPrivateProfileStringW). The file is UTF-8 text
+ * (ESXTool's list.txt; nothing calls its GetPrivateProfileStringW). The file is UTF-8 text
  * of "[section]" lines and "key=value" lines. Mono passes the callers' by-reference strings
  * (VBByRefStr) as UTF-8 text. */
 #include <stdio.h>

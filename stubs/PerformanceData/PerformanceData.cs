@@ -1,5 +1,5 @@
 // Stand-in for System.Diagnostics.PerformanceData, the Windows performance counter provider API
-// (in the .NET Framework's System.Core, which Mono's lacks): the members that 013's collector
+// (in the .NET Framework's System.Core, which Mono's lacks): the members that the Sentry VM collector
 // calls. Counter sets, their instances and the counters' values live in this process's memory.
 using System;
 using System.Collections.Generic;

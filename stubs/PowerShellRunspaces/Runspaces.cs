@@ -1,5 +1,5 @@
 // Stand-in for the Windows PowerShell 1-5 runspace API (System.Management.Automation), which no
-// package serves: only the members that 004 ExchUtilDLNet calls. A configuration keeps the names of
+// package serves: only the members that ExchUtilDLNet calls. A configuration keeps the names of
 // the snap-ins added to it; a runspace made from it opens and closes.
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-// Stand-in for the VPI installer engine's interface (VPIProxy) that 005 Installer.Common calls.
+// Stand-in for the VPI installer engine's interface (VPIProxy) that Alvovio.Installer.Common calls.
 // The engine is not here: its process folder, install mode, cluster selection, option warning
 // and solution/option rows come from the XML file that VPIPROXY_SETTINGS names (a VPIRep data set
 // with a Settings row; see the example's vpi-install.xml). processDir is relative to that file.

@@ -1,4 +1,4 @@
-// Stand-in for the client of the vendor's marketing and ad server (WebBug), compiled into 012 SRTM.
+// Stand-in for the client of the vendor's marketing and ad server (WebBug), compiled into SRTM.
 // That server is an ad service and is not here: there is no manifest (HasManifest stays false), so
 // there are no action or tab items and no images, and nothing is ever sent.
 using System;
